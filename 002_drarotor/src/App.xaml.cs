@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace drarotor
+{
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,43 @@
+namespace gardania.Controls
+{
+  using System.Collections.Generic;
+  using System.Linq;
+  using talsalix_data;
+
+  /// <summary>
+  /// Fixed list of 30 connections with Ids 0–29, so an entry's index equals its Id.
+  /// </summary>
+  public class FronAnschlussliste : List<Anschluss>
+  {
+    public FronAnschlussliste()
+    {
+      for (int index = 0; index < 30; ++index)
+        this.Add(new Anschluss() { Id = index, Typ = BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION });
+    }
+
+    /// <summary>
+    /// Entries without a matching block keep their previous values. With duplicate Ids the first
+    /// block wins. UpName and DownName are cleared only when the function changes.
+    /// </summary>
+    public void UpdateFromPortList(List<pmBlock> pl)
+    {
+      foreach (Anschluss anschluss in this)
+      {
+        Anschluss akl = anschluss;
+        pmBlock portlineTmp = pl.FindAll(b => (int)b.Id == (int)akl.Id).FirstOrDefault<pmBlock>();
+        if (portlineTmp != null)
+        {
+          akl.Label = portlineTmp.Label;
+          akl.Modul = portlineTmp.Modul;
+          if (akl.Typ != portlineTmp.BlockFunction)
+          {
+            akl.Typ = portlineTmp.BlockFunction;
+            akl.UpName = "";
+            akl.DownName = "";
+          }
+        }
+      }
+    }
+
+  }
+}

@@ -1,0 +1,40 @@
+namespace umsr_port.converter
+{
+  using System;
+  using System.Windows;
+  using System.Windows.Data;
+  using umsr_data;
+  using umsr_port.system;
+
+  public class StateIDToStateNameConverter : IValueConverter
+  {
+    public StateIDToStateNameConverter()
+    {
+    }
+
+    public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+      int stateid = 0;
+      if (value is byte)
+        stateid = (byte)value;
+      else
+        stateid = (int)value;
+      if (stateid > 15)
+      {
+        stateid = 15;
+      }
+      if (stateid < 0)
+      {
+        stateid = 0;
+      }
+      // Unlike the config converter, an empty or missing state list is not checked here.
+      return MainPMSystem.StateList[stateid].Name;
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+      return null;
+    }
+  }
+
+}
