@@ -15,7 +15,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using talsalix_port.converter;
+using umsr_port.converter;
 using solrenix_lib;
 
 namespace drarotor
@@ -378,7 +378,7 @@ namespace drarotor
                     column.Binding = new Binding()
                     {
                         Path = new PropertyPath("[(0)]", dLine.Id),
-                        Converter = new talsaLixTimeCodeConverter()
+                        Converter = new uMSRTimeCodeConverter()
                     };
                 }
                 else

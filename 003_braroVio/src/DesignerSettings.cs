@@ -10,7 +10,7 @@ using DiagramDesigner;
 using braroVio.contr;
 using umsr_port;
 using umsr_port.tools;
-using umsr_port.umsr_data;
+using static umsr_port.umsr_data;
 
 namespace braroVio
 {

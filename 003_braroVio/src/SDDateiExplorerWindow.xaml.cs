@@ -12,7 +12,7 @@ using braroVio.contr;
 using umsr_port;
 using umsr_port.Controls;
 using umsr_port.systemdefines;
-using umsr_port.umsr_data;
+using static umsr_port.umsr_data;
 using Application = System.Windows.Application;
 using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using talsalix_port;
+using umsr_port;
 
 namespace solrenix
 {

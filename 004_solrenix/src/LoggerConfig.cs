@@ -7,10 +7,10 @@ using System.Text;
 using System.Windows;
 using System.Xml.Serialization;
 using System.Windows.Threading;
-using talsalix_port;
-using talsalix_port.converter;
-using talsalix_port.pm;
-using talsalix_port.system;
+using umsr_port;
+using umsr_port.converter;
+using umsr_port.pm;
+using umsr_port.system;
 using solrenix_lib;
 
 namespace solrenix {
@@ -71,7 +71,7 @@ namespace solrenix {
         /// </summary>
         System.Globalization.CultureInfo arSA = new System.Globalization.CultureInfo("de-De");
 
-        talsaLixTimeCodeConverter tcc = new talsaLixTimeCodeConverter();
+        uMSRTimeCodeConverter tcc = new uMSRTimeCodeConverter();
 
         private int _port = 8000;
 
@@ -161,7 +161,7 @@ namespace solrenix {
                     if (RowList[i].Format == "UT")
                     {
                         double dat = ((double)mv[i]);
-                        RowList[i].Value = tcc.GetDateTimeFromTALSALIXTimeCode((uint)dat).ToString("HH:mm:ss", arSA);
+                        RowList[i].Value = tcc.GetDateTimeFromUMSRTimeCode((uint)dat).ToString("HH:mm:ss", arSA);
                     }
                     else
                     {
@@ -514,7 +514,7 @@ namespace solrenix {
             ReadFromFile();
             // Expects a pmNetInterface. It runs after ReadFromFile, so the connection's address
             // replaces the stored one.
-            Interface =  ((pmi) as talsalix_port.pm.pmNetInterface).IPAdresse;
+            Interface =  ((pmi) as umsr_port.pm.pmNetInterface).IPAdresse;
             if (DataDir == null)
                 DataDir = System.IO.Directory.GetCurrentDirectory();
         }
@@ -535,7 +535,7 @@ namespace solrenix {
         /// </summary>
         public void ReadLoggerConfigFromDevice()
         {
-            Interface = ((pminterface) as talsalix_port.pm.pmNetInterface).IPAdresse;
+            Interface = ((pminterface) as umsr_port.pm.pmNetInterface).IPAdresse;
             Interval = 2000;
             DataDir = System.IO.Directory.GetCurrentDirectory() + "\\LogDBs";
             LogEnable = true;
@@ -592,7 +592,7 @@ namespace solrenix {
 
 
             //rows
-            foreach (talsalix_port.system.talsalix_LogConfig lc in pmS.LogConfigList)
+            foreach (umsr_port.system.umsr_LogConfig lc in pmS.LogConfigList)
             {
                 if (lc.Ch != 0xFF) //0xFF => nichts
                 {

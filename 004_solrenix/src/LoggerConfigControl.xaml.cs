@@ -4,8 +4,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using talsalix_port;
-using talsalix_port.pm;
+using umsr_port;
+using umsr_port.pm;
 using solrenix;
 using solrenix_lib;
 
@@ -51,7 +51,7 @@ namespace solrenix
 
         public void CreateConfigFromFile(fileentry filename)
         {
-            LoggerConfig.getInstance().Interface = ((pminterface) as talsalix_port.pm.pmNetInterface).IPAdresse;
+            LoggerConfig.getInstance().Interface = ((pminterface) as umsr_port.pm.pmNetInterface).IPAdresse;
             LoggerConfig.getInstance().Interval = 30000;
             LoggerConfig.getInstance().DataDir = System.IO.Directory.GetCurrentDirectory();
 
@@ -111,7 +111,7 @@ namespace solrenix
                     // category given in the file overrides these names.
                     if (ltr.Ch > 240) //IF_FIELD1
                     {
-                        talsalix_port.converter.PortfIDToTextConverter c = new talsalix_port.converter.PortfIDToTextConverter();
+                        umsr_port.converter.PortfIDToTextConverter c = new umsr_port.converter.PortfIDToTextConverter();
                         ltr.Parammeter = c.TextConvert(ltr.Ch);
                         ltr.Titel = ltr.Parammeter;
                         ltr.Kategorie = "System";

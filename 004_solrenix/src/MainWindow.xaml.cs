@@ -13,8 +13,8 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using talsalix_port;
-using talsalix_port.pm;
+using umsr_port;
+using umsr_port.pm;
 using solrenix_lib;
 
 namespace solrenix
@@ -235,7 +235,7 @@ namespace solrenix
          if( LoggerConfig.getInstance().TimeSync == true )
          {
             MsgLog.Log( "Time-Sync" );
-            talsalix_port.pm.pmSystem.UpdateuMSRSystemDateTime( pminterface, 2 );
+            umsr_port.pm.pmSystem.UpdateuMSRSystemDateTime( pminterface, 2 );
          }
       }
 
@@ -295,7 +295,7 @@ namespace solrenix
 
 
             string readbuffer = "";
-            readbuffer = talsalix_port.GetSocket.SocketReceive( ( pminterface as pmNetInterface ).IPAdresse, 81, true );
+            readbuffer = umsr_port.GetSocket.SocketReceive( ( pminterface as pmNetInterface ).IPAdresse, 81, true );
 
             readbuffer = ReadLogValuesbyUDP();
 
@@ -329,7 +329,7 @@ namespace solrenix
          // request is sent.
          if(!Monitor.TryEnter( lockob,1500 ))
          {
-            talsalix_port.Logging.getInstance().LogError( "Try Enter= False;  Com: SystemReadValuesByTCP" );
+            umsr_port.Logging.getInstance().LogError( "Try Enter= False;  Com: SystemReadValuesByTCP" );
             return null;
          }
          // setup a stopwatch to time this meas operation

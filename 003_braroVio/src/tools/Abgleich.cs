@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using umsr_port.umsr_data;
+using static umsr_port.umsr_data;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;

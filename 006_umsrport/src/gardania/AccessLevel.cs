@@ -1,4 +1,4 @@
-namespace gardania
+namespace umsr_port
 {
     public enum AccessLevel
     {

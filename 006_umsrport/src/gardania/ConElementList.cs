@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using System.IO;
 
-namespace gardania
+namespace umsr_port
 {
     public class ConElementList : ObservableCollection<ConElement>
     {

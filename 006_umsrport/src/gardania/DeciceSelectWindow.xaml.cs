@@ -5,14 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Collections.ObjectModel;
-using gardania.system;
-using talsalix_resource;
+using umsr_port.system;
 using System.Collections.Concurrent;
 using System.Windows.Controls;
 using System.Diagnostics;
 
 
-namespace gardania
+namespace umsr_port
 {
     /// <summary>
     /// DeciceSelectWindow.xaml 的交互逻辑
@@ -240,7 +239,7 @@ namespace gardania
 
         private void EditScanProperty_Click(object sender, RoutedEventArgs e)
         {
-            Controls.DeviceSelectSettingsWindow dss = new gardania.Controls.DeviceSelectSettingsWindow();
+            Controls.DeviceSelectSettingsWindow dss = new umsr_port.Controls.DeviceSelectSettingsWindow();
             dss.ShowDialog();
 
         }

@@ -5,9 +5,9 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using gardania.system;
+using umsr_port.system;
 
-namespace gardania
+namespace umsr_port
 {
     public class DiagramLine : INotifyPropertyChanged
     {

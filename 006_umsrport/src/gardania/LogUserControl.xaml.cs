@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 
-namespace gardania
+namespace umsr_port
 {
     /// <summary>
     /// LogUserControl.xaml 的交互逻辑

@@ -2,7 +2,7 @@ using System;
 using System.IO.Ports;
 using System.ComponentModel;
 
-namespace gardania
+namespace umsr_port
 {
     /// <summary>
     /// A SerialPort whose base stream is kept off the finalizer queue while open and put back on it

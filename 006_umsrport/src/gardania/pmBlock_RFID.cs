@@ -6,9 +6,9 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using gardania.pm;
+using umsr_port.pm;
 
-namespace gardania
+namespace umsr_port
 {
     public class pmBlock_RFID : pmBlock
     {
@@ -43,7 +43,7 @@ namespace gardania
         /// Only this constructor sets pmSys. ReadParameter, WriteParameter and UpdateValues use it
         /// to reach the device.
         /// </summary>
-        public pmBlock_RFID(gardania.pm.pmSystem sys,byte id, byte[] ba)
+        public pmBlock_RFID(umsr_port.pm.pmSystem sys,byte id, byte[] ba)
         :base()
         {
             pmSys = sys;
@@ -101,16 +101,16 @@ namespace gardania
             {
                 // Function 0 shows the generic reader image. Values without a case give no symbol.
                 if (Function == 0) {
-                    return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid.png"));
+                    return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid.png"));
                 }
                 else {
                     switch ((SubFuction)Function){
-                        case SubFuction.Karte_vorhanden: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_karte_vorhanden.png"));
-                        case SubFuction.RFID_Code: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_code.png"));
-                        case SubFuction.RFID_And: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_code_and.png"));
-                        case SubFuction.RFID_Or: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_code_or.png"));
-                        case SubFuction.RFID_RS_FlipFlop: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_flipflop.png"));
-                        case SubFuction.RFID_Code_List: return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img_block/rfid_list.png"));
+                        case SubFuction.Karte_vorhanden: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_karte_vorhanden.png"));
+                        case SubFuction.RFID_Code: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code.png"));
+                        case SubFuction.RFID_And: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code_and.png"));
+                        case SubFuction.RFID_Or: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code_or.png"));
+                        case SubFuction.RFID_RS_FlipFlop: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_flipflop.png"));
+                        case SubFuction.RFID_Code_List: return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_list.png"));
                         default: return null;
                     }
                 }                    
@@ -425,12 +425,12 @@ namespace gardania
             {
                 switch ((SubFuction)Function)
                 {
-                    case SubFuction.Karte_vorhanden: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_Karte_vorhanden");
-                    case SubFuction.RFID_Code: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code");
-                    case SubFuction.RFID_And: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_And");
-                    case SubFuction.RFID_Or: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Or");
-                    case SubFuction.RFID_RS_FlipFlop: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_RS_FlipFlop");
-                    case SubFuction.RFID_Code_List: return (string)App.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code_List");
+                    case SubFuction.Karte_vorhanden: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_Karte_vorhanden");
+                    case SubFuction.RFID_Code: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code");
+                    case SubFuction.RFID_And: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_And");
+                    case SubFuction.RFID_Or: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Or");
+                    case SubFuction.RFID_RS_FlipFlop: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_RS_FlipFlop");
+                    case SubFuction.RFID_Code_List: return (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code_List");
                     default: return "";
                 }
             }
@@ -548,34 +548,34 @@ namespace gardania
             switch ((SubFuction)Function)
             {                
                 case SubFuction.Karte_vorhanden:    //Karte_vorhanden
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133237"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133248") });
-                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133255"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133306") });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133237"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133248") });
+                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133255"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133306") });
                     break;
                 case SubFuction.RFID_Code:    //RFID_Code
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133314"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133323") });
-                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133332"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133340") });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133314"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133323") });
+                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133332"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133340") });
                     break;
                 case SubFuction.RFID_And:    //RFID_And
                 case SubFuction.RFID_Or:    //RFID_Or
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133353"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133405"), InIndex = 0 });
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133416"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133424") });
-                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133435"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133449") });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133353"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133405"), InIndex = 0 });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133416"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133424") });
+                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133435"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133449") });
                     break;
                 case SubFuction.RFID_RS_FlipFlop:    //RFID_RS_FlipFlop
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133458"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133509") , InIndex=0});
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133518"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133527") });
-                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133537"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133545") });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133458"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133509") , InIndex=0});
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133518"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133527") });
+                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133537"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133545") });
                     break;
                 case SubFuction.RFID_Code_List:    //RFID_Code_List
-                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133554"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133605") });
-                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133615"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133624") });
+                    res.Add(new pmBlockIODesc() { IsDigital = true, IsIn = false, Ch = 255, ChSel = 201, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133554"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133605") });
+                    res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 0, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133615"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133624") });
                     break;
             }
             // The RFID code and time code outputs are added for every sub-function. They are
             // marked as code values rather than measurements.
-            res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 100, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133633"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133641"), IsCodeVal=true});
-            res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 101, Label = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133650"), Desc = (string)App.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133700"), IsCodeVal=true });
+            res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 100, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133633"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133641"), IsCodeVal=true});
+            res.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 101, Label = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133650"), Desc = (string)Application.Current.TryFindResource("Text_pmBlock_RFID_Ext_170416_133700"), IsCodeVal=true });
             return res;
         }
     } //pmBlock_RFID
-} //gardania
+} //umsr_port

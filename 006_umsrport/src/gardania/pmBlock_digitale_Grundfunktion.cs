@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using gardania.pm;
+using umsr_port.pm;
 
-namespace gardania
+namespace umsr_port
 {
     /// <summary>
     /// pmblock zum generierung von digitalen rechenfunktionen
@@ -72,34 +72,34 @@ namespace gardania
                 // field, fall to default and give no image.
                 if(Function == 0)
                 {
-                    return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_alg.png"));
+                    return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_alg.png"));
                 }
                 switch((SubFuction)Function)
                 {
                     case SubFuction.AND:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_and.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_and.png"));
                     case SubFuction.ANDWithFlank:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_and_flank.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_and_flank.png"));
                     case SubFuction.NAND:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_nand.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_nand.png"));
                     case SubFuction.NANDWithFlank:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_nand_flank.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_nand_flank.png"));
                     case SubFuction.OR:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_or.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_or.png"));
                     case SubFuction.NOR:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_nor.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_nor.png"));
                     case SubFuction.XOR:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_xor.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_xor.png"));
                     case SubFuction.NOT:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_not.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_not.png"));
                     case SubFuction.H_Flank:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_hi_flanke.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_hi_flanke.png"));
                     case SubFuction.L_Flank:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_low_flanke.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_low_flanke.png"));
                     case SubFuction.H_Pegel:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_hi_pegel.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_hi_pegel.png"));
                     case SubFuction.L_Pegel:
-                        return new BitmapImage(new Uri(@"pack://application:,,,/gardania;component/img_block/dg_low_pegel.png"));
+                        return new BitmapImage(new Uri(@"pack://application:,,,/umsr_port;component/img_block/dg_low_pegel.png"));
                     default:
                         return null;
                 }

@@ -5,9 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using gardania.pm;
+using umsr_port.pm;
 
-namespace gardania
+namespace umsr_port
 {
     /// <summary>
     /// numerischer Istwert-Merker, Wert ist einstellbar
@@ -46,7 +46,7 @@ namespace gardania
 
         public override BitmapImage Symbol
         {
-            get { return new BitmapImage(new Uri("pack://application:,,,/gardania;component/img/const.png")); }
+            get { return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img/const.png")); }
         }
 
         // Eingang Kanalnummer

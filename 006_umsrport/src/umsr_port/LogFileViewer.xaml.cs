@@ -15,7 +15,7 @@ using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using System.Windows.Media.Animation;
 using umsr_port.converter;
-using umsr_data;
+using static umsr_port.umsr_data;
 using System.Windows.Threading;
 using umsr_port.automation;
 using System.Collections.Specialized;
@@ -150,7 +150,7 @@ namespace umsr_port
                                             byte index = 0;
                                             if (byte.TryParse(arr2[0], out index))
                                             {
-                                                umsr_data.pmBlock b = MainPMSystem.BlockList[index];
+                                                pmBlock b = MainPMSystem.BlockList[index];
                                                 if (b != null)
                                                 {
                                                     label = string.Format("{0} [{1}] \n{2}", b.Label, b.Unit, b.Kategory);

@@ -1,7 +1,4 @@
 using NLog;
-using umsr_port.machine;
-using umsr_port.protobuf;
-using static umsr_port.MoveCommandScheduler;
 
 namespace umsr_port
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using umsr_port.pm;
-using umsr_resource;
 using System.Windows;
 using System.Windows.Media.Imaging;
 

@@ -305,7 +305,7 @@ namespace umsr_port
         #region R/W-Single Operation
         public override void ReadParameter()
         {
-            uint addr = pm.pmBlockFactory.GetConfigAddresFromId(Id);
+            uint addr = pmBlockFactory.GetConfigAddresFromId(Id);
 
             byte[] retbytes = pmSys.command.SystemBinReadConfig("1", addr.ToString(), "16");
 
@@ -332,7 +332,7 @@ namespace umsr_port
             data[15] = ch_in_valsel;
 
 
-            uint addr = pm.pmBlockFactory.GetConfigAddresFromId(Id);
+            uint addr = pmBlockFactory.GetConfigAddresFromId(Id);
 
             pmSys.command.SystemWriteConfig("1", addr.ToString(), "16", data);
             IsConfEdit = false;
@@ -363,7 +363,7 @@ namespace umsr_port
             data[15] = ch_in_valsel;
 
 
-            uint addr = pm.pmBlockFactory.GetConfigAddresFromId(Id);
+            uint addr = pmBlockFactory.GetConfigAddresFromId(Id);
 
             Buffer.BlockCopy(data, 0, destarray, (int)addr, 16);
             IsConfEdit = false;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Printing;
 using System.Windows;
 using System.Windows.Media.Media3D;
-using umsr_resource;
 using umsr_port;
 using umsr_port.pm;
-using umsr_port.video;
 using umsr_port.system;
 using umsr_port.Controls;
 namespace umsr_port
@@ -113,7 +111,7 @@ namespace umsr_port
                 {
                     return null;
                 }
-                return gc.main_pmSystem.BlockList.Where(b => ((b.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_NUL) || (b.Id == 255))).ToList<pmBlock>();
+                return gc.main_pmSystem.BlockList.Where(b => ((b.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION) || (b.Id == 255))).ToList<pmBlock>();
             }
         }
         public List<pmBlock> BlocksWithNumericValues

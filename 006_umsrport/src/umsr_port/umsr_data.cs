@@ -5,7 +5,6 @@ using System.Net;
 using System.Xml.Serialization;
 using umsr_port.pm;
 using umsr_port.system;
-using umsr_port.video;
 using umsr_port.Controls;
 
 

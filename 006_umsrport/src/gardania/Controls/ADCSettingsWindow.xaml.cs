@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
-using gardania.pm;
+using umsr_port.pm;
 
-namespace gardania.Controls
+namespace umsr_port.Controls
 {
     /// <summary>
     /// Interaktionslogik für ADCSettingsWindow.xaml
@@ -26,7 +26,7 @@ namespace gardania.Controls
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this)) return;
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
 
             // Keys are prescaler codes 3 to 7 and match the cases in gettimefromprescaler; both
             // combo boxes share this one dictionary.
@@ -42,28 +42,28 @@ namespace gardania.Controls
             //ADC A
             short ov = 0;
             // An offset that does not fit a 16-bit signed value leaves the slider at 0.
-            Int16.TryParse(talsalix_data.MainPMSystem.Parameter.wdOffsetADCA.Value, out ov);
+            Int16.TryParse(umsr_data.MainPMSystem.Parameter.wdOffsetADCA.Value, out ov);
             this.ADCAOffsetSlider.Value = ov;
 
             float gv = 0;
             // The stored gain may use a comma decimal separator, so it is turned into a point and
             // parsed with a culture that expects a point; on failure the slider starts at 0.
-            float.TryParse(talsalix_data.MainPMSystem.Parameter.wdGainADCA.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-GB"), out gv);
+            float.TryParse(umsr_data.MainPMSystem.Parameter.wdGainADCA.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-GB"), out gv);
             this.ADCAGaintSlider.Value = gv;
 
             //ADC B
             short bov = 0;
-            Int16.TryParse(talsalix_data.MainPMSystem.Parameter.wdOffsetADCB.Value, out bov);
+            Int16.TryParse(umsr_data.MainPMSystem.Parameter.wdOffsetADCB.Value, out bov);
             this.ADCBOffsetSlider.Value = bov;
 
             float bgv = 0;
-            float.TryParse(talsalix_data.MainPMSystem.Parameter.wdGainADCB.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-GB"), out bgv);
+            float.TryParse(umsr_data.MainPMSystem.Parameter.wdGainADCB.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-GB"), out bgv);
             this.ADCBGaintSlider.Value = bgv;
 
             // DataContext is set after the sliders get their start values, and isInit is set last,
             // so the ValueChanged handlers ignore these start values instead of writing them back
             // to the board.
-            this.DataContext = talsalix_data.MainPMSystem.Parameter;
+            this.DataContext = umsr_data.MainPMSystem.Parameter;
 
             UpdateADCAHinweis();
             UpdateADCBHinweis();
@@ -74,27 +74,27 @@ namespace gardania.Controls
 
         private void WriteAllConfig_Click(object sender, RoutedEventArgs e)
         {
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
             if (!isInit) return;
 
             // All ADC settings go to the board in one batch, including reference and supply values
             // this dialog does not edit.
-            talsalix_data.MainPMSystem.Parameter.OversamplingADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.OversamplingADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.PrescalerADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.PrescalerADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.wdGainADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.wdGainADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.AVCC_DIV10.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.ADCVRef.WriteToBoard();
-            talsalix_data.MainPMSystem.Parameter.wdBandgapVCC.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.OversamplingADCA.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.OversamplingADCB.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.PrescalerADCA.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.PrescalerADCB.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCA.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCB.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.wdGainADCA.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.wdGainADCB.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.AVCC_DIV10.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.ADCVRef.WriteToBoard();
+            umsr_data.MainPMSystem.Parameter.wdBandgapVCC.WriteToBoard();
 
             // After the calibration parameters are written the board is told to reload them, then
             // to update its configuration.
-            talsalix_data.MainPMSystem.command.ADCReloadCalibrationValues();
-            talsalix_data.MainPMSystem.command.SystemUpdateConfig("6", "0");
+            umsr_data.MainPMSystem.command.ADCReloadCalibrationValues();
+            umsr_data.MainPMSystem.command.SystemUpdateConfig("6", "0");
 
             UpdateADCAHinweis();
             UpdateADCBHinweis();
@@ -103,7 +103,7 @@ namespace gardania.Controls
         private void AutoCalBtn_Click(object sender, RoutedEventArgs e)
         {
             // Auto calibration is refused while power is on.
-            if (talsalix_data.MainPMSystem.systemstatus.IsPowerOn)
+            if (umsr_data.MainPMSystem.systemstatus.IsPowerOn)
             {
                 MessageBox.Show((string)FindResource("Text_170413_141129"), (string)FindResource("Text_170413_141142"), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -111,64 +111,64 @@ namespace gardania.Controls
 
             if (MessageBox.Show((string)FindResource("Text_170413_141153"), (string)FindResource("Text_170413_141205"), MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
             {
-                talsalix_data.MainPMSystem.command.ADCAutoCalibration();
+                umsr_data.MainPMSystem.command.ADCAutoCalibration();
                 // After calibration the new offsets and gains are read back; the sliders are not
                 // updated here.
-                talsalix_data.MainPMSystem.Parameter.wdOffsetADCA.ReadFromBoard();
-                talsalix_data.MainPMSystem.Parameter.wdOffsetADCB.ReadFromBoard();
-                talsalix_data.MainPMSystem.Parameter.wdGainADCA.ReadFromBoard();
-                talsalix_data.MainPMSystem.Parameter.wdGainADCB.ReadFromBoard();
+                umsr_data.MainPMSystem.Parameter.wdOffsetADCA.ReadFromBoard();
+                umsr_data.MainPMSystem.Parameter.wdOffsetADCB.ReadFromBoard();
+                umsr_data.MainPMSystem.Parameter.wdGainADCA.ReadFromBoard();
+                umsr_data.MainPMSystem.Parameter.wdGainADCB.ReadFromBoard();
             }
         }
 
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
             if (!isInit) return;
 
             //ADC A
             var value = (Int16)this.ADCAOffsetSlider.Value;
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCA.Value = value.ToString();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCA.Value = value.ToString();
             // Each slider move writes at once and makes the board reload its calibration, so
             // dragging sends one write per value change.
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.command.ADCReloadCalibrationValues();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCA.WriteToBoard();
+            umsr_data.MainPMSystem.command.ADCReloadCalibrationValues();
         }
 
         private void ADCAGaintSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
             if (!isInit) return;
 
             var value = (float)this.ADCAGaintSlider.Value;
             // value.ToString() uses the current culture, so the decimal separator depends on the
             // machine; the load path accepts both.
-            talsalix_data.MainPMSystem.Parameter.wdGainADCA.Value = value.ToString();
-            talsalix_data.MainPMSystem.Parameter.wdGainADCA.WriteToBoard();
-            talsalix_data.MainPMSystem.command.ADCReloadCalibrationValues();
+            umsr_data.MainPMSystem.Parameter.wdGainADCA.Value = value.ToString();
+            umsr_data.MainPMSystem.Parameter.wdGainADCA.WriteToBoard();
+            umsr_data.MainPMSystem.command.ADCReloadCalibrationValues();
         }
 
         private void ADCBOffsetSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
             if (!isInit) return;
 
             //ADCB
             var value = (Int16)this.ADCBOffsetSlider.Value;
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCB.Value = value.ToString();
-            talsalix_data.MainPMSystem.Parameter.wdOffsetADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.command.ADCReloadCalibrationValues();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCB.Value = value.ToString();
+            umsr_data.MainPMSystem.Parameter.wdOffsetADCB.WriteToBoard();
+            umsr_data.MainPMSystem.command.ADCReloadCalibrationValues();
         }
 
         private void ADCBGaintSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (talsalix_data.MainPMSystem == null) return;
+            if (umsr_data.MainPMSystem == null) return;
             if (!isInit) return;
 
             var value = (float)this.ADCBGaintSlider.Value;
-            talsalix_data.MainPMSystem.Parameter.wdGainADCB.Value = value.ToString();
-            talsalix_data.MainPMSystem.Parameter.wdGainADCB.WriteToBoard();
-            talsalix_data.MainPMSystem.command.ADCReloadCalibrationValues();
+            umsr_data.MainPMSystem.Parameter.wdGainADCB.Value = value.ToString();
+            umsr_data.MainPMSystem.Parameter.wdGainADCB.WriteToBoard();
+            umsr_data.MainPMSystem.command.ADCReloadCalibrationValues();
         }
 
 
@@ -213,7 +213,7 @@ namespace gardania.Controls
 
         private void UpdateADCAHinweis()
         {
-            var t = gettimefromprescaler(talsalix_data.MainPMSystem.Parameter.PrescalerADCA.Value);
+            var t = gettimefromprescaler(umsr_data.MainPMSystem.Parameter.PrescalerADCA.Value);
             ushort ov = 0;
             // Text that does not parse as an unsigned 16-bit number counts as 0, so the shown time
             // then covers only the dummy reads.
@@ -239,7 +239,7 @@ namespace gardania.Controls
 
         private void UpdateADCBHinweis()
         {
-            var t = gettimefromprescaler(talsalix_data.MainPMSystem.Parameter.PrescalerADCB.Value);
+            var t = gettimefromprescaler(umsr_data.MainPMSystem.Parameter.PrescalerADCB.Value);
             ushort ov = 0;
             UInt16.TryParse(this.ADCBOversampligTB.Text, out ov);
 
@@ -251,7 +251,7 @@ namespace gardania.Controls
         private void Window_Closed(object sender, EventArgs e)
         {
             // Lets the shared data object know this dialog is gone.
-            talsalix_data.getInstance().CloseADCSettings();
+            umsr_data.getInstance().CloseADCSettings();
         }
     }
 }

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using gardania.pm;
-using gardania.system;
+using umsr_port.pm;
+using umsr_port.system;
 
-namespace gardania.Controls
+namespace umsr_port.Controls
 {
     /// <summary>
     /// Interaktionslogik für DeviceSelectTCPWindow.xaml

@@ -1,8 +1,8 @@
-namespace gardania.Controls
+namespace umsr_port.Controls
 {
   using System.Collections.Generic;
   using System.Linq;
-  using talsalix_data;
+  using static umsr_port.umsr_data;
 
   /// <summary>
   /// Fixed list of 30 connections with Ids 0–29, so an entry's index equals its Id.

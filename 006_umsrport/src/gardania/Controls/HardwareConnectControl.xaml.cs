@@ -1,4 +1,4 @@
-namespace gardania.Controls
+namespace umsr_port.Controls
 {
   using System;
   using System.ComponentModel;
@@ -6,9 +6,9 @@ namespace gardania.Controls
   using System.Windows;
   using System.Windows.Controls;
   using System.Windows.Media;
-  using talsalix_data;
-  using gardania.converter;
-  using gardania.system;
+  using static umsr_port.umsr_data;
+  using umsr_port.converter;
+  using umsr_port.system;
 
   /// <summary>Interaction logic for HardwareConnectControl.xaml</summary>
   public partial class HardwareConnectControl : UserControl
@@ -132,14 +132,14 @@ namespace gardania.Controls
       Grid.SetColumn(textBlock, 1);
       this.MainGridright.Children.Add(textBlock);
       System.Windows.Controls.Image image = new System.Windows.Controls.Image();
-      Uri uriSource = new Uri("pack://application:,,,/gardania;component/img/xpinhu.png");
+      Uri uriSource = new Uri("pack://application:,,,/umsr_port;component/img/xpinhu.png");
       image.Source = new System.Windows.Media.Imaging.BitmapImage(uriSource);
       Grid.SetRow(image, row);
       Grid.SetColumn(image, 5);
       image.Stretch = System.Windows.Media.Stretch.Fill;
       this.MainGridleft.Children.Add(image);
       image = new System.Windows.Controls.Image();
-      uriSource = new Uri("pack://application:,,,/gardania;component/img/xpinho.png");
+      uriSource = new Uri("pack://application:,,,/umsr_port;component/img/xpinho.png");
       image.Source = new System.Windows.Media.Imaging.BitmapImage(uriSource);
       Grid.SetRow(image, row);
       Grid.SetColumn(image, 0);

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using gardania.pm;
+using umsr_port.pm;
 
-namespace gardania.Controls
+namespace umsr_port.Controls
 {
     /// <summary>
     /// A flat list with one entry per optional value of each block that has a port function.

@@ -3,7 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
-namespace gardania.pm
+namespace umsr_port.pm
 {
     /// <summary>
     /// Network transport for pmInterface. Commands and file transfers go over a fresh TCP
@@ -286,7 +286,7 @@ namespace gardania.pm
         /// </summary>
         public override string WriteByteArrayToRemoteFile(byte[] rb, string RemoteFile, byte param)
         {
-            string rt = string.Format("-@{0}_{1}_{2}_{3}_{4} ", 204, talsalix_data.getInstance().AccessCode, RemoteFile, param, rb.Length);
+            string rt = string.Format("-@{0}_{1}_{2}_{3}_{4} ", 204, umsr_data.getInstance().AccessCode, RemoteFile, param, rb.Length);
             // Same command with the access code masked, so the code never reaches the log.
             string logcom = string.Format("-@{0}_{1}_{2}_{3}_{4} ", 204, "****", RemoteFile, param, rb.Length);
 
@@ -365,7 +365,7 @@ namespace gardania.pm
         /// </summary>
         public override string WriteConfig(string param, string addr, string len, byte[] rb)
         {
-            string rt = string.Format("-@{0}_{1}_{2}_{3}_{4} ",206, talsalix_data.getInstance().AccessCode, param,addr,len);
+            string rt = string.Format("-@{0}_{1}_{2}_{3}_{4} ",206, umsr_data.getInstance().AccessCode, param,addr,len);
             string logcom = string.Format("-@{0}_{1}_{2}_{3}_{4} ", 206, "****", param, addr, len);
 
             if (!System.Threading.Monitor.TryEnter(lockob, 1500))

@@ -2,7 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Text;
 
-namespace gardania.pm
+namespace umsr_port.pm
 {
     /// <summary>
     /// Serial transport for pmInterface at 115200 8N1. Outgoing commands carry a 4-byte length
@@ -273,7 +273,7 @@ namespace gardania.pm
         /// </summary>
         public override string WriteByteArrayToRemoteFile(byte[] rb, string RemoteFile, byte param)
         {
-            string com = string.Format("@{0}_{1}_{2}_{3}_{4}", 204, talsalix_data.getInstance().AccessCode, RemoteFile, param, rb.Length);
+            string com = string.Format("@{0}_{1}_{2}_{3}_{4}", 204, umsr_data.getInstance().AccessCode, RemoteFile, param, rb.Length);
             string logcom = string.Format("@{0}_{1}_{2}_{3}_{4}", 204, "****", RemoteFile, param, rb.Length);
             if (!IsEnable || !UseSerial)
             {
@@ -332,7 +332,7 @@ namespace gardania.pm
 
         public override string WriteConfig(string param, string addr, string len, byte[] rb)
         {
-            string com = string.Format("@{0}_{1}_{2}_{3}_{4}", 206, talsalix_data.getInstance().AccessCode, param, addr, len);
+            string com = string.Format("@{0}_{1}_{2}_{3}_{4}", 206, umsr_data.getInstance().AccessCode, param, addr, len);
             string logcom = string.Format("@{0}_{1}_{2}_{3}_{4}", 206, "****", param, addr, len);
             if (!IsEnable || !UseSerial)
             {

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using umsr_port_resource;
 using umsr_std;
 
 namespace umsr_port.Controls

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
 using umsr_port.system;
-using umsr_resource;
 
 namespace umsr_port.Controls
 {

@@ -3,7 +3,7 @@ namespace umsr_port.converter
     using System;
     using System.Windows;
     using System.Windows.Data;
-    using umsr_data;
+    using static umsr_port.umsr_data;
     using umsr_port.system;
 
     public class PortIDToPortConfigConverter : IValueConverter

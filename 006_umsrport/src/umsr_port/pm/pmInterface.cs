@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using umsr_port.Controls;
-using umsr_resource;
 
 namespace umsr_port.pm
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Windows;
-using umsr_data;
+using static umsr_port.umsr_data;
 using umsr_port.pm.bl;
 using umsr_port.pm.error;
 using umsr_port.pm.log;

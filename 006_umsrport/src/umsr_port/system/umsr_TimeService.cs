@@ -4,8 +4,6 @@ using System.Linq;
 using umsr_port.converter;
 using umsr_port.Controls;
 using umsr_port.pm;
-using umsr_port.web;
-using umsr_resource;
 
 namespace umsr_port.system
 {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace gardania.Controls.ValueShowCtrl
+namespace umsr_port.Controls.ValueShowCtrl
 {
     /// <summary>
     /// Interaktionslogik für ValueVisualPannelPropertyWindow.xaml

@@ -9,9 +9,9 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Xml.Serialization;
-using talsalix_data;
+using static umsr_port.umsr_data;
 
-namespace gardania.Controls.ValueShowCtrl
+namespace umsr_port.Controls.ValueShowCtrl
 {
     /// <summary>
     /// One display panel: its look, update intervals and the lists of items read from the device.
@@ -255,9 +255,9 @@ namespace gardania.Controls.ValueShowCtrl
 
                 // The instance's command object is used when set; otherwise MainPMSystem.command
                 // is used.
-                if (ValueVisualPannels.getInstance(true).talsaLix_Command != null)
+                if (ValueVisualPannels.getInstance(true).uMSR_Command != null)
                 {
-                    ans = ValueVisualPannels.getInstance(true).talsaLix_Command.SystemReadValues(readList.ToArray());
+                    ans = ValueVisualPannels.getInstance(true).uMSR_Command.SystemReadValues(readList.ToArray());
                 }
                 else
                 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace gardania.Controls.ValueShowCtrl
+namespace umsr_port.Controls.ValueShowCtrl
 {
     /// <summary>
     /// Interaktionslogik für ValueVisualPannelWindow.xaml

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using talsalix_data;
+using static umsr_port.umsr_data;
 using System.ComponentModel;
 
-namespace gardania.Controls.ValueShowCtrl
+namespace umsr_port.Controls.ValueShowCtrl
 {
     /// <summary>
     /// Interaktionslogik für ValuShowConfigControl.xaml

@@ -11,7 +11,7 @@ using System.Linq;
 using System.Windows.Media;
 using umsr_port.system;
 
-using static umsr_port.system.pmBlockFactory;
+using static umsr_port.pmBlockFactory;
 
 namespace umsr_port.Controls.ValueShowCtrl
 {

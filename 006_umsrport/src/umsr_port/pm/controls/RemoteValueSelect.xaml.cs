@@ -24,7 +24,7 @@ namespace umsr_port.pm.controls
         public ushort port = 83;
         public byte selblockid = 255;
         public byte valueselect = 0;
-        public pmBlock_Remote.SubFuction function = pmBlock_Remote.SubFuction.nichts;
+        public pmBlock_Remote.SubFuction function = pmBlock_Remote.SubFuction.keine;
         pmInterface pminterface = null;
         public RemoteValueSelect()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using umsr_port.system;
-using umsr_port.pm.cnc;
 using umsr_port;
 
 namespace umsr_port.pm.error

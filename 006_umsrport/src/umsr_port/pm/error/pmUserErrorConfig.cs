@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Collections.Generic;
 using umsr_port.system;
-using umsr_port.device;
 using umsr_port.converter;
 
 namespace umsr_port.pm.error

@@ -1,0 +1,227 @@
+// Stand-in for the DynamicDataDisplay chart library (a renderer that no package registry serves).
+// It holds only the members the project calls: data sources keep the points they are given, the axis
+// conversions are exact inverses, the viewport keeps its rectangle. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using Microsoft.Research.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
+
+[assembly: XmlnsDefinition("http://research.microsoft.com/DynamicDataDisplay/1.0", "Microsoft.Research.DynamicDataDisplay")]
+[assembly: XmlnsDefinition("http://research.microsoft.com/DynamicDataDisplay/1.0", "Microsoft.Research.DynamicDataDisplay.Charts")]
+
+namespace Microsoft.Research.DynamicDataDisplay
+{
+    public struct DataRect
+    {
+        public DataRect(double xMin, double yMin, double width, double height)
+        {
+            XMin = xMin; YMin = yMin; Width = width; Height = height;
+        }
+        public double XMin { get; set; }
+        public double YMin { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public double XMax { get { return XMin + Width; } }
+        public double YMax { get { return YMin + Height; } }
+    }
+
+    public class CoordinateTransform { }
+
+    public static class PointExtensions
+    {
+        /// <summary>No drawing: screen and data coordinates are the same.</summary>
+        public static Point ScreenToData(this Point p, CoordinateTransform transform) { return p; }
+    }
+
+    public class Viewport2D
+    {
+        private DataRect visible = new DataRect(0, 0, 1, 1);
+        public ObservableCollection<ViewportRestriction> Restrictions { get; } = new ObservableCollection<ViewportRestriction>();
+        public CoordinateTransform Transform { get; set; } = new CoordinateTransform();
+        public DataRect Visible
+        {
+            get { return visible; }
+            set
+            {
+                DataRect r = value;
+                foreach (ViewportRestriction res in Restrictions)
+                    r = res.Apply(visible, r, this);
+                visible = r;
+            }
+        }
+    }
+
+    public class Legend
+    {
+        public double LegendTop { get; set; }
+        public double LegendLeft { get; set; }
+        public double LegendRight { get; set; }
+        public double LegendBottom { get; set; }
+    }
+
+    public class PenDescription
+    {
+        public PenDescription(string description) { Description = description; }
+        public string Description { get; }
+    }
+
+    [ContentProperty("Children")]
+    public class ChartPlotter : Control
+    {
+        public ObservableCollection<object> Children { get; } = new ObservableCollection<object>();
+        public Viewport2D Viewport { get; } = new Viewport2D();
+        public Legend Legend { get; } = new Legend();
+        public Visibility LegendVisibility { get; set; }
+        public object VerticalAxis { get; set; }
+        public object HorizontalAxis { get; set; }
+        public object MainVerticalAxis { get; set; }
+        public object MainHorizontalAxis { get; set; }
+
+        /// <summary>Sets the visible rectangle to the bounds of every line's points.</summary>
+        public void FitToView()
+        {
+            List<Point> pts = Children.OfType<LineGraph>().Where(g => g.DataSource != null).SelectMany(g => g.DataSource.GetPoints()).ToList();
+            if (pts.Count == 0) return;
+            double xmin = pts.Min(p => p.X), ymin = pts.Min(p => p.Y);
+            Viewport.Visible = new DataRect(xmin, ymin, pts.Max(p => p.X) - xmin, pts.Max(p => p.Y) - ymin);
+        }
+    }
+
+    public class LineGraph : FrameworkElement
+    {
+        public LineGraph() { }
+        public LineGraph(IPointDataSource dataSource) { DataSource = dataSource; }
+        public IPointDataSource DataSource { get; set; }
+        public Brush Stroke { get; set; }
+        public double StrokeThickness { get; set; } = 1;
+        public Pen LinePen { get; set; } = new Pen();
+        public PenDescription Description { get; set; }
+    }
+}
+
+namespace Microsoft.Research.DynamicDataDisplay.DataSources
+{
+    public interface IPointDataSource
+    {
+        IEnumerable<Point> GetPoints();
+    }
+
+    public class ObservableDataSource<T> : IPointDataSource
+    {
+        private Func<T, double> xMapping;
+        private Func<T, double> yMapping;
+        private Func<T, Point> xyMapping;
+
+        public ObservableDataSource() { }
+        public ObservableDataSource(IEnumerable<T> data) { foreach (T d in data) Collection.Add(d); }
+        public ObservableCollection<T> Collection { get; } = new ObservableCollection<T>();
+
+        public void SetXMapping(Func<T, double> mapping) { xMapping = mapping; }
+        public void SetYMapping(Func<T, double> mapping) { yMapping = mapping; }
+        public void SetXYMapping(Func<T, Point> mapping) { xyMapping = mapping; }
+
+        public IEnumerable<Point> GetPoints()
+        {
+            foreach (T d in Collection)
+            {
+                if (xyMapping != null)
+                    yield return xyMapping(d);
+                else if (d is Point p && xMapping == null && yMapping == null)
+                    yield return p;
+                else
+                    yield return new Point(xMapping != null ? xMapping(d) : 0, yMapping != null ? yMapping(d) : 0);
+            }
+        }
+    }
+
+    public class EnumerableDataSource<T> : IPointDataSource
+    {
+        private readonly IEnumerable<T> data;
+        private Func<T, double> xMapping;
+        private Func<T, double> yMapping;
+
+        public EnumerableDataSource(IEnumerable<T> data) { this.data = data; }
+        public void SetXMapping(Func<T, double> mapping) { xMapping = mapping; }
+        public void SetYMapping(Func<T, double> mapping) { yMapping = mapping; }
+
+        /// <summary>The x values when only an x mapping is set, the y values when only a y mapping is.</summary>
+        public IEnumerable<Point> GetPoints()
+        {
+            foreach (T d in data)
+                yield return new Point(xMapping != null ? xMapping(d) : 0, yMapping != null ? yMapping(d) : 0);
+        }
+    }
+
+    /// <summary>Joins a source of x values with a source of y values, point by point.</summary>
+    public class CompositeDataSource : IPointDataSource
+    {
+        private readonly IPointDataSource xSource;
+        private readonly IPointDataSource ySource;
+
+        public CompositeDataSource(IPointDataSource xSource, IPointDataSource ySource)
+        {
+            this.xSource = xSource;
+            this.ySource = ySource;
+        }
+
+        public IEnumerable<Point> GetPoints()
+        {
+            return xSource.GetPoints().Zip(ySource.GetPoints(), (x, y) => new Point(x.X, y.Y));
+        }
+    }
+}
+
+namespace Microsoft.Research.DynamicDataDisplay.ViewportRestrictions
+{
+    public abstract class ViewportRestriction
+    {
+        public abstract DataRect Apply(DataRect oldVisible, DataRect newVisible, Viewport2D viewport);
+    }
+}
+
+namespace Microsoft.Research.DynamicDataDisplay.Charts
+{
+    public class AxisControl
+    {
+        public Path TicksPath { get; } = new Path();
+    }
+
+    public class AxisBase : FrameworkElement
+    {
+        public AxisControl AxisControl { get; } = new AxisControl();
+    }
+
+    public class VerticalAxis : AxisBase { }
+    public class HorizontalAxis : AxisBase { }
+    public class NumericAxis : AxisBase { }
+
+    /// <summary>Time axis: a DateTime is its tick count as a double, so both conversions are exact inverses.</summary>
+    public class HorizontalDateTimeAxis : AxisBase
+    {
+        public double ConvertToDouble(DateTime dt) { return dt.Ticks; }
+        public DateTime ConvertFromDouble(double d) { return new DateTime((long)d); }
+    }
+
+    public class CursorCoordinateGraph : FrameworkElement
+    {
+        public Func<double, string> XTextMapping { get; set; }
+        public Func<double, string> YTextMapping { get; set; }
+    }
+
+    public class AxisCursorGraph : FrameworkElement { }
+}
+
+namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation { }
+namespace Microsoft.Research.DynamicDataDisplay.Charts.LineChart { }
+namespace Microsoft.Research.DynamicDataDisplay.PointMarkers { }
+namespace Microsoft.Research.DynamicDataDisplay.Common { }
+namespace Microsoft.Research.DynamicDataDisplay.Filters { }
+namespace DynamicDataDisplay.Common.Auxiliary { }
