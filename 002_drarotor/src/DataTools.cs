@@ -160,10 +160,9 @@ namespace drarotor
                             md[0] = DataSet.GetInt64(0);
                             for (int i = 1; i < DataSet.FieldCount; i++)
                             {
-                                // Every value column must come back as a double. Unboxing a NULL
-                                // or an integer value throws, and the list then ends at the row
-                                // before.
-                                md[i] = (double)DataSet[i];
+                                // Read as in GetRawData: integer values are converted, NULL
+                                // columns leave their slot untouched.
+                                if (!DataSet.IsDBNull(i)) md[i] = DataSet.GetDouble(i);
                             }
                             _res.Add(md);
                         }
@@ -211,7 +210,7 @@ namespace drarotor
                             md[0] = DataSet.GetInt64(0);
                             for (int i = 1; i < DataSet.FieldCount; i++)
                             {
-                                md[i] = (double)DataSet[i];
+                                if (!DataSet.IsDBNull(i)) md[i] = DataSet.GetDouble(i);
                             }
                             _res.Add(md);
                         }

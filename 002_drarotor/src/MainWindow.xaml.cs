@@ -185,7 +185,7 @@ namespace drarotor
                         wd.ed = ed;
                         // A week is preselected only if today lies within the file's year.
                         // Otherwise the combo box keeps no selection until the user picks one.
-                        if (DateTime.Now >= bd && DateTime.Now < ed)
+                        if (DateTime.Now >= bd && DateTime.Now < ed.AddDays(1))
                         {
                             currentWeekDesc = wd;
                         }
@@ -729,7 +729,7 @@ namespace drarotor
             if (weekDescs == null) return;
             foreach (var week in weekDescs)
             {
-                if (week.bd <= DateTime.Now && week.ed > DateTime.Now)
+                if (week.bd <= DateTime.Now && week.ed.AddDays(1) > DateTime.Now)
                 {
                     WochensauswahlCB.SelectedItem = week;
                     return;

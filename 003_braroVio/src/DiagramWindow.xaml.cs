@@ -147,7 +147,7 @@ namespace braroVio
 
             // Only slots with Id 50 or higher whose function is NONE are used as free slots. If
             // none is free, the menu click does nothing.
-            var block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.NONE && b.Id >= 50).FirstOrDefault();
+            var block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= 50).FirstOrDefault();
             if (block == null)
                 return;
 
@@ -230,7 +230,7 @@ namespace braroVio
                     ditm.block = null;
             }
 
-            foreach (var item in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != BLOCK_FUNCTION.NONE && c.BlockFunction != BLOCK_FUNCTION.ERROR_OP))
+            foreach (var item in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION))
             {
                 var blockItem = CreateDesignerBlockItem(ref ic, item);
                 DigramDesignCtrl.Children.Add(blockItem);
@@ -411,18 +411,14 @@ namespace braroVio
             // The Id < 50 test comes first, so those blocks stay gray whatever their function is.
             if (block.Id < 50)
                 b.Background = new SolidColorBrush(Colors.LightGray);
-            else if (block.BlockFunction == BLOCK_FUNCTION.INT_AUSGANG || block.BlockFunction == BLOCK_FUNCTION.FLOAT_AUSGANG)
-                b.Background = new SolidColorBrush(Colors.Khaki);
-            else if (block.BlockFunction == BLOCK_FUNCTION.SAVERAGEMINMAX)
-                b.Background = new SolidColorBrush(Colors.LightSteelBlue);
-            else if (block.BlockFunction == BLOCK_FUNCTION.LIMIT_STATE)
+            else if (block.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_STATE)
             {
                 b.Background = new SolidColorBrush(Colors.PaleGreen);
                 var bbb = block as pmBlock_State;
 
                 if(bbb != null)
                 {
-                    // LIMIT_STATE colouring: Function 0 to 4 is drawn green, 5 to 8 gets a dark
+                    // State block colouring: Function 0 to 4 is drawn green, 5 to 8 gets a dark
                     // red border, and above 8 keeps the pale green background.
                     if (bbb.Function <= 4)
                     {
@@ -504,7 +500,7 @@ namespace braroVio
             if (Window_Init == true)
             {
                 if (ds.blocklist[block.Id] == null)
-                    ds.blocklist[block.Id].pos = new Point(-1, -1);
+                    ds.blocklist[block.Id] = new desB() { pos = new Point(-1, -1) };
 
                 if (ds.blocklist[block.Id].pos.X < 0)
                 {
@@ -515,7 +511,7 @@ namespace braroVio
             else
             {
                 if (ds.blocklist[block.Id] == null)
-                    ds.blocklist[block.Id].pos = new Point(100 + ic * 40, 100);
+                    ds.blocklist[block.Id] = new desB() { pos = new Point(100 + ic * 40, 100) };
 
                 if (ds.blocklist[block.Id].pos.X < 0)
                 {

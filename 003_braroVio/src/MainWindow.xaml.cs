@@ -7,10 +7,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using umsr_port;
-using umsr_port.Dialog;
 using umsr_port.pm;
 using umsr_port.pm.rfid;
-using WPFExtensions.Helper;
 using MessageBox = System.Windows.MessageBox;
 using Timer = System.Threading.Timer;
 
@@ -198,20 +196,20 @@ namespace braroVio
 
       if (pmCommand.AnalyseResult(result))
       {
-        // Only the first character of the reply counts: '0' Minimum, '1' User, '2' Developer, '3'
-        // Root, anything else Error. Each level shows a superset of the pages of the level below
+        // Only the first character of the reply counts: '0' Work, '1' System, '2' Admin, '3'
+        // SuperUser, anything else No. Each level shows a superset of the pages of the level below
         // it.
         switch (result[0])
         {
           case '0':
-            umsr_data.getInstance().AccessLevel = AccessLevel.Minimum;
+            umsr_data.getInstance().AccessLevel = AccessLevel.Work;
             LevelTitelTB.Text = (string)FindResource("Text_170413_114505");
             break;
           case '1':
             KonfigurationLBI.Visibility = Visibility.Visible;
             StateLBI.Visibility = Visibility.Visible;
             SettingsLBI.Visibility = Visibility.Visible;
-            umsr_data.getInstance().AccessLevel = AccessLevel.User;
+            umsr_data.getInstance().AccessLevel = AccessLevel.System;
             LevelTitelTB.Text = (string)FindResource("Text_170413_114529");
             break;
           case '2':
@@ -220,7 +218,7 @@ namespace braroVio
             StateLBI.Visibility = Visibility.Visible;
             APILBI.Visibility = Visibility.Visible;
             SettingsLBI.Visibility = Visibility.Visible;
-            umsr_data.getInstance().AccessLevel = AccessLevel.Developer;
+            umsr_data.getInstance().AccessLevel = AccessLevel.Admin;
             LevelTitelTB.Text = (string)FindResource("Text_170413_114550");
             break;
           case '3':
@@ -230,11 +228,11 @@ namespace braroVio
             APILBI.Visibility = Visibility.Visible;
             OEMLBI.Visibility = Visibility.Visible;
             SettingsLBI.Visibility = Visibility.Visible;
-            umsr_data.getInstance().AccessLevel = AccessLevel.Root;
+            umsr_data.getInstance().AccessLevel = AccessLevel.SuperUser;
             LevelTitelTB.Text = (string)FindResource("Text_170413_114602");
             break;
           default:
-            umsr_data.getInstance().AccessLevel = AccessLevel.Error;
+            umsr_data.getInstance().AccessLevel = AccessLevel.No;
             LevelTitelTB.Text = (string)FindResource("Text_170413_114614");
             break;
         }

@@ -11,7 +11,6 @@ using Microsoft.Win32;
 using braroVio.contr;
 using umsr_port;
 using umsr_port.Controls;
-using umsr_port.systemdefines;
 using static umsr_port.umsr_data;
 using Application = System.Windows.Application;
 using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;

@@ -8,6 +8,7 @@ using umsr_port;
 using umsr_port.pm;
 using solrenix;
 using solrenix_lib;
+using braroVio.contr;
 
 namespace solrenix
 {

@@ -150,7 +150,7 @@ namespace solrenix
                   case var x when x.IndexOf( "TCP" ) > -1:
                      {
                         // Verbindung per TCP herstellen
-                        var ip = commargs[ 1 ].Substring( 3, commargs[ 1 ].Length - 3 );
+                        var ip = commargs[ 1 ].Substring( x.IndexOf( "TCP" ) + 3 );
                         MsgLog.Log( "TCP Verbindung herstellen über IP: " + ip );
                         pminterface = pmInterface.InitFromIP( ip );
                         break;
@@ -294,8 +294,9 @@ namespace solrenix
 
 
 
+            // Interface holds the device address in both modes: from the connection, or from xlogconfig.xml.
             string readbuffer = "";
-            readbuffer = umsr_port.GetSocket.SocketReceive( ( pminterface as pmNetInterface ).IPAdresse, 81, true );
+            readbuffer = umsr_port.GetSocket.SocketReceive( LoggerConfig.getInstance().Interface, 81, true );
 
             readbuffer = ReadLogValuesbyUDP();
 
@@ -345,7 +346,7 @@ namespace solrenix
          try
          {
             string strSendingMsg = "l";
-            IPEndPoint remoteIPEndPoint = new IPEndPoint( IPAddress.Parse( ( pminterface as pmNetInterface ).IPAdresse ), 85 );
+            IPEndPoint remoteIPEndPoint = new IPEndPoint( IPAddress.Parse( LoggerConfig.getInstance().Interface ), 85 );
 
             byte[] SendingBuffer = Encoding.ASCII.GetBytes( strSendingMsg );
             client.Send( SendingBuffer, SendingBuffer.Length, remoteIPEndPoint );

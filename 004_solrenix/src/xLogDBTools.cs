@@ -168,6 +168,9 @@ namespace solrenix
         {
 
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            // As in the other methods: opening a missing file would create it empty, and CreateDB
+            // would then never add the tables.
+            CreateDB();
             byte[] output = null;
 
             try

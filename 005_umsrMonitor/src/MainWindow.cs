@@ -84,6 +84,7 @@ namespace umsr_Monitor
 
             ValueVisualPannels.getInstance(true).uMSR_Command = new pmCommand(PMBase);
             ValueVisualPannels.getInstance(true).ReadFromInterface(PMBase);
+            ValCtrl.ReloadView();
 
             ValCtrl.Visibility = Visibility.Visible;
         }

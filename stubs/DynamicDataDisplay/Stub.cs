@@ -16,6 +16,7 @@ using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
 
 [assembly: XmlnsDefinition("http://research.microsoft.com/DynamicDataDisplay/1.0", "Microsoft.Research.DynamicDataDisplay")]
 [assembly: XmlnsDefinition("http://research.microsoft.com/DynamicDataDisplay/1.0", "Microsoft.Research.DynamicDataDisplay.Charts")]
+[assembly: XmlnsDefinition("http://research.microsoft.com/DynamicDataDisplay/1.0", "Microsoft.Research.DynamicDataDisplay.Charts.Navigation")]
 
 namespace Microsoft.Research.DynamicDataDisplay
 {
@@ -29,8 +30,6 @@ namespace Microsoft.Research.DynamicDataDisplay
         public double YMin { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public double XMax { get { return XMin + Width; } }
-        public double YMax { get { return YMin + Height; } }
     }
 
     public class CoordinateTransform { }
@@ -76,6 +75,20 @@ namespace Microsoft.Research.DynamicDataDisplay
     [ContentProperty("Children")]
     public class ChartPlotter : Control
     {
+        /// <summary>The children are logical children, so their bindings find names of the window.</summary>
+        public ChartPlotter()
+        {
+            Children.CollectionChanged += (s, e) =>
+            {
+                if (e.OldItems != null)
+                    foreach (object o in e.OldItems) RemoveLogicalChild(o);
+                if (e.NewItems != null)
+                    foreach (object o in e.NewItems) AddLogicalChild(o);
+            };
+        }
+
+        protected override System.Collections.IEnumerator LogicalChildren { get { return Children.GetEnumerator(); } }
+
         public ObservableCollection<object> Children { get; } = new ObservableCollection<object>();
         public Viewport2D Viewport { get; } = new Viewport2D();
         public Legend Legend { get; } = new Legend();
@@ -104,6 +117,15 @@ namespace Microsoft.Research.DynamicDataDisplay
         public double StrokeThickness { get; set; } = 1;
         public Pen LinePen { get; set; } = new Pen();
         public PenDescription Description { get; set; }
+    }
+
+    public class MarkerPointsGraph : FrameworkElement { }
+
+    /// <summary>A line with its point markers.</summary>
+    public class LineAndMarker<T>
+    {
+        public LineGraph LineGraph { get; set; }
+        public T MarkerGraph { get; set; }
     }
 }
 
@@ -203,25 +225,30 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
     public class HorizontalAxis : AxisBase { }
     public class NumericAxis : AxisBase { }
 
-    /// <summary>Time axis: a DateTime is its tick count as a double, so both conversions are exact inverses.</summary>
+    /// <summary>
+    /// Time axis: a DateTime is its tick count since 1 Jan 2020 as a double. A double holds every
+    /// tick count up to 2^53 exactly, so from 1991 to 2048 the two conversions are exact inverses.
+    /// </summary>
     public class HorizontalDateTimeAxis : AxisBase
     {
-        public double ConvertToDouble(DateTime dt) { return dt.Ticks; }
-        public DateTime ConvertFromDouble(double d) { return new DateTime((long)d); }
+        private static readonly long origin = new DateTime(2020, 1, 1).Ticks;
+        public double ConvertToDouble(DateTime dt) { return dt.Ticks - origin; }
+        public DateTime ConvertFromDouble(double d) { return new DateTime((long)Math.Round(d) + origin); }
     }
+}
 
+namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation
+{
     public class CursorCoordinateGraph : FrameworkElement
     {
         public Func<double, string> XTextMapping { get; set; }
-        public Func<double, string> YTextMapping { get; set; }
     }
 
     public class AxisCursorGraph : FrameworkElement { }
 }
 
-namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation { }
-namespace Microsoft.Research.DynamicDataDisplay.Charts.LineChart { }
-namespace Microsoft.Research.DynamicDataDisplay.PointMarkers { }
-namespace Microsoft.Research.DynamicDataDisplay.Common { }
-namespace Microsoft.Research.DynamicDataDisplay.Filters { }
-namespace DynamicDataDisplay.Common.Auxiliary { }
+// Namespaces the callers import without using a type of them: an internal type makes each exist.
+namespace Microsoft.Research.DynamicDataDisplay.Charts.LineChart { internal static class NamespaceMarker { } }
+namespace Microsoft.Research.DynamicDataDisplay.PointMarkers { internal static class NamespaceMarker { } }
+namespace Microsoft.Research.DynamicDataDisplay.Common { internal static class NamespaceMarker { } }
+namespace Microsoft.Research.DynamicDataDisplay.Filters { internal static class NamespaceMarker { } }

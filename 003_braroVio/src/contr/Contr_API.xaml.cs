@@ -119,34 +119,34 @@ namespace braroVio.contr
                 //Lade Parameterliste
                 CollectionViewSource parameter_enrtryViewSource = ((CollectionViewSource)(this.Resources["parameter_enrtryViewSource"]));
 
-                // Write controls are reset to visible first, so a switch from Public to a higher
+                // Write controls are reset to visible first, so a switch from Work to a higher
                 // level shows them again.
                 WriteColumn.Visibility = Visibility.Visible;
                 WriteAllParamBtn.Visibility = Visibility.Visible;
                 SetAllDefaultParamBtn.Visibility = Visibility.Visible;
                 switch (umsr_data.getInstance().AccessLevel)
                 {
-                    case AccessLevel.Public:
+                    case AccessLevel.Work:
                         WriteColumn.Visibility = Visibility.Hidden;
                         WriteAllParamBtn.Visibility = Visibility.Hidden;
                         SetAllDefaultParamBtn.Visibility = Visibility.Hidden;
                         WriteColumn.Visibility = Visibility.Hidden;
-                        // Public sees only parameters marked public-readable, Admin everything but
-                        // admin parameters, Factory and Super the full list; each list is sorted
+                        // Work sees only parameters marked public-readable, System everything but
+                        // admin parameters, Admin and SuperUser the full list; each list is sorted
                         // by Kategorie.
                         ParameterDataGrid.ItemsSource = new ObservableCollection<parameter_enrtry>(from b in umsr_data.MainPMSystem.Parameter.parameterliste
                                                                                                     orderby b.Kategorie
                                                                                                     where b.IsPublicRead == true
                                                                                                     select b);
                         break;
-                    case AccessLevel.Admin:
+                    case AccessLevel.System:
                         ParameterDataGrid.ItemsSource = new ObservableCollection<parameter_enrtry>(from b in umsr_data.MainPMSystem.Parameter.parameterliste
                                                                                                     orderby b.Kategorie
                                                                                                     where b.IsAdminParameter == false
                                                                                                     select b);
                         break;
-                    case AccessLevel.Factory:
-                    case AccessLevel.Super:
+                    case AccessLevel.Admin:
+                    case AccessLevel.SuperUser:
                         ParameterDataGrid.ItemsSource = new ObservableCollection<parameter_enrtry>(from b in umsr_data.MainPMSystem.Parameter.parameterliste
                                                                                                           orderby b.Kategorie                                                                                                         select b);
                         break;

@@ -237,8 +237,8 @@ namespace braroVio.contr
                     bDoB.block = null;
             }
 
-            // Empty slots and ADC_PS_CON blocks are not drawn.
-            foreach (var c in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != 0 && c.BlockFunction != BLOCK_FUNCTION.BLF_ADC_PS_CON ))
+            // Empty slots are not drawn.
+            foreach (var c in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != 0))
             {
                 DesignerItem_Block b = CreateDesignerBlockItem(ref ic, c);
                 this.DigramDesignCtrl.Children.Add(b);
@@ -442,17 +442,7 @@ namespace braroVio.contr
                 //IO
                 blockUI.Background = new SolidColorBrush(Colors.LightGray);
             }
-            else if (b.BlockFunction == BLOCK_FUNCTION.BLF_HOLD_MIN || b.BlockFunction == BLOCK_FUNCTION.BLF_HOLD_MAX)
-            {
-                //HOLD
-                blockUI.Background = new SolidColorBrush(Colors.Khaki);
-            }
-            else if (b.BlockFunction == BLOCK_FUNCTION.BLF_DISP)
-            {
-                //LCD
-                blockUI.Background = new SolidColorBrush(Colors.LightSteelBlue);
-            }
-            else if (b.BlockFunction == BLOCK_FUNCTION.BLF_STATE)
+            else if (b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_STATE)
             {
                 blockUI.Background = new SolidColorBrush(Colors.PaleGreen);
 
@@ -565,7 +555,7 @@ namespace braroVio.contr
             {
                 //Initialisierung
                 if (ds.blocklist[b.Id] == null)
-                    ds.blocklist[b.Id].pos = new Point(-1, -1);
+                    ds.blocklist[b.Id] = new desB() { pos = new Point(-1, -1) };
 
                 if (ds.blocklist[b.Id].pos.X < 0)
                 {
@@ -577,7 +567,7 @@ namespace braroVio.contr
             {
                 //New Block
                 if (ds.blocklist[b.Id] == null)
-                    ds.blocklist[b.Id].pos = new Point(100 + ic * 40, 100);
+                    ds.blocklist[b.Id] = new desB() { pos = new Point(100 + ic * 40, 100) };
 
                 if (ds.blocklist[b.Id].pos.X < 0)
                 {

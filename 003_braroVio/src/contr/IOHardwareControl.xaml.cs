@@ -88,7 +88,7 @@ namespace braroVio.contr
             // Only options that cannot sit on a physical port and that have a real function are
             // listed. Grouping by title puts the sub-function variants of one function under a
             // single parent entry.
-            var groupedBlockOption = blockOption.Where(b => !b.IsRealIO && b.Func != (byte)BLOCK_FUNCTION.None).GroupBy(b => b.Titel);
+            var groupedBlockOption = blockOption.Where(b => !b.IsRealIO && b.Func != (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION).GroupBy(b => b.Titel);
             var orderedGroupedBlockOption = groupedBlockOption.OrderBy(b => b.Key);
             //Blöcken die in Physikalischen Ports nicht einsetzten können
             foreach (var grouping in orderedGroupedBlockOption)
@@ -208,7 +208,7 @@ namespace braroVio.contr
                 return;
             }
 
-            var groupedBlockOption = blockOption.Where(b => b.IsRealIO && b.Func != (byte)BLOCK_FUNCTION.None).GroupBy(b => b.Titel);
+            var groupedBlockOption = blockOption.Where(b => b.IsRealIO && b.Func != (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION).GroupBy(b => b.Titel);
             var orderedGroupedBlockOption = groupedBlockOption.OrderBy(b => b.Key);
             //Wie oben aber IO Ports
             foreach (var grouping in orderedGroupedBlockOption)
@@ -283,46 +283,6 @@ namespace braroVio.contr
             if (blockOption == null)
             {
                 return;
-            }
-            // SPI on firmware 4 needs ports 30, 31 and 32 as plain GPIO for clock, MISO and MOSI.
-            // If any of the three has another function, the user must agree before those ports are
-            // overwritten; declining cancels the whole assignment, so the SPI dialog never opens.
-            if (blockOption.Func == (Byte)BLOCK_FUNCTION.SPI)
-            {
-                if (umsr_port.umsr_data.MainPMSystem.FirmwareNr == 4)
-                {
-                    if (umsr_port.umsr_data.MainPMSystem.BlockList[30].BlockFunction != BLOCK_FUNCTION.GPIO ||
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31].BlockFunction != BLOCK_FUNCTION.GPIO ||
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32].BlockFunction != BLOCK_FUNCTION.GPIO)
-                    {
-                        if (MessageBox.Show((String)FindResource("Text_170413_125444"),
-                            "", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
-                        {
-                            return;
-                        }
-                        // Each of the three ports is replaced by a fresh GPIO block and written to
-                        // the device at once. This happens before the SPI dialog opens, so
-                        // cancelling that dialog afterwards leaves the three ports already
-                        // reassigned on the device.
-                        umsr_port.umsr_data.MainPMSystem.BlockList[30] = (umsr_port.pmBlockFactory.GetBlock(30, BLOCK_FUNCTION.GPIO));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[30].Kategory = (String)(FindResource("Text_170413_125504"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[30].Label = "SPI Clk";
-                        umsr_port.umsr_data.MainPMSystem.BlockList[30].Desc = (String)(FindResource("Text_170413_125534"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[30].WriteParameter();
-
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31] = (umsr_port.pmBlockFactory.GetBlock(31, BLOCK_FUNCTION.GPIO));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31].Kategory = (String)(FindResource("Text_170413_125504"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31].Label = "SPI MISO";
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31].Desc = (String)(FindResource("Text_170413_125534"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[31].WriteParameter();
-
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32] = (umsr_port.pmBlockFactory.GetBlock(32, BLOCK_FUNCTION.GPIO));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32].Kategory = (String)(FindResource("Text_170413_125504"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32].Label = "SPI MOSI";
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32].Desc = (String)(FindResource("Text_170413_125534"));
-                        umsr_port.umsr_data.MainPMSystem.BlockList[32].WriteParameter();
-                    }
-                }
             }
             // The block is rebuilt from the factory for the chosen function and keeps its Id. The
             // sub-function has to be set before SetDefault, so the defaults that get applied match
@@ -646,7 +606,7 @@ namespace braroVio.contr
             {
                 return;
             }
-            if (block.BlockFunction == BLOCK_FUNCTION.None)
+            if (block.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION)
             {
                 return;
             }
@@ -673,7 +633,7 @@ namespace braroVio.contr
                 return;
             }
             // Blocks without a function have no setup window to open.
-            if (block.BlockFunction == BLOCK_FUNCTION.None)
+            if (block.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION)
             {
                 return;
             }

@@ -12,9 +12,6 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using umsr_port.system;
 using umsr_port;
-using plusMETERConfig.functions;
-using System.Windows.Controls.DataVisualization;
-using System.Windows.Controls.DataVisualization.Charting;
 
 namespace braroVio.contr
 {
@@ -416,11 +413,11 @@ namespace braroVio.contr
         /// </summary>
         private static void CreateNewPortfunktion(int id, string Type, string Label, string Unit, string Desc, string Format, string Kategorie, string param)
         {
-            BLOCK_FUNCTION function = BLOCK_FUNCTION.BLOCK_FUNCTION_INVALID;
+            BLOCK_FUNCTION function = BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION;
             switch (Type)
             {
                 case "PORTFUNC_ND":
-                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_INVALID;
+                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION;
                     break;
                 case "PORTFUNC_DIGITAL_OUT":
                     function = BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_OUT;
@@ -433,9 +430,6 @@ namespace braroVio.contr
                     break;
                 case "PORTFUNC_ANALOG_IN":
                     function = BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN;
-                    break;
-                case "PORTFUNC_NUMVAL":
-                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_INPUT;
                     break;
                 case "PORTFUNC_ATM90":
                     function = BLOCK_FUNCTION.BLOCK_FUNCTION_ATM90_IN;
@@ -453,14 +447,11 @@ namespace braroVio.contr
                     function = BLOCK_FUNCTION.BLOCK_FUNCTION_S0_RESET_IN;
                     break;
                 case "PORTFUNC_Q_RESET_IN":
-                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_Q_RESET_IN;
-                    break;
-                case "PORTFUNC_VCC":
-                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_OTHER;
+                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_ENERGY_RESET_IN;
                     break;
             }
 
-            if (function == BLOCK_FUNCTION.BLOCK_FUNCTION_INVALID) return;
+            if (function == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION) return;
 
             // ATM90 ports are accepted only for ids 0x11 to 0x13 and 0x20 to 0x22, mapped to slots
             // 33 to 35 and 30 to 32. Any other id drops the port.

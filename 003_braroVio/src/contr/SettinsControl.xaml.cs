@@ -79,10 +79,10 @@ public partial class SettinsControl : UserControl
       if(umsr_data.MainPMSystem == null) return;
 
       PropSP.DataContext = umsr_data.MainPMSystem.Parameter;
-      // Id 0xff is kept in both lists besides POINT or SIGNAL blocks, so each combo box offers
-      // that entry as well.
-      List<pmBlock> quitList = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.POINT || b.Id == 0xff).ToList();
-      List<pmBlock> outsignalList = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.SIGNAL || b.Id == 0xff).ToList();
+      // Only Id 0xff is kept in both lists (the POINT and SIGNAL blocks they also took exist in no
+      // block type here).
+      List<pmBlock> quitList = umsr_data.MainPMSystem.BlockList.Where(b => b.Id == 0xff).ToList();
+      List<pmBlock> outsignalList = umsr_data.MainPMSystem.BlockList.Where(b => b.Id == 0xff).ToList();
       StateListSel.ItemsSource = umsr_data.MainPMSystem.StateList.ToList();
 
       // The four acknowledgement and button boxes share one list instance, as do the four output

@@ -44,11 +44,11 @@ namespace braroVio.contr
                             // Function values up to 4 go to this tab and values above 4 go to the
                             // actions tab, so each state-controller block appears on exactly one
                             // of the two.
-                            this.StateChangeListBox.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.STATE_CONTROLLER && b is umsr_port.pmBlock_State s && (int)s.Function <= 4);
+                            this.StateChangeListBox.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_STATE && b is umsr_port.pmBlock_State s && (int)s.Function <= 4);
                             break;
 
                         case 2:
-                            this.StateActionDataGrid.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.STATE_CONTROLLER && b is umsr_port.pmBlock_State s && (int)s.Function > 4);
+                            this.StateActionDataGrid.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_STATE && b is umsr_port.pmBlock_State s && (int)s.Function > 4);
                             break;
                     };
                 }
@@ -176,7 +176,7 @@ namespace braroVio.contr
 
             // This uses the same filter as the change tab, so the index matches the order the user
             // sees.
-            umsr_port.pmBlock[] blockarray = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.STATE_CONTROLLER && b is umsr_port.pmBlock_State s && (int)s.Function <= 4).ToArray();
+            umsr_port.pmBlock[] blockarray = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_STATE && b is umsr_port.pmBlock_State s && (int)s.Function <= 4).ToArray();
             int index = Array.IndexOf(blockarray, block);
             // The first block has nothing above it and stays put.
             if (index == 0)
@@ -191,7 +191,7 @@ namespace braroVio.contr
             umsr_port.umsr_data.MainPMSystem.BlockList.SwapBlockPosition(block.Id, other.Id);
 
             // The source is set again so the grid picks up the new order.
-            this.StateChangeListBox.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.STATE_CONTROLLER && b is umsr_port.pmBlock_State s && (int)s.Function <= 4);
+            this.StateChangeListBox.ItemsSource = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_STATE && b is umsr_port.pmBlock_State s && (int)s.Function <= 4);
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using DesignerCtrl;
 using braroVio.iopropertycontrol.Regler;
 
 namespace braroVio.contr
@@ -107,87 +106,85 @@ namespace braroVio.contr
                 {
                     switch ((BLOCK_FUNCTION)_sel_block.BlockFunction)
                     {
-                        case BLOCK_FUNCTION.TEMPERATURE:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE:
                             PropRegionCtrl.Content = new ThermocoupleControl();
                             break;
-                        case BLOCK_FUNCTION.ANALOG_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN:
                             PropRegionCtrl.Content = new AnalogInConfigControl();
                             break;
-                        case BLOCK_FUNCTION.NUMERIC_FUNCTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUMERISCHE_FUNKTION:
                             PropRegionCtrl.Content = new NumericFunctionControl();
                             break;
-                        case BLOCK_FUNCTION.NUMERIC_MEMORY:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_MERKER:
                             PropRegionCtrl.Content = new NumericMerkerControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITAL_IN:
-                        case BLOCK_FUNCTION.DIGITAL_OUT:
-                        case BLOCK_FUNCTION.DIGITAL_MEMORY:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_BOOL_MERKER:
                             PropRegionCtrl.Content = new DigitalConfigControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITAL_FUNCTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITALE_GRUNDFUNKTION:
                             PropRegionCtrl.Content = new DigitaleGrundfunktionenControl();
                             break;
-                        case BLOCK_FUNCTION.POWER_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ATM90_IN:
                             PropRegionCtrl.Content = new ATM90e36ConfigControl();
                             break;
-                        case BLOCK_FUNCTION.HWINFO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_SYSTEMFUNKTION:
                             PropRegionCtrl.Content = new SystemInfoControl();
                             break;
-                        case BLOCK_FUNCTION.ANALOG_OUT:
-                        case BLOCK_FUNCTION.ANALOG_IO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_OUT:
                             PropRegionCtrl.Content = new AnalogOutConfigControl();
                             break;
-                        case BLOCK_FUNCTION.FREQ_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_FREQUENZ_OUT:
                             PropRegionCtrl.Content = new FreqOutConfigControl();
                             break;
-                        case BLOCK_FUNCTION.STEPPER_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_STEPPER:
                             PropRegionCtrl.Content = new StepperControl();
                             break;
-                        case BLOCK_FUNCTION.IO_CONFIG:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUMERISCHE_SONDERFUNKTIONEN:
                             PropRegionCtrl.Content = new NumericSpecialFunctionControl();
                             break;
-                        case BLOCK_FUNCTION.COUNTER_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_COUNTER_IN:
                             PropRegionCtrl.Content = new CounterInControl() ;
                             break;
-                        case BLOCK_FUNCTION.ENCODER_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ENCODER:
                             PropRegionCtrl.Content = new EncoderConfigControl();
                             break;
-                        case BLOCK_FUNCTION.S0_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_S0_IN:
                             PropRegionCtrl.Content = new S0InConfigControl();
                             break;
-                        case BLOCK_FUNCTION.S0_RESET_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_S0_RESET_IN:
                             PropRegionCtrl.Content = new S0ResetInConfigControl();
                             break;
-                        case BLOCK_FUNCTION.REGLER:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PID_REGLER:
                             PropRegionCtrl.Content = new ReglerConfigControl();
                             break;
-                        case BLOCK_FUNCTION.Q_RESET_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ENERGY_RESET_IN:
                             PropRegionCtrl.Content = new QResetConfigControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITAL_SFUNKTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITALE_SONDERFUNKTIONEN:
                             PropRegionCtrl.Content = new DigitaleSonderfunktionenControl();
                             break;
-                        case BLOCK_FUNCTION.ALARM:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ALARM:
                             PropRegionCtrl.Content = new AlarmConfigControl();
                             break;
-                        case BLOCK_FUNCTION.REMOTE_IO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_REMOTE:
                             PropRegionCtrl.Content = new RemoteIOConfigControl();
                             break;
-                        case BLOCK_FUNCTION.STATE:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_STATE:
                             PropRegionCtrl.Content = new StateBlockConfigControl();
                             break;
-                        case BLOCK_FUNCTION.SYSTEMCONFIG:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM:
                             PropRegionCtrl.Content = new pmSystemConfigControl();
                             break;
-                        case BLOCK_FUNCTION.SCOPE:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE:
                             PropRegionCtrl.Content = new ScopeConfigControl1();
                             break;
-                        case BLOCK_FUNCTION.BlOCK_INFO: // block funktion info block
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_BLOCKOPTION: // block funktion info block
                             PropRegionCtrl.Content = new BlockOptionControl();
                             break;
-                        case BLOCK_FUNCTION.OPTIMIZER:
-                        case BLOCK_FUNCTION.PM_MODULE:
-                            PropRegionCtrl.Content = new NoOptionControl();
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_RFID:
+                            PropRegionCtrl.Content = new RFID_Config_Control();
                             break;
                         // Block functions without an editor leave the area empty, which also hides
                         // the button bar below.
@@ -291,9 +288,8 @@ namespace braroVio.contr
                         if(pmi == null)
                         {
                             MessageBox.Show("Es konnte keine Verbindung zum Gerät hergestellt werden. Das Programm wird beendet.");
-                            // Close does not return from this method, so execution continues to
-                            // the lines below.
                             this.Close();
+                            return;
                         }
 
 

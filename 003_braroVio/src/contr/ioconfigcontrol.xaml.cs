@@ -4,9 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using umsr_port.@base;
 using umsr_port;
-using pmNavigationBar.Controls;
 using umsr_port.converter;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
@@ -128,87 +126,85 @@ namespace braroVio.contr
                 {
                     switch (_sel_block.BlockFunction)
                     {
-                        case BLOCK_FUNCTION.THERMOCOUPLE_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE:
                             PropRegionCtrl.Content = new iopropertycontrol.ThermocoupleControl();
                             break;
-                        case BLOCK_FUNCTION.ANALOG_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.AnalogInConfigControl();
                             break;
-                        case BLOCK_FUNCTION.NUMERIC_FUNCTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUMERISCHE_FUNKTION:
                             PropRegionCtrl.Content = new iopropertycontrol.NumericFunctionControl();
                             break;
-                        case BLOCK_FUNCTION.NUMERIC_MARKER:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_MERKER:
                             PropRegionCtrl.Content = new iopropertycontrol.NumericMerkerControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITAL_IN:
-                        case BLOCK_FUNCTION.DIGITAL_OUT:
-                        case BLOCK_FUNCTION.DIGITALE_NON_IO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_BOOL_MERKER:
                             PropRegionCtrl.Content = new iopropertycontrol.DigitalConfigControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITALE_GRUNDFUNKTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITALE_GRUNDFUNKTION:
                             PropRegionCtrl.Content = new iopropertycontrol.DigitaleGrundfunktionenControl();
                             break;
-                        case BLOCK_FUNCTION.ATM90E36:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ATM90_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.ATM90e36ConfigControl();
                             break;
-                        case BLOCK_FUNCTION.SYSTEM_STATE:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_SYSTEMFUNKTION:
                             PropRegionCtrl.Content = new iopropertycontrol.SystemInfoControl();
                             break;
-                        case BLOCK_FUNCTION.ANALOG_OUT:
-                        case BLOCK_FUNCTION.ANALOG_OUT_NO_IO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_OUT:
                             PropRegionCtrl.Content = new iopropertycontrol.AnalogOutConfigControl();
                             break;
-                        case BLOCK_FUNCTION.FREQU_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_FREQUENZ_OUT:
                             PropRegionCtrl.Content = new iopropertycontrol.FreqOutConfigControl();
                             break;
-                        case BLOCK_FUNCTION.STEPPER_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_STEPPER:
                             PropRegionCtrl.Content = new iopropertycontrol.StepperControl();
                             break;
-                        case BLOCK_FUNCTION.NUMERIC_SPECIALFUNCTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_NUMERISCHE_SONDERFUNKTIONEN:
                             PropRegionCtrl.Content = new iopropertycontrol.NumericSpecialFunctionControl();
                             break;
-                        case BLOCK_FUNCTION.COUNTER_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_COUNTER_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.CounterInControl();
                             break;
-                        case BLOCK_FUNCTION.ENCODER_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ENCODER:
                             PropRegionCtrl.Content = new iopropertycontrol.EncoderConfigControl();
                             break;
-                        case BLOCK_FUNCTION.S0_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_S0_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.S0InConfigControl();
                             break;
-                        case BLOCK_FUNCTION.S0_RESET_IN:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_S0_RESET_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.S0ResetInConfigControl();
                             break;
-                        case BLOCK_FUNCTION.REGLER:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PID_REGLER:
                             PropRegionCtrl.Content = new iopropertycontrol.Regler.ReglerConfigControl();
                             break;
-                        case BLOCK_FUNCTION.QRESET:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ENERGY_RESET_IN:
                             PropRegionCtrl.Content = new iopropertycontrol.QResetConfigControl();
                             break;
-                        case BLOCK_FUNCTION.DIGITALE_SONDERFUNKTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITALE_SONDERFUNKTIONEN:
                             PropRegionCtrl.Content = new iopropertycontrol.DigitaleSonderfunktionenControl();
                             break;
-                        case BLOCK_FUNCTION.ALARM_BLOCK:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_ALARM:
                             PropRegionCtrl.Content = new iopropertycontrol.AlarmConfigControl();
                             break;
-                        case BLOCK_FUNCTION.REMOTE_IO_BLOCK:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_REMOTE:
                             PropRegionCtrl.Content = new iopropertycontrol.RemoteIOConfigControl();
                             break;
-                        case BLOCK_FUNCTION.STATE_INFO:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_STATE:
                             PropRegionCtrl.Content = new iopropertycontrol.StateBlockConfigControl();
                             break;
-                        case BLOCK_FUNCTION.PM_SYSTEM:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM:
                             PropRegionCtrl.Content = new iopropertycontrol.pmSystemConfigControl();
                             break;
-                        case BLOCK_FUNCTION.S_FAO_Scope:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE:
                             PropRegionCtrl.Content = new iopropertycontrol.ScopeConfigControl1();
                             break;
-                        case BLOCK_FUNCTION.BLOCK_OPTION:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_BLOCKOPTION:
                             PropRegionCtrl.Content = new iopropertycontrol.BlockOptionControl();
                             break;
-                        case BLOCK_FUNCTION.S_PT100:
-                        case BLOCK_FUNCTION.HEXFILE:
-                            PropRegionCtrl.Content = new iopropertycontrol.NoOptionControl();
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_RFID:
+                            PropRegionCtrl.Content = new iopropertycontrol.RFID_Config_Control();
                             break;
                         default:
                             PropRegionCtrl.Content = null;
@@ -394,7 +390,7 @@ namespace braroVio.contr
             }
 
             // find first empty block
-            pmBlock new_block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.EMPTY && b.Id >= 50).FirstOrDefault();
+            pmBlock new_block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= 50).FirstOrDefault();
 
             if (new_block == null)
             {
@@ -512,7 +508,7 @@ namespace braroVio.contr
         private void InitListBox()
         {
             // The query is deferred and is evaluated when the ListBox reads it.
-            IoListLB.ItemsSource = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.EMPTY);
+            IoListLB.ItemsSource = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION);
         }
         private void InitSelectByKategory()
         {
@@ -527,7 +523,7 @@ namespace braroVio.contr
             }
 
             // GroupBy keeps the order in which each category first appears in the block list.
-            IEnumerable<IGrouping<String, pmBlock>> g_names = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.EMPTY).GroupBy(b => b.Kategory);
+            IEnumerable<IGrouping<String, pmBlock>> g_names = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION).GroupBy(b => b.Kategory);
 
             List<PortKategorie> lst_port_k = new List<PortKategorie>();
 
@@ -552,7 +548,7 @@ namespace braroVio.contr
         {
 
 
-            IEnumerable<IGrouping<BLOCK_FUNCTION, pmBlock>> g_io = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.EMPTY).GroupBy(b => b.BlockFunction);
+            IEnumerable<IGrouping<BLOCK_FUNCTION, pmBlock>> g_io = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION).GroupBy(b => b.BlockFunction);
 
             List<PortKategorie> lst_port_io = new List<PortKategorie>();
 

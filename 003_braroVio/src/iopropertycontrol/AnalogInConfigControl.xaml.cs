@@ -51,7 +51,7 @@ namespace braroVio.iopropertycontrol
             {
                 // Only analog-input blocks bind the value display and options; the timer and graph
                 // are still set up for other block types.
-                if (par.BlockFunction == BLOCK_FUNCTION.H_AnalogIn)
+                if (par.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN)
                 {
                     OptionsBorder.DataContext = par;
                     DataSp.DataContext = par;
@@ -89,7 +89,7 @@ namespace braroVio.iopropertycontrol
   
                 try
                 {
-                    if (par.BlockFunction == BLOCK_FUNCTION.H_AnalogIn)
+                    if (par.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN)
                     {
                         par.UpdateValues();
                         readval = (par as pmBlock_Analog_In).Wert;

@@ -97,6 +97,30 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer_Tick(null, null);
             }
         }
+
+        /// <summary>
+        /// Reads the block once per interval and plots its state as 0 or 1 against the time axis,
+        /// keeping at most 5000 points.
+        /// </summary>
+        private void dispatcherTimer_Tick(object sender, EventArgs e)
+        {
+            umsr_port.pmBlock b = this.DataContext as umsr_port.pmBlock;
+            if (b == null) return;
+            try
+            {
+                b.UpdateValues();
+                if (Ch1SelCtrl.Visibility == Visibility.Visible)
+                    Ch1SelCtrl.UpdateState();
+                readval = b.IsSet ? 1 : 0;
+                source_values.Collection.Add(new Point(dateAxis2.ConvertToDouble(DateTime.Now), readval));
+                while (source_values.Collection.Count > 5000)
+                    source_values.Collection.RemoveAt(0);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private void ClearDiagramBtn_Click(object sender, RoutedEventArgs e)
         {
             // Only the plotted history is removed. The block state is not touched.

@@ -90,10 +90,8 @@ namespace braroVio.iopropertycontrol
                  Line_In2.LinePen.DashCap = PenLineCap.Flat;
                  CurrentPlotter.Children.Add(Line_In2);
                  
-                 // For switching functions the Y axis stays at -0.1..1.1 so the 0/1 levels and
-                 // their offsets remain visible. Measuring inputs plot an analog value and keep
-                 // autoscaling.
-                 if (b.Function != (int)Sonderfunktionen.Messeingang)
+                 // The Y axis stays at -0.1..1.1 so the 0/1 levels and their offsets remain
+                 // visible.
                  {
                      ViewportAxesRangeRestriction rectangle = new ViewportAxesRangeRestriction();
                      rectangle.YRange = new DisplayRange(-0.1, 1.1);
@@ -125,19 +123,6 @@ namespace braroVio.iopropertycontrol
                 Ch2SelCtrl.UpdateState();
                 Ch1SelCtrl.UpdateState();
 
-                if (b.Function == (int)Sonderfunktionen.Messeingang)
-                {
-                    Point punkt = new Point(dateAxis2.ConvertToDouble(DateTime.Now), b.Wert);
-                    source_values.Collection.Add(punkt);
-
-                    // Only the oldest point is dropped per tick, so the series stays at 3001
-                    // points at most. At a 1000 ms interval that is about 50 minutes of history.
-                    if (source_values.Collection.Count > 3000)
-                    {
-                        source_values.Collection.RemoveAt(0);
-                    }
-                }
-                else
                 {
                     readval = (b.IsSet ? 1 : 0);
                     Point p1 = source_values.Collection.LastOrDefault();

@@ -88,18 +88,18 @@ namespace braroVio.iopropertycontrol
                 // every option visible.
                 switch (((pmBlock_Frequenz_Out)b as pmBlock_Frequenz_Out).Function)
                 {
-                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequenzmessung_FallingEdge:
+                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequenz:
                         {
                             Ch2SelCtrl.Visibility = System.Windows.Visibility.Collapsed;
                             CounterStopOptionsSP.Visibility = System.Windows.Visibility.Collapsed;
                             break;
                         }
 
-                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequnez_PWM_on_Doneshot:
+                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequenz_mit_Counter_Stopp:
                         {
                             break;
                         }
-                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequnez_PWM_output:
+                    case (int)pmBlock_Frequenz_Out.SubFuction.Frequenz_mit_Counter:
                         {
                             CounterStopOptionsSP.Visibility = System.Windows.Visibility.Collapsed;
                             break;

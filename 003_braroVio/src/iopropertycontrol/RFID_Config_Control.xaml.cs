@@ -85,10 +85,10 @@ namespace braroVio.iopropertycontrol
                 Line.LinePen.DashCap = PenLineCap.Flat;
                 CurrentPlotter.Children.Add(Line);
 
-                Microsoft.Research.DynamicDataDisplay.ViewportRestrictions.ViewportAxesRangeRestriction r = new Microsoft.Research.DynamicDataDisplay.ViewportRestrictions.ViewportAxesRangeRestriction();
+                ViewportAxesRangeRestriction r = new ViewportAxesRangeRestriction();
                 // Keeps the Y axis just outside 0..1 so the on and off levels are not drawn on the
                 // plot border.
-                r.YRange = new Microsoft.Research.DynamicDataDisplay.DataSources.DisplayRange(-0.1, 1.1);
+                r.YRange = new DisplayRange(-0.1, 1.1);
                 CurrentPlotter.Viewport.Restrictions.Add(r);
 
                 DiagramSettingsSP.DataContext = this;
@@ -113,20 +113,20 @@ namespace braroVio.iopropertycontrol
             Ch1SelCtrl.Visibility = Visibility.Collapsed;
             pmBlock_RFID b = (DataContext as pmBlock_RFID);
             if (b == null) return;
-            switch (b.Function)
+            switch ((pmBlock_RFID.SubFuction)b.Function)
             {
-                case pmBlock_RFID.SubFuction.Constant_Output_1:
-                case pmBlock_RFID.SubFuction.Constant_Output_2:
+                case pmBlock_RFID.SubFuction.Karte_vorhanden:
+                case pmBlock_RFID.SubFuction.RFID_Code:
                     Label1.Visibility = Visibility.Visible;
                     Settings1.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_RFID.SubFuction.ReadRFIDOut1:
-                case pmBlock_RFID.SubFuction.ReadRFIDOut2:
+                case pmBlock_RFID.SubFuction.RFID_And:
+                case pmBlock_RFID.SubFuction.RFID_Or:
                     Label1.Visibility = Visibility.Visible;
                     Settings1.Visibility = Visibility.Visible;
                     Ch1SelCtrl.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_RFID.SubFuction.Comparator:
+                case pmBlock_RFID.SubFuction.RFID_RS_FlipFlop:
                     // Comparator reuses both setting rows, so the labels are swapped for the two
                     // comparator texts.
                     Label1.Text = (string)this.FindResource("Text_170413_135655");
@@ -140,8 +140,7 @@ namespace braroVio.iopropertycontrol
                     // hidden after a later layout update.
                     Countertext.Visibility = Visibility.Collapsed;
                     break;
-                case pmBlock_RFID.SubFuction.Adder:
-                case pmBlock_RFID.SubFuction.Reset:
+                case pmBlock_RFID.SubFuction.RFID_Code_List:
                     Countertext.Visibility = Visibility.Collapsed;
                     break;
             }

@@ -95,7 +95,7 @@ namespace braroVio.iopropertycontrol
             try
             {
                 // The digital selector is polled only while shown, which happens only for
-                // WertFangen.
+                // Digital_Out.
                 if (Ch1SelCtrlDig.Visibility == System.Windows.Visibility.Visible)
                     this.Ch1SelCtrlDig.UpdateState();
 
@@ -106,8 +106,8 @@ namespace braroVio.iopropertycontrol
                 // For send functions the value is drawn as a step. When the value changed, a point
                 // with the old time and the new value goes in first. For example, (t1, 5) followed
                 // by 7 at t2 gives (t1, 5), (t1, 7), (t2, 7).
-                if (currentblock.Function == (int)pmBlock_Remote.SubFuction.Einfangen_Senden
-                    || currentblock.Function == (int)pmBlock_Remote.SubFuction.Senden
+                if (currentblock.Function == (int)pmBlock_Remote.SubFuction.Analog_In
+                    || currentblock.Function == (int)pmBlock_Remote.SubFuction.Digital_In
                     )
                 {
                     Point p = source_values.Collection.LastOrDefault();
@@ -179,14 +179,14 @@ namespace braroVio.iopropertycontrol
 
             switch ((pmBlock_Remote.SubFuction)currentblock.Function)
             {
-                case pmBlock_Remote.SubFuction.Einfangen_Senden:
+                case pmBlock_Remote.SubFuction.Analog_In:
                     {
                         DestChTextBox.Visibility = System.Windows.Visibility.Visible;
                         this.DestChLabel.Visibility = System.Windows.Visibility.Visible;
                         break;
                     }
 
-                case pmBlock_Remote.SubFuction.SetzeWert:
+                case pmBlock_Remote.SubFuction.Analog_Out:
                     {
                         this.Ch1SelCtrlNum.Visibility = System.Windows.Visibility.Visible;
                         
@@ -195,7 +195,7 @@ namespace braroVio.iopropertycontrol
                         break;
                     }
 
-                case pmBlock_Remote.SubFuction.WertFangen:
+                case pmBlock_Remote.SubFuction.Digital_Out:
                     {
                         this.Ch1SelCtrlDig.Visibility = System.Windows.Visibility.Visible;
                         break;

@@ -77,9 +77,9 @@ namespace braroVio.iopropertycontrol
                 // the user changes anything.
                 FunctionCb_SelectionChanged(null, null);
 
-                // Edge detection and encoder values can leave the state range, so only the other
+                // State value lists can leave the state range, so only the other
                 // functions pin the Y axis to -0.1..15.1, a small margin around 0..15.
-                if(currentblock.Function != (byte)pmBlock_State.SubFuction.Edge_Detection && currentblock.Function != (byte)pmBlock_State.SubFuction.Encoder)
+                if(currentblock.Function != (byte)pmBlock_State.SubFuction.State_Value_List_Ext && currentblock.Function != (byte)pmBlock_State.SubFuction.State_Value_List)
                 {
                     ViewportAxesRangeRestriction restriction = new ViewportAxesRangeRestriction();
                     restriction.YRange = new DisplayRange(-0.1, 15.1);
@@ -174,41 +174,41 @@ namespace braroVio.iopropertycontrol
             this.WerteListe.Visibility = Visibility.Collapsed;
             switch ((pmBlock_State.SubFuction)currentblock.Function)
             {
-                case pmBlock_State.SubFuction.State_Counter:
-                case pmBlock_State.SubFuction.G_Edge_count:
+                case pmBlock_State.SubFuction.Set_State:
+                case pmBlock_State.SubFuction.Set_State_By_Flank:
                     this.StateBitCompareSP.Visibility = Visibility.Visible;
                     this.BindSp.Visibility = Visibility.Visible;
                     this.ZielSP.Visibility = Visibility.Visible;
 
                     break;
-                case pmBlock_State.SubFuction.state:
-                case pmBlock_State.SubFuction.state_buffer:
+                case pmBlock_State.SubFuction.State_Up_By_Flank:
+                case pmBlock_State.SubFuction.State_Down_By_Flank:
                     this.StateBitCompareSP.Visibility = Visibility.Visible;
                     this.BindSp.Visibility = Visibility.Visible;
                     this.MinMaxSP.Visibility = Visibility.Visible;
                     this.HoldByLimitCB.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_State.SubFuction.Digitalvergleich:
+                case pmBlock_State.SubFuction.Is_State:
                     this.StateCompareSP.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_State.SubFuction.State_Edge_Cou:
+                case pmBlock_State.SubFuction.Is_State_By_Pattern:
                     this.StateBitCompareSP.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_State.SubFuction.LED:
+                case pmBlock_State.SubFuction.Is_State_And:
                     this.BindSp.Visibility = Visibility.Visible;
                     this.StateCompareSP.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_State.SubFuction.BIN:
+                case pmBlock_State.SubFuction.Is_State_By_Pattern_And:
                     this.BindSp.Visibility = Visibility.Visible;
                     this.StateBitCompareSP.Visibility = Visibility.Visible;
                     break;
-                case pmBlock_State.SubFuction.Encoder:
+                case pmBlock_State.SubFuction.State_Value_List:
                     this.WerteListe.Visibility = Visibility.Visible;
-                    // Encoder and edge detection show a numeric value rather than a state, so the
+                    // The value lists show a numeric value rather than a state, so the
                     // label is changed; other functions keep the label they already have.
                     this.WertLabelTB.Text = "Wert";
                     break;
-                case pmBlock_State.SubFuction.Edge_Detection:
+                case pmBlock_State.SubFuction.State_Value_List_Ext:
                     this.WertLabelTB.Text = "Wert";
                     break;
                 default:

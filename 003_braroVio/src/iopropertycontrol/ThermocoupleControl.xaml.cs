@@ -52,7 +52,7 @@ namespace braroVio.iopropertycontrol
             {
                 // Option and data panels are bound only for thermocouple blocks; the timer and
                 // chart start for any pmBlock.
-                if (vModel.BlockFunction == umsr_port.BLOCK_FUNCTION.THERMOCOUPLE)
+                if (vModel.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE)
                 {
                     this.OptionsBorder.DataContext = vModel;
                     this.DataSp.DataContext = vModel;
@@ -84,7 +84,7 @@ namespace braroVio.iopropertycontrol
             if (vModel == null) return;
             try
             {
-                if (vModel.BlockFunction == umsr_port.BLOCK_FUNCTION.THERMOCOUPLE)
+                if (vModel.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE)
                 {
                     vModel.UpdateValues();
                     // A block whose BlockFunction is THERMOCOUPLE is expected to be a

@@ -174,7 +174,7 @@ namespace braroVio.iopropertycontrol
             // A Function value that matches no case keeps the default layout and the old captions.
             switch (currentblock.Function)
             {
-                case (byte)pmBlock_Alarm.SubFuction.SEC:
+                case (byte)pmBlock_Alarm.SubFuction.Stundenschaltuhr:
                     Val_3_On_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_3_Off_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_4_On_TB.Visibility = System.Windows.Visibility.Collapsed;
@@ -184,7 +184,7 @@ namespace braroVio.iopropertycontrol
                     Value3TextBlock.Text = "";
                     Value4TextBlock.Text = "s";
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.MIN:
+                case (byte)pmBlock_Alarm.SubFuction.Tagesschaltuhr:
                     Val_4_On_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_4_Off_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Value1TextBlock.Text = "h 0..23";
@@ -192,7 +192,7 @@ namespace braroVio.iopropertycontrol
                     Value3TextBlock.Text = "s 0..59";
                     Value4TextBlock.Text = "s";
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.HOUR:
+                case (byte)pmBlock_Alarm.SubFuction.Wochenschaltuhr:
                     Val_4_On_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_4_Off_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_1_On_TB.Visibility = System.Windows.Visibility.Collapsed;
@@ -209,7 +209,7 @@ namespace braroVio.iopropertycontrol
                     // it still shows the text from the previous period.
                     UnitTB.Text = "min";
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.DAY:
+                case (byte)pmBlock_Alarm.SubFuction.Monatsschaltuhr:
                     Val_4_On_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_4_Off_TB.Visibility = System.Windows.Visibility.Collapsed;
 
@@ -219,7 +219,7 @@ namespace braroVio.iopropertycontrol
                     Value4TextBlock.Text = "";
                     UnitTB.Text = "min";
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.MON:
+                case (byte)pmBlock_Alarm.SubFuction.Jahresschaltuhr:
                     Val_1_On_TB.Visibility = System.Windows.Visibility.Collapsed;
                     Val_1_Off_TB.Visibility = System.Windows.Visibility.Collapsed;
                     MonSelectCBOn.Visibility = System.Windows.Visibility.Visible;
@@ -232,7 +232,7 @@ namespace braroVio.iopropertycontrol
                     Value4TextBlock.Text = "min 0..59";
                     UnitTB.Text = (string)this.FindResource("Text_170413_133943");
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.UNUSED:
+                case (byte)pmBlock_Alarm.SubFuction.keine:
                     Value1TextBlock.Text = "";
                     Value2TextBlock.Text = "";
                     Value3TextBlock.Text = "";
@@ -255,14 +255,14 @@ namespace braroVio.iopropertycontrol
 
             switch (currentblock.Function)
             {
-                case (byte)pmBlock_Alarm.SubFuction.SEC:
+                case (byte)pmBlock_Alarm.SubFuction.Stundenschaltuhr:
                     if (currentblock.val1_on > 59) currentblock.val1_on = 59;
                     if (currentblock.val2_on > 59) currentblock.val2_on = 59;
 
                     if (currentblock.val1_off > 59) currentblock.val1_off = 59;
                     if (currentblock.val2_off > 59) currentblock.val2_off = 59;
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.MIN:
+                case (byte)pmBlock_Alarm.SubFuction.Tagesschaltuhr:
                     if (currentblock.val1_on > 23) currentblock.val1_on = 23;
                     if (currentblock.val1_off > 23) currentblock.val1_off = 23;
 
@@ -272,7 +272,7 @@ namespace braroVio.iopropertycontrol
                     if (currentblock.val3_on > 59) currentblock.val3_on = 59;
                     if (currentblock.val3_off > 59) currentblock.val3_off = 59;
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.HOUR:
+                case (byte)pmBlock_Alarm.SubFuction.Wochenschaltuhr:
                     // The first row is clamped to 0..6 here, matching the day-of-week selector
                     // that HOUR mode shows in that row.
                     if (currentblock.val1_on > 6) currentblock.val1_on = 6;
@@ -287,7 +287,7 @@ namespace braroVio.iopropertycontrol
                     if (currentblock.val4_on > 59) currentblock.val4_on = 59;
                     if (currentblock.val4_off > 59) currentblock.val4_off = 59;
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.DAY:
+                case (byte)pmBlock_Alarm.SubFuction.Monatsschaltuhr:
                     if (currentblock.val1_on > 31) currentblock.val1_on = 31;
                     if (currentblock.val1_off > 31) currentblock.val1_off = 31;
 
@@ -306,7 +306,7 @@ namespace braroVio.iopropertycontrol
                     if (currentblock.val4_on > 59) currentblock.val4_on = 59;
                     if (currentblock.val4_off > 59) currentblock.val4_off = 59;
                     break;
-                case (byte)pmBlock_Alarm.SubFuction.MON:
+                case (byte)pmBlock_Alarm.SubFuction.Jahresschaltuhr:
                     if (currentblock.val1_on > 12) currentblock.val1_on = 12;
                     if (currentblock.val1_off > 12) currentblock.val1_off = 12;
 

@@ -212,54 +212,52 @@ namespace braroVio.iopropertycontrol
 			QuitErrorSp.Visibility = Visibility.Collapsed;
 			SendeTestmailBtn.Visibility = Visibility.Collapsed;
 
-			switch (currentblock.Function)
+			switch ((pmBlock_plusMETER_System.SubFuction)currentblock.Function)
 			{
-				case pmBlock_plusMETER_System.SubFuction.Empty:
+				case pmBlock_plusMETER_System.SubFuction.keine:
 
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Error:
+				case pmBlock_plusMETER_System.SubFuction.Sende_TCP_Befehl:
 					BindSp.Visibility = Visibility.Visible;
 					TCPIpSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Comparator:
+				case pmBlock_plusMETER_System.SubFuction.Fehler_Code_Mustervergleich:
 					VerbundenMitTB.Visibility = Visibility.Visible;
 					VerbundenMitList.Visibility = Visibility.Visible;
 					CompErrorSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Zyklus:
+				case pmBlock_plusMETER_System.SubFuction.Ist_Lastkreis_An:
 					VerbundenMitTB.Visibility = Visibility.Visible;
 					VerbundenMitList.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.RunTimer:
+				case pmBlock_plusMETER_System.SubFuction.Schalte_Lastkreis:
 					BindSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.RunTimerOutput:
+				case pmBlock_plusMETER_System.SubFuction.Warnungen___Fehler_quittieren:
 					QuitErrorSp.Visibility = Visibility.Visible;
 					BindSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Cycle1:
-				case pmBlock_plusMETER_System.SubFuction.Cycle2:
-				case pmBlock_plusMETER_System.SubFuction.Cycle3:
+				case pmBlock_plusMETER_System.SubFuction.Benutzer_Fehler_vorhanden:
+				case pmBlock_plusMETER_System.SubFuction.Benutzer_Warnung_vorhanden:
+				case pmBlock_plusMETER_System.SubFuction.System_Fehler_vorhanden:
 					VerbundenMitTB.Visibility = Visibility.Visible;
 					VerbundenMitList.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Logging:
+				case pmBlock_plusMETER_System.SubFuction.SD_Log:
 					BindSp.Visibility = Visibility.Visible;
 					LogSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Logging2:
+				case pmBlock_plusMETER_System.SubFuction.Ist_SD_Log:
 					IsLogSp.Visibility = Visibility.Visible;
 					VerbundenMitTB.Visibility = Visibility.Visible;
 					VerbundenMitList.Visibility = Visibility.Visible;
 					LogCountSp.Visibility = Visibility.Visible;
 					break;
-				case pmBlock_plusMETER_System.SubFuction.Logging3:
+				case pmBlock_plusMETER_System.SubFuction.Ist_Netzwerk_Log:
 					IsNetLogSp.Visibility = Visibility.Visible;
 					VerbundenMitTB.Visibility = Visibility.Visible;
 					VerbundenMitList.Visibility = Visibility.Visible;
 					LogCountSp.Visibility = Visibility.Visible;
-					break;
-				case pmBlock_plusMETER_System.SubFuction.OffOnDelay:
 					break;
 				default:
 					break;

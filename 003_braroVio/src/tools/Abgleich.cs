@@ -19,59 +19,6 @@ using MathNet.Numerics.LinearAlgebra.Factorization;
 
 namespace braroVio.tools
 {
-    /* Diese Datenstruktur und Listenklasse dient nur zum halten der Inhalte der Datei */
-    public class CalParamListe : ObservableCollection<CalParamSet>
-    {
-        private static CalParamListe m_Instance = null;
-
-        private string filename = "paramset.xml";
-
-        private CalParamListe()
-        {
-
-        }
-
-        private CalParamListe(int i)
-        {
-
-        }
-
-        public static CalParamListe getInstance()
-        {
-            if (m_Instance == null)
-            {
-                // The instance is assigned before Read runs. If Read throws, for example on a
-                // missing file, later calls return the list without reading again.
-                m_Instance = new CalParamListe(1);
-                m_Instance.Read();
-            }
-            return m_Instance;
-        }
-
-        public void Read()
-        {
-            XmlSerializer serializer = new XmlSerializer(typeof(CalParamListe));
-            StreamReader reader = new StreamReader(filename);
-            var ud = (CalParamListe)serializer.Deserialize(reader);
-            reader.Close();
-            // Entries are appended to the current contents without clearing, so a second Read adds
-            // them twice.
-            foreach (var i in ud)
-            {
-                this.Add(i);
-            }
-        }
-
-        public void Save()
-        {
-            XmlSerializer serializer = new XmlSerializer(typeof(CalParamListe));
-            // FileMode.Create truncates an existing file before the list is written.
-            FileStream stream = new FileStream(filename, FileMode.Create);
-            serializer.Serialize(stream, this);
-            stream.Close();
-        }
-    }
-
     public class Polynom
     {
         double[] _param;
@@ -312,7 +259,7 @@ namespace braroVio.tools
         }
     }
 
-    public partial class TemperaturKalWindow : Window
+    public partial class TemperaturKalWindow : System.Windows.Window
     {
         public double Temp { 
             get

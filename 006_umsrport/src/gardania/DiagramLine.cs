@@ -1,5 +1,7 @@
 using Microsoft.Research.DynamicDataDisplay;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -106,6 +108,44 @@ namespace umsr_port
             // The line starts hidden, and setting Show to true makes it visible.
             Line.Visibility = Visibility.Collapsed;
             plotter.Children.Add(Line);
+        }
+
+        public double Linesize { get; set; } = 1;
+        private HorizontalDateTimeAxis timeAxis;
+        private ObservableDataSource<Point> liveSource;
+
+        /// <summary>
+        /// The live variant: a visible line on plotter that grows by AddPoint, its x being the
+        /// time of each point on dateAxis.
+        /// </summary>
+        public void InitDiagramLine(ChartPlotter plotter, HorizontalDateTimeAxis dateAxis)
+        {
+            Diagram = plotter;
+            timeAxis = dateAxis;
+            liveSource = new ObservableDataSource<Point>();
+            Line = new LineGraph(liveSource);
+            Line.Stroke = new SolidColorBrush(color);
+            Line.StrokeThickness = Linesize;
+            Line.Description = new PenDescription(Label);
+            plotter.Children.Add(Line);
+        }
+
+        public void RemoveDiagramLine()
+        {
+            if (Diagram != null && Line != null)
+                Diagram.Children.Remove(Line);
+        }
+
+        public void AddPoint(double v)
+        {
+            if (liveSource != null)
+                liveSource.Collection.Add(new Point(timeAxis.ConvertToDouble(DateTime.Now), v));
+        }
+
+        public void ClearPoints()
+        {
+            if (liveSource != null)
+                liveSource.Collection.Clear();
         }
     }
 }

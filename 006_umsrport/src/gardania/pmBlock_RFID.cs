@@ -15,6 +15,7 @@ namespace umsr_port
 
         public pmBlock_RFID()
     :base() { 
+            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_RFID;
             HasDigitalValues = true;
             HasNumericValues = true;
             SetDefaultMetaInfo(); 
@@ -22,6 +23,7 @@ namespace umsr_port
         public pmBlock_RFID(byte id)
         :base(){
             this.Id = id;
+            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_RFID;
             HasDigitalValues = true;
             HasNumericValues = true;
             SetDefaultMetaInfo();

@@ -43,6 +43,7 @@ namespace umsr_port
         BLOCK_FUNCTION_REMOTE			 = 113,	//!< Funktionen für externe Aufrufe
         BLOCK_FUNCTION_STATE			 = 114,	//!< Statemachine
         BLOCK_FUNCTION_PLUSMETER_SYSTEM  = 115,	//!< Funktionsblock Plusmetersystem
+        BLOCK_FUNCTION_RFID             = 116,	//!< RFID-Leser
         BLOCK_FUNCTION_SCOPE			 = 117,	//!< Funktionsblock Scope
         BLOCK_FUNCTION_EXSPI			 = 118,	//!< Datenein- bzw-ausgang via externer SPI
         BLOCK_FUNCTION_THERMOCOUPLE    = 119,	//!< Temperatur auf Basis Thermocouple

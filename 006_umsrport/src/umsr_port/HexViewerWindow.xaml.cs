@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using static umsr_resource.Global;
 
 namespace umsr_port
 {

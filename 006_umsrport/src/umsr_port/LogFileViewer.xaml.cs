@@ -17,7 +17,6 @@ using System.Windows.Media.Animation;
 using umsr_port.converter;
 using static umsr_port.umsr_data;
 using System.Windows.Threading;
-using umsr_port.automation;
 using System.Collections.Specialized;
 
 

@@ -1,5 +1,3 @@
-using NLog;
-
 namespace umsr_port
 {
     public class StepperSimStatData : System.ComponentModel.INotifyPropertyChanged

@@ -14,6 +14,17 @@ namespace umsr_port
     public class pmBlockFactory
     {
         /// <summary>
+        /// Value selector (ChSel) bands: below 100 a float value, 100..199 a code value (uint32),
+        /// 200..204 a digital value (byte).
+        /// </summary>
+        public enum BLOCK_IO_SELECTION : byte
+        {
+            BLOCK_IO_ANALOG_VALUE = 0,
+            BLOCK_IO_CODE_VALUE = 100,
+            BLOCK_IO_DIGITAL = 201,
+        }
+
+        /// <summary>
         /// Total block slots. Ids below MAX_UMSR_REALIOBLOCK_COUNT are real I/O blocks and the rest
         /// are internal blocks, so this limit together with the two sizes below fixes the
         /// configuration memory layout.
@@ -141,6 +152,8 @@ namespace umsr_port
                     return new pmBlock_State(sys, id, ba);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM:
                     return new pmBlock_plusMETER_System(sys, id, ba);
+                case BLOCK_FUNCTION.BLOCK_FUNCTION_RFID:
+                    return new pmBlock_RFID(sys, id, ba);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE:
                     return new pmBlock_Scope(sys, id, ba);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_EXSPI:
@@ -222,6 +235,8 @@ namespace umsr_port
                     return new pmBlock_State(id);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM:
                     return new pmBlock_plusMETER_System(id);
+                case BLOCK_FUNCTION.BLOCK_FUNCTION_RFID:
+                    return new pmBlock_RFID(id);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE:
                     return new pmBlock_Scope(id);
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_EXSPI:
@@ -615,6 +630,14 @@ namespace umsr_port
             res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_115_System_Fehler_vorhanden"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM, SubFunc = (byte)BLOCK_PM_SUBFUNCTION.BLOCK_PM_SUBFUNCTION_IS_SYSTEMERROR, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_115_System_Fehler_vorhanden"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_115_System_Fehler_vorhanden"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_115_System_Fehler_vorhanden"), IsEnable = true });
             res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_115_Ist_Netzwerk_Log"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_PLUSMETER_SYSTEM, SubFunc = (byte)BLOCK_PM_SUBFUNCTION.BLOCK_PM_SUBFUNCTION_IS_NETWORK_LOG, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_115_Ist_Netzwerk_Log"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_115_Ist_Netzwerk_Log"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_115_Ist_Netzwerk_Log"), IsEnable = true });
             //End IFTTT
+            //Begin RFID
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_Karte_vorhanden"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.Karte_vorhanden, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_Karte_vorhanden"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_Karte_vorhanden"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_Karte_vorhanden"), IsEnable = true });
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_RFID_Code"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.RFID_Code, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_RFID_Code"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_RFID_Code"), IsEnable = true });
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_RFID_And"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.RFID_And, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_RFID_And"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_And"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_RFID_And"), IsEnable = true });
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_RFID_Or"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.RFID_Or, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_RFID_Or"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Or"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_RFID_Or"), IsEnable = true });
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_RFID_RS_FlipFlop"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.RFID_RS_FlipFlop, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_RFID_RS_FlipFlop"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_RS_FlipFlop"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_RFID_RS_FlipFlop"), IsEnable = true });
+            res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_116_RFID_Code_List"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_RFID, SubFunc = (byte)pmBlock_RFID.SubFuction.RFID_Code_List, SubFuncTitel = (string)Application.Current.TryFindResource("SubFuncTitel_KEY_116_RFID_Code_List"), Desc = (string)Application.Current.TryFindResource("SubFuncDesc_KEY_116_RFID_Code_List"), GroupDesc = (string)Application.Current.TryFindResource("GroupDesc_KEY_116_RFID_Code_List"), IsEnable = true });
+            //End RFID
 
             res.Add(new BlockOption() { IsRealIO = false, Titel = (string)Application.Current.TryFindResource("NAME_KEY_117"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE, Desc = (string)Application.Current.TryFindResource("FuncDesc_KEY_117") });
             res.Add(new BlockOption() { IsRealIO = true, Titel = (string)Application.Current.TryFindResource("NAME_KEY_118"), Func = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_EXSPI, Desc = (string)Application.Current.TryFindResource("FuncDesc_KEY_118") });
@@ -631,7 +654,7 @@ namespace umsr_port
         /// gives the generic icon of the function. An unknown function, or an unknown subfunction
         /// of a known function, returns null, so callers must handle null.
         /// </summary>
-        public static BitmapImage GetBlockSymbol(BLOCK_FUNCTION fc, byte subfunc)
+        public static BitmapImage GetBlockSymbol(BLOCK_FUNCTION fc, byte subfunc = 0)
         {
             switch (fc)
             {                
@@ -1202,6 +1225,36 @@ namespace umsr_port
                     else if (subfunc == (byte)BLOCK_PM_SUBFUNCTION.BLOCK_PM_SUBFUNCTION_IS_NETWORK_LOG)
                     {
                         return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/pmsysisnetlog.png"));
+                    }
+                    break;
+                case BLOCK_FUNCTION.BLOCK_FUNCTION_RFID:
+                    if (subfunc == 0)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.Karte_vorhanden)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_karte_vorhanden.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.RFID_Code)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.RFID_And)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code_and.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.RFID_Or)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_code_or.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.RFID_RS_FlipFlop)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_flipflop.png"));
+                    }
+                    else if (subfunc == (byte)pmBlock_RFID.SubFuction.RFID_Code_List)
+                    {
+                        return new BitmapImage(new Uri("pack://application:,,,/umsr_port;component/img_block/rfid_list.png"));
                     }
                     break;
                 case BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE:

@@ -1323,10 +1323,9 @@ namespace umsr_port
             Buffer.BlockCopy(BitConverter.GetBytes(this.EsumMax), 0, ba, 28, 4);
 
 
-            // Only the first 24 bytes of the 32-byte buffer are written (P, I, D, cycle time,
-            // ramp, hold-back); the integral limits at offsets 24..31 are packed but not sent by
-            // this call.
-            this.pmSys.command.SystemWriteConfig("6", (100 * this.Id).ToString(), (24).ToString(), ba);
+            // All 32 bytes are written: P, I, D, cycle time, ramp, hold-back and the integral
+            // limits at offsets 24..31, which InitExtValues reads back.
+            this.pmSys.command.SystemWriteConfig("6", (100 * this.Id).ToString(), (32).ToString(), ba);
         }
 
         public override List<pm.pmBlockIODesc> Get_Ext_IODescList()

@@ -42,7 +42,7 @@ namespace umsr_port
 
         //ADC Settings
         ADCSettingsWindow adcwnd;
-        ScopeWindow scopewnd = null;
+        ScopeWindow scopewnd;
         #endregion
 
         #region PublicAccessVars

@@ -30,7 +30,7 @@ namespace braroVio.contr.Listen
             if (umsr_data.MainPMSystem == null)
                 return;
 
-            var liste = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_TYPE_MERKER_B).ToList();
+            var liste = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_BOOL_MERKER).ToList();
             
             list = new List<pmBlock_bool_Merker>();
 

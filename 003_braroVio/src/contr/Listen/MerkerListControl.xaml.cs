@@ -80,7 +80,7 @@ namespace braroVio.contr.Listen
 
 
             // Liste für Umschalter Merker
-            List<umsr_port.pmBlock> swmerkerl = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.MERKER_BOOL).ToList();
+            List<umsr_port.pmBlock> swmerkerl = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_BOOL_MERKER).ToList();
             switchlist = new List<umsr_port.pmBlock_bool_Merker>();
             foreach (pmBlock item in swmerkerl)
             {
@@ -97,7 +97,7 @@ namespace braroVio.contr.Listen
 
 
             // Listen für Wert Merker
-            List<umsr_port.pmBlock> vmerkerl = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.MERKER_NUM).ToList();
+            List<umsr_port.pmBlock> vmerkerl = umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_MERKER).ToList();
 
             foreach (pmBlock item in vmerkerl)
             {

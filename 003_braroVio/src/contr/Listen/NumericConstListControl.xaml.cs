@@ -25,7 +25,7 @@ namespace braroVio.contr.Listen
             // The query casts every BlockList entry to pmBlock, so an entry of another type would
             // throw here.
             List<pmBlock> blks = (from pmBlock b in umsr_data.MainPMSystem.BlockList
-                                  where b.BlockFunction == BLOCK_FUNCTION.NUMERIC_CONSTANT
+                                  where b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_MERKER
                                   select b).ToList();
 
             List<pmBlock_num_Merker> blks_ = new List<pmBlock_num_Merker>();

@@ -36,7 +36,7 @@ namespace braroVio.contr.Listen
             if (umsr_port.umsr_data.MainPMSystem == null)
                 return;
 
-            foreach (umsr_port.pmBlock item in umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.MERKER_NUM).ToList())
+            foreach (umsr_port.pmBlock item in umsr_port.umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == umsr_port.BLOCK_FUNCTION.BLOCK_FUNCTION_NUM_MERKER).ToList())
             {
                 if (item is umsr_port.pmBlock_num_Merker && (item as umsr_port.pmBlock_num_Merker).ch_in != 255)
                     list.Add(item as umsr_port.pmBlock_num_Merker);

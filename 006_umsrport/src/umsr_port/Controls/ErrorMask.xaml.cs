@@ -1,9 +1,7 @@
-using DynamicDataDisplay.Common.Auxiliary;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using umsr_std;
 
 namespace umsr_port.Controls
 {

@@ -139,7 +139,7 @@ namespace umsr_port.Controls
 						utstart = utcd;
 					spd.nr = cnt++;
 					spd.utime = utcd - utstart;
-					spd.dt = startant0.AddSeconds(spd.utime / 1000000);
+					spd.dt = startant0.AddSeconds(spd.utime / 1000000.0);
 					spd.v1 = BitConverter.ToSingle(binSRAMReadData, zz);
 					zz += 4;
 					spd.v2 = BitConverter.ToSingle(binSRAMReadData, zz);

@@ -147,7 +147,7 @@ namespace umsr_port.Controls
                     // Process.Start hands the http URL to the shell, which opens the default
                     // browser at the device address. Any failure is shown in a message box instead
                     // of escaping the click handler.
-                    System.Diagnostics.Process.Start("http://" + dc.IPAddrText);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://" + dc.IPAddrText) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

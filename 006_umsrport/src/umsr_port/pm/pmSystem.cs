@@ -80,6 +80,12 @@ namespace umsr_port.pm
         {
         }
         /// <summary>
+        /// Reads the whole system without a backup.
+        /// </summary>
+        public pmSystem(pmInterface ifa) : this(ifa, false)
+        {
+        }
+        /// <summary>
         /// A command or status passed in is reused; otherwise new ones are built on this interface.
         /// </summary>
         public pmSystem(pmInterface ifa, bool dobackup, pmCommand _com = null, umsr_port.pm.pmSystemStatus umsrstatus = null)
@@ -308,7 +314,7 @@ namespace umsr_port.pm
                     if (datenvv != null)
                     {
                         StreamWriter sw;
-                        using (sw = new StreamWriter(archive.CreateEntry("vv.bin", CompressionLevel.Optimal).Open()))
+                        using (sw = new StreamWriter(archive.CreateEntry("vv.txt", CompressionLevel.Optimal).Open()))
                         {
                             sw.BaseStream.Write(datenvv, 0, datenvv.Length);
                         }

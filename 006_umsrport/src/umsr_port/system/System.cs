@@ -80,6 +80,7 @@ namespace umsr_port.system
         MODUL_VCC_GND_GND               = 204,
         MODUL_VCC_24V_24V               = 205,
         MODUL_ANALOG_120V_IN            = 206,	//!< ^<=> BLOCK_FUNC_ANALOG_70V_IN
+        PORTMODUL_INVALID               = 255,	//!< kein gültiges Modul (z.B. aus einer Portliste eingelesene Ports)
     };
     
     /// <summary>

@@ -321,6 +321,43 @@ namespace umsr_port.Controls.ValueShowCtrl
         }
 
         /// <summary>
+        /// Block id and name of every block of the loaded system, for the editor's component
+        /// choice (empty without a system).
+        /// </summary>
+        public static List<KeyValuePair<byte, string>> ChannelDeviceNamesLabel
+        {
+            get
+            {
+                List<KeyValuePair<byte, string>> res = new List<KeyValuePair<byte, string>>();
+                if (MainPMSystem == null || MainPMSystem.BlockList == null)
+                    return res;
+                foreach (pmBlock blk in MainPMSystem.BlockList)
+                    if (blk != null)
+                        res.Add(new KeyValuePair<byte, string>(blk.Id, blk.NameIdText));
+                return res;
+            }
+        }
+
+        /// <summary>
+        /// Every value id the blocks of the loaded system offer, with the first block's text for
+        /// it, for the editor's parameter choice.
+        /// </summary>
+        public static List<KeyValuePair<byte, string>> ParameterList
+        {
+            get
+            {
+                SortedDictionary<byte, string> res = new SortedDictionary<byte, string>();
+                if (MainPMSystem != null && MainPMSystem.BlockList != null)
+                    foreach (pmBlock blk in MainPMSystem.BlockList)
+                        if (blk != null && blk.OptionalValueList != null)
+                            foreach (var vk in blk.OptionalValueList)
+                                if (!res.ContainsKey(vk.Key))
+                                    res.Add(vk.Key, vk.Value);
+                return res.ToList();
+            }
+        }
+
+        /// <summary>
         /// Removes the diagram lines of all analog values. The lists themselves are kept.
         /// </summary>
         public void ClearAnalogValues()

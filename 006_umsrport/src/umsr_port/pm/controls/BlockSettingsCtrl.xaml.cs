@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using umsr_port.converter;
@@ -40,6 +41,7 @@ namespace umsr_port.pm.controls
             FunktionCB.IsEnabled = CanFuncEdit;
 
             this.DataContext = block;
+            FunktionCB.ItemsSource = pmBlockFactory.GetBlockOption().Where(o => !o.IsRealIO).Select(o => (BLOCK_FUNCTION)o.Func).Distinct().ToList();
             // Ids below MAX_UMSR_REALIOBLOCK_COUNT are real I/O blocks: they show the module type
             // and never a function; higher Ids show only the function.
             if (block.Id < pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT)

@@ -45,8 +45,7 @@ namespace umsr_port.pm.error
         /// </summary>
         public void UpdateErrorEntry(pmUserErrorConfig ec)
         {
-            // Ausloeser Bits fuer Information werden hier neu gesetzt
-            UserErrorMask = 0;
+            // Only this entry's bit changes; the bits of the other rules stay.
             this[ec.Id].BlockNr = ec.IO_Nr;
             // An IO number of 255 or more marks the entry as unused. For example, 254 keeps it in
             // use and 255 turns it off.

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.IO;
 
+// 003's class under its own namespace; it sits in the library so that 003 and 004 reach one copy.
 namespace braroVio.contr
 {
     public class fileentry:System.ComponentModel.INotifyPropertyChanged

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace plusMETER_Control
+{
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
