@@ -469,7 +469,10 @@ namespace umsr_port
         public void ReadMetaParameter()
         {
             byte[] ba = pmSys.command.SystemBinReadConfig("5", (Id * META_SLOT_SIZE).ToString(), META_SLOT_SIZE.ToString());
+            // Reading is not an edit.
+            bool edit = IsConfEdit;
             InitMetaDate(ba);
+            IsConfEdit = edit;
         }
 
         public void WriteMetaParameter()
