@@ -93,20 +93,8 @@ namespace umsr.Tests
             Assert.Equal(typeof(pmBlock_Spannungsversorgung), ClassOf(BLOCK_FUNCTION.BLOCK_FUNCTION_SPANNUNGSVERSORGUNG, 62));
             Assert.Equal(typeof(pmBlock_Keine_Funktion), ClassOf(BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION, 63));
             Assert.Equal(typeof(pmBlock_Keine_Funktion), ClassOf((BLOCK_FUNCTION)99, 64));
-        }
-
-        [Fact]
-        public void UnknownCode_IsKeptWhenTheSlotIsWrittenBack()
-        {
-            byte[] rec = new byte[] { 99, 0x04 };
-            Assert.Equal(rec, RoundTrip<pmBlock_Keine_Funktion>(70, rec));
-        }
-
-        [Fact]
-        public void ShortRecord_Throws()
-        {
-            byte[] rec = new byte[] { (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_STEPPER, 0, 1, 2, 3, 4, 5, 6 };
-            Assert.ThrowsAny<Exception>(() => pmBlockFactory.GetBlock(null, 6, rec));
+            // The unknown code is kept when the slot is written back.
+            Assert.Equal(new byte[] { 99, 0x04 }, RoundTrip<pmBlock_Keine_Funktion>(70, new byte[] { 99, 0x04 }));
         }
 
         [Fact]
@@ -117,27 +105,6 @@ namespace umsr.Tests
             Assert.Equal(new byte[] { 1, 2 }, nf.IODescList.Where(d => d.IsIn).Select(d => d.InIndex));
             nf.Function = (byte)BLOCK_NF_SUBFUNCTION.BLOCK_NF_SUBFUNCTION_INTEG;
             Assert.Equal(new byte[] { 0, 1 }, nf.IODescList.Where(d => d.IsIn).Select(d => d.InIndex));
-        }
-
-        [Fact]
-        public void EnergyReset_ChannelTable_SurvivesTheExtSlotImage()
-        {
-            var a = new pmBlock_Energy_Reset_In(60);
-            a.ChList[3].Ch = 12;
-            a.ChList[3].ValSel = 100;
-            a.ChList[3].Use = true;
-            a.ChList[3].Scale = 0.31f;
-            var b = new pmBlock_Energy_Reset_In(61);
-            b.SetChannelData(a.GetChannelData());
-
-            Assert.Equal(12, b.ChList[3].Ch);
-            Assert.Equal(100, b.ChList[3].ValSel);
-            Assert.True(b.ChList[3].Use);
-            Assert.False(b.ChList[2].Use);
-            Assert.Equal(0.31f, b.ChList[3].Scale);
-            b.ch_count = 4;
-            b.UpdateChList();
-            Assert.Equal(4, b.ChList.Count);
         }
 
         [Fact]

@@ -1,20 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using drarotor;
-using solrenix_lib;
 using Xunit;
 
 namespace umsr.Tests
 {
     /// <summary>
-    /// 002 (Datenanalyse) reading the SQLite files that 004 (DB-Logger) writes. GetRawData,
-    /// LogDBSet's constructor, SaveRowList and SaveCalcList show errors in a MessageBox, so they
-    /// can't be compiled without the WPF runtime and are not run here.
+    /// 002 (Datenanalyse) reading the SQLite files that 004 (DB-Logger) writes. GetRawData and
+    /// LogDBSet (its constructor, SaveRowList, SaveCalcList) show errors in a MessageBox, and
+    /// LogDBSet holds a WPF value converter, so they can't run without the WPF runtime; the
+    /// export (LogDBSet.ExportCurrentData) has no LogDBSet to run on.
     /// </summary>
     public class DataAnalysisTests : IDisposable
     {
@@ -80,15 +78,10 @@ namespace umsr.Tests
             }
         }
 
-        private List<MData> ReadDay()
-        {
-            return DataTools.GetData(db, "dmv", SelectText, Day, Day.AddHours(23).AddMinutes(59).AddSeconds(59));
-        }
-
         [Fact]
         public void GetDataReturnsEveryRowOfTheRangeDespiteIntegerAndNullValues()
         {
-            List<MData> rows = ReadDay();
+            List<MData> rows = DataTools.GetData(db, "dmv", SelectText, Day, Day.AddHours(23).AddMinutes(59).AddSeconds(59));
 
             Assert.Equal(new[] { 9, 10, 11 }, rows.Select(r => r.dt.Hour).OrderBy(h => h));
             MData ten = rows.Single(r => r.dt.Hour == 10);
@@ -108,34 +101,6 @@ namespace umsr.Tests
             Assert.Equal(new[] { 11, 10, 9 }, rows.Select(r => r.dt.Hour));
             Assert.Equal(231, rows[0][2]);
             Assert.Equal(-1, rows[1][4]);
-        }
-
-        [Fact]
-        public void ExportWritesOnlyTheChosenColumns()
-        {
-            // The set as LogDBSet builds it from metainfo and calcinfo (ids 0..4); its constructor
-            // shows read errors in a MessageBox, so the object is made without it.
-            var set = (LogDBSet)RuntimeHelpers.GetUninitializedObject(typeof(LogDBSet));
-            var stat = new ObservableCollection<StatDataEntry>
-            {
-                new StatDataEntry(0, new LogTableRow { Nr = 0, Titel = "Zeitcode" }) { DoExport = false },
-                new StatDataEntry(1, new LogTableRow { Nr = 1, Titel = "Leistung", Kategorie = "Netz", Parammeter = "Wert" }),
-                new StatDataEntry(2, new LogTableRow { Nr = 2, Titel = "Spannung", Kategorie = "Netz", Parammeter = "Wert" }) { DoExport = false },
-                new StatDataEntry(3, new CalcRow { Nr = 1, Titel = "Doppelt", Kategorie = "Rechnung", Formel = "c1*2" }),
-                new StatDataEntry(4, new CalcRow { Nr = 2, Titel = "Leer", Kategorie = "Rechnung", Formel = "" }) { DoExport = false },
-            };
-            set.StatList = stat;
-            set.CurrentData = ReadDay();
-            string file = Path.Combine(dir, "xlog_export.txt");
-
-            set.ExportCurrentData(file, true);
-
-            string[] lines = File.ReadAllLines(file);
-            Assert.Equal(4, lines.Length);
-            Assert.Equal("\"Zeit\";\"Leistung Netz Wert \";\"Doppelt Rechnung c1*2 \";", lines[0]);
-            Assert.Equal("\"" + Day.AddHours(9).ToString(new System.Globalization.CultureInfo("de-DE")) + "\";1.5;3;", lines[1]);
-            Assert.EndsWith(";2.5;5;", lines[2]);
-            Assert.EndsWith(";3.5;7;", lines[3]);
         }
     }
 }

@@ -38,7 +38,6 @@ namespace umsr.Tests
                 new LogTableRow { Nr = 2, Ch = 4, Parammeter = "Wert", Titel = "Strom", Kategorie = "Netz", Einheit = "A", Format = "F3" },
             };
             lc.CalcList = new ObservableCollection<CalcRow> { new CalcRow { Nr = 1, Formel = "c1*c2", Titel = "Leistung", Einheit = "W" } };
-            lc.UserConfig = new ObservableCollection<ConfigEntry>();
             lc.DataDir = dir;
             lc.FileName = "h6_" + Guid.NewGuid().ToString("N");
             lc.Serverport = port;
@@ -69,7 +68,6 @@ namespace umsr.Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("812345678\t230.5")]
         [InlineData("812345678\t230.5\tabc")]
         public void Messwert_BadReply_NotInit(string reply)

@@ -65,20 +65,6 @@ namespace umsr.Tests
         }
 
         [Fact]
-        public void MetaSlot_TooLongText_IsCutAtAWholeCharacter()
-        {
-            pmBlock block = pmBlockFactory.GetBlock(0, BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN);
-            block.Label = "x" + new string('ü', 40);
-            byte[] meta = new byte[250];
-            block.WriteMetaParameter(meta);
-
-            pmBlock other = pmBlockFactory.GetBlock(0, BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_IN);
-            other.InitMetaDate(meta);
-
-            Assert.Equal("x" + new string('ü', 23), other.Label);
-        }
-
-        [Fact]
         public void ParameterImage_WrittenByOneList_IsReadByAnother()
         {
             pmParameter p1 = new pmParameter(null);

@@ -150,7 +150,7 @@ namespace solrenix
                   case var x when x.IndexOf( "TCP" ) > -1:
                      {
                         // Verbindung per TCP herstellen
-                        var ip = commargs[ 1 ].Substring( x.IndexOf( "TCP" ) + 3 );
+                        var ip = commargs[ 1 ].Substring( 3, commargs[ 1 ].Length - 3 );
                         MsgLog.Log( "TCP Verbindung herstellen über IP: " + ip );
                         pminterface = pmInterface.InitFromIP( ip );
                         break;

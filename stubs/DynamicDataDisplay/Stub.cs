@@ -32,19 +32,33 @@ namespace Microsoft.Research.DynamicDataDisplay
         public double Height { get; set; }
     }
 
-    public class CoordinateTransform { }
+    /// <summary>Maps the plotter's area (y downwards) onto the visible data rectangle (y upwards).</summary>
+    public class CoordinateTransform
+    {
+        internal DataRect Visible;
+        internal Size Screen;
+    }
 
     public static class PointExtensions
     {
-        /// <summary>No drawing: screen and data coordinates are the same.</summary>
-        public static Point ScreenToData(this Point p, CoordinateTransform transform) { return p; }
+        public static Point ScreenToData(this Point p, CoordinateTransform transform)
+        {
+            DataRect v = transform.Visible;
+            return new Point(v.XMin + p.X / transform.Screen.Width * v.Width,
+                v.YMin + (transform.Screen.Height - p.Y) / transform.Screen.Height * v.Height);
+        }
     }
 
     public class Viewport2D
     {
+        private readonly FrameworkElement owner;
         private DataRect visible = new DataRect(0, 0, 1, 1);
+        internal Viewport2D(FrameworkElement owner) { this.owner = owner; }
         public ObservableCollection<ViewportRestriction> Restrictions { get; } = new ObservableCollection<ViewportRestriction>();
-        public CoordinateTransform Transform { get; set; } = new CoordinateTransform();
+        public CoordinateTransform Transform
+        {
+            get { return new CoordinateTransform() { Visible = visible, Screen = new Size(owner.ActualWidth, owner.ActualHeight) }; }
+        }
         public DataRect Visible
         {
             get { return visible; }
@@ -78,6 +92,7 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>The children are logical children, so their bindings find names of the window.</summary>
         public ChartPlotter()
         {
+            Viewport = new Viewport2D(this);
             Children.CollectionChanged += (s, e) =>
             {
                 if (e.OldItems != null)
@@ -90,7 +105,7 @@ namespace Microsoft.Research.DynamicDataDisplay
         protected override System.Collections.IEnumerator LogicalChildren { get { return Children.GetEnumerator(); } }
 
         public ObservableCollection<object> Children { get; } = new ObservableCollection<object>();
-        public Viewport2D Viewport { get; } = new Viewport2D();
+        public Viewport2D Viewport { get; }
         public Legend Legend { get; } = new Legend();
         public Visibility LegendVisibility { get; set; }
         public object VerticalAxis { get; set; }

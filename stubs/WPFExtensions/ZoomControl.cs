@@ -22,7 +22,7 @@ namespace WPFExtensions.Controls
             Background = Brushes.Transparent;
         }
 
-        public double Zoom
+        private double Zoom
         {
             get { return scale.ScaleX; }
         }

@@ -39,11 +39,11 @@ namespace umsr_port
         /// <summary>
         /// Size of one meta slot in region "5".
         /// </summary>
-        public const int META_SLOT_SIZE = 250;
+        private const int META_SLOT_SIZE = 250;
         /// <summary>
         /// Size of one ext slot in region "6".
         /// </summary>
-        public const int EXT_SLOT_SIZE = 100;
+        private const int EXT_SLOT_SIZE = 100;
 
         // Meta slot layout: byte 0 Modul, then fixed text fields, each UTF-8, NUL-terminated and
         // zero-padded (as StateConfig stores its name). A slot of only 0x00 or only 0xFF holds no

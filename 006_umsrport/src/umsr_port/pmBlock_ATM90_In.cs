@@ -30,13 +30,6 @@ namespace umsr_port
         private float _MittlereLeistungInKW;
         private DateTime _temp_Startzeitpunkt;
 
-        public pmBlock_ATM90_In()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_ATM90_IN;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_ATM90_In(byte id)
         {
             Id = id;

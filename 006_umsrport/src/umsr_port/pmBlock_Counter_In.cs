@@ -23,13 +23,6 @@ namespace umsr_port
 
         #region constructor
 
-        public pmBlock_Counter_In()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_COUNTER_IN;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_Counter_In(byte id)
         {
             Id = id;

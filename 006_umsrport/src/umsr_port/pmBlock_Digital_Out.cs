@@ -30,14 +30,6 @@ namespace umsr_port
         private byte RisingEdge_BM = 4;
         private byte IsSet_BM = 8;
 
-        public pmBlock_Digital_Out()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_DIGITAL_OUT;
-            HasDigitalValues = true;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_Digital_Out(byte id)
         {
             Id = id;

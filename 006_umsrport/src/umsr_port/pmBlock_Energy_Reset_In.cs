@@ -17,7 +17,7 @@ namespace umsr_port
     /// </summary>
     public class pmBlock_Energy_Reset_In : pmBlock
     {
-        public const int MAX_CH_COUNT = 16;
+        private const int MAX_CH_COUNT = 16;
         private const int EXT_LEN = 2 * MAX_CH_COUNT + 2 + 4 * MAX_CH_COUNT;
 
         private byte _chreset = 255;
@@ -28,14 +28,6 @@ namespace umsr_port
         /// The stored settings of all 16 channels; ChList shows the first ch_count of them.
         /// </summary>
         private EnergyResetValue[] channels = new EnergyResetValue[MAX_CH_COUNT];
-
-        public pmBlock_Energy_Reset_In()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_ENERGY_RESET_IN;
-            HasNumericValues = true;
-            CreateChannels();
-            SetDefaultMetaInfo();
-        }
 
         public pmBlock_Energy_Reset_In(byte id)
         {
@@ -171,7 +163,7 @@ namespace umsr_port
         /// <summary>
         /// The channel table in the ext-slot layout (see the class summary).
         /// </summary>
-        public byte[] GetChannelData()
+        private byte[] GetChannelData()
         {
             byte[] ba = new byte[EXT_LEN];
             ushort use = 0;
@@ -186,7 +178,7 @@ namespace umsr_port
             return ba;
         }
 
-        public void SetChannelData(byte[] ba)
+        private void SetChannelData(byte[] ba)
         {
             ushort use = BitConverter.ToUInt16(ba, 2 * MAX_CH_COUNT);
             for (int i = 0; i < MAX_CH_COUNT; i++)

@@ -12,12 +12,6 @@ namespace umsr_port
     /// </summary>
     public class pmBlock_Keine_Funktion : pmBlock
     {
-        public pmBlock_Keine_Funktion()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_Keine_Funktion(byte id)
         {
             Id = id;

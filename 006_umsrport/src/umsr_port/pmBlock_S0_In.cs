@@ -23,13 +23,6 @@ namespace umsr_port
         private uint _Impuls_Counter = 0;
         private uint _temp_Impuls_Counter = 0;
 
-        public pmBlock_S0_In()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_S0_IN;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_S0_In(byte id)
         {
             this.Id = id;

@@ -15,13 +15,6 @@ namespace umsr_port
     {
         private float _Wert;
 
-        public pmBlock_SPI()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_SPI;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_SPI(byte id)
         {
             Id = id;

@@ -27,13 +27,6 @@ namespace umsr_port
         private UInt32 _TrgTime;
         private int _MessValueCount;
 
-        public pmBlock_Scope()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_SCOPE;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_Scope(byte id)
         {
             Id = id;

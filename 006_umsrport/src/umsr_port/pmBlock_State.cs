@@ -46,14 +46,6 @@ namespace umsr_port
         private byte IsSet_BM = 8;
         private byte Function_BM = 240;
 
-        public pmBlock_State() : base()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_STATE;
-            HasDigitalValues = true;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_State(byte id) : base()
         {
             Id = id;

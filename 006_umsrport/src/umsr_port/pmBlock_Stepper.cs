@@ -35,14 +35,6 @@ namespace umsr_port
         private byte direction_BM = 0x02;
         private byte IsSet_BM = 0x08;
 
-        public pmBlock_Stepper()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_STEPPER;
-            HasNumericValues = true;
-            HasDigitalValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_Stepper(byte id)
         {
             Id = id;

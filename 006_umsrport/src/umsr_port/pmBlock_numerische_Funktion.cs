@@ -56,14 +56,6 @@ namespace umsr_port
         /// </summary>
         private byte Function_BM = 240;
 
-        public pmBlock_numerische_Funktion() : base()
-        {
-            BlockFunction = BLOCK_FUNCTION.BLOCK_FUNCTION_NUMERISCHE_FUNKTION;
-            HasDigitalValues = true;
-            HasNumericValues = true;
-            SetDefaultMetaInfo();
-        }
-
         public pmBlock_numerische_Funktion(byte id) : base()
         {
             Id = id;

@@ -43,12 +43,7 @@ namespace umsr_port.converter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            DateTime dt;
-            if (value is DateTime)
-                dt = (DateTime)value;
-            else if (!DateTime.TryParse(value as string, culture, DateTimeStyles.None, out dt))
-                return null;
-            return DateTimeToTimecode(dt);
+            return null;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Media;
 using System.Xml.Serialization;
 
@@ -8,19 +7,8 @@ namespace umsr_port.Controls.ValueShowCtrl
     /// One numeric value on a panel: block ChId, value Param (below 100 float, below 200 u32,
     /// 201 bool). Each new value goes to its statistics and, when asked, to its diagram line.
     /// </summary>
-    public class AnalogValueProperty : INotifyPropertyChanged
+    public class AnalogValueProperty : ValueVisualItem
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name)
-        {
-            if (PropertyChanged != null)
-                PropertyChanged(this, new PropertyChangedEventArgs(name));
-        }
-
-        string _label;
-        public string Label { get { return _label; } set { _label = value; OnPropertyChanged("Label"); } }
-        byte _chId;
-        public byte ChId { get { return _chId; } set { _chId = value; OnPropertyChanged("ChId"); } }
         byte _param;
         public byte Param { get { return _param; } set { _param = value; OnPropertyChanged("Param"); } }
         string _format;

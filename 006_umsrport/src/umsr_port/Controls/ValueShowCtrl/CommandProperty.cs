@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Media;
 using static umsr_port.umsr_data;
 
@@ -7,19 +6,8 @@ namespace umsr_port.Controls.ValueShowCtrl
     /// <summary>
     /// A command button on a panel: ExecCommand sets block ChId on the device.
     /// </summary>
-    public class CommandProperty : INotifyPropertyChanged
+    public class CommandProperty : ValueVisualItem
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name)
-        {
-            if (PropertyChanged != null)
-                PropertyChanged(this, new PropertyChangedEventArgs(name));
-        }
-
-        string _label;
-        public string Label { get { return _label; } set { _label = value; OnPropertyChanged("Label"); } }
-        byte _chId;
-        public byte ChId { get { return _chId; } set { _chId = value; OnPropertyChanged("ChId"); } }
         bool _maintain;
         public bool Maintain { get { return _maintain; } set { _maintain = value; OnPropertyChanged("Maintain"); } }
         Color _color = Colors.Gray;

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using static umsr_port.umsr_data;
@@ -9,19 +8,8 @@ namespace umsr_port.Controls.ValueShowCtrl
     /// A signal lamp or switch on a panel, showing whether block ChId is set. ToggleSwitch sets or
     /// clears the block on the device.
     /// </summary>
-    public class SwitchSignal : INotifyPropertyChanged
+    public class SwitchSignal : ValueVisualItem
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name)
-        {
-            if (PropertyChanged != null)
-                PropertyChanged(this, new PropertyChangedEventArgs(name));
-        }
-
-        string _label;
-        public string Label { get { return _label; } set { _label = value; OnPropertyChanged("Label"); } }
-        byte _chId;
-        public byte ChId { get { return _chId; } set { _chId = value; OnPropertyChanged("ChId"); } }
         Color _color = Colors.LimeGreen;
         public Color Color { get { return _color; } set { _color = value; OnPropertyChanged("Color"); } }
         string _symbol;

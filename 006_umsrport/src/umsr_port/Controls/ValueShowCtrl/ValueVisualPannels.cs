@@ -86,11 +86,7 @@ namespace umsr_port.Controls.ValueShowCtrl
             byte[] ba = ToXml();
             File.WriteAllBytes(filename, ba);
             if (MainPMSystem != null && MainPMSystem.pminterface != null)
-            {
-                if (MainPMSystem.command.FileGetFileSize(remotename) != uint.MaxValue.ToString())
-                    MainPMSystem.command.FileDeleteFile(remotename);
                 MainPMSystem.pminterface.WriteByteArrayToRemoteFile(ba, remotename, 0);
-            }
         }
 
         private byte[] ToXml()
