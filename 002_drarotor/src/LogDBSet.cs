@@ -779,7 +779,7 @@ namespace drarotor
 
     public class WeekDesc
     {
-        public int nr;
+        public int nr { get; set; }
         public DateTime bd;
         public DateTime ed;
         public override string ToString()
