@@ -5,6 +5,10 @@ using System.Threading.Tasks;
 using umsr_port;
 using Xunit;
 
+// The socket tests wait on loopback peers with the code's own short time-outs: test classes run one
+// after another, so that no other test's load decides whether a time-out is reached.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace umsr.Tests
 {
     public class GetSocketTests
