@@ -53,7 +53,7 @@ namespace umsr.Tests
                             if (n == 0) break;
                             request += Encoding.UTF8.GetString(buffer, 0, n);
                         }
-                        string answer = request.StartsWith("-@1_\0") ? ShortInfo : request.StartsWith("-@38_\0") ? StateAnswer : "e2";
+                        string answer = request.StartsWith("-@1_\0") ? ShortInfo : request.StartsWith("-@38\0") ? StateAnswer : "e2";
                         byte[] bytes = Encoding.UTF8.GetBytes(answer);
                         stream.Write(bytes, 0, bytes.Length);
                     }

@@ -1,6 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
 using umsr_port;
+using umsr_port.pm;
+using umsr_port.pm.bl;
 using umsr_port.system;
 using Xunit;
 
@@ -83,6 +91,81 @@ namespace umsr.Tests
             Assert.Equal("10_0_0_7", p2.IPAdresse.Value);
             Assert.Equal("4711", p2.AdminCode.Value);
             Assert.False(p2.IPAdresse.IsValEdit);
+        }
+
+        [Fact]
+        public void ParameterImage_HoldsTheParametersInTheSystemArea_AboveTheBlockRecords()
+        {
+            byte[] image = new byte[8100];
+            pmBlockFactory.GetBlock(null, 1, AnalogInRecord()).WriteParameter(image);
+            byte[] blocks = image.Take(pmBlockFactory.SYSTEM_PARAMETER_Addr).ToArray();
+            pmParameter p = new pmParameter(null);
+            p.BoardName.Value = "Linie 1";
+            p.WriteAllParamToByteArray(image);
+
+            Assert.Equal(blocks, image.Take(pmBlockFactory.SYSTEM_PARAMETER_Addr));
+            int addr = pmBlockFactory.SYSTEM_PARAMETER_Addr + (int)p.BoardName.Adresse;
+            Assert.Equal("Linie 1", Encoding.Latin1.GetString(image, addr, 7));
+        }
+
+        /// <summary>
+        /// Answers region writes (command 206: "ok", then takes the bytes) and keeps them by region
+        /// and address; any other request gets "ok" and the connection closes.
+        /// </summary>
+        private static Dictionary<string, byte[]> ServeWrites(TcpListener listener)
+        {
+            Dictionary<string, byte[]> writes = new Dictionary<string, byte[]>();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    Socket client;
+                    try { client = listener.AcceptSocket(); }
+                    catch (SocketException) { return; }
+                    using (client)
+                    {
+                        byte[] buffer = new byte[512];
+                        string request = Encoding.UTF8.GetString(buffer, 0, client.Receive(buffer));
+                        client.Send(Encoding.ASCII.GetBytes("ok"));
+                        if (!request.StartsWith("-@206_")) continue;
+                        string[] f = request.TrimEnd(' ').Split('_');
+                        byte[] data = new byte[int.Parse(f[4])];
+                        for (int n = 0; n < data.Length;) n += client.Receive(data, n, data.Length - n, SocketFlags.None);
+                        lock (writes) writes[f[2] + "/" + f[3]] = data;
+                    }
+                }
+            });
+            return writes;
+        }
+
+        [Fact]
+        public void ClearedBlock_WritesItsEmptyRecordThroughTheMainSystem()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Dictionary<string, byte[]> writes = ServeWrites(listener);
+            // The interface's constructor needs WPF's Application; its transport does not.
+            pmNetInterface net = (pmNetInterface)RuntimeHelpers.GetUninitializedObject(typeof(pmNetInterface));
+            typeof(pmInterface).GetField("lockob", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(net, new object());
+            net.IPAdresse = "127.0.0.1";
+            net.tcpport = ((IPEndPoint)listener.LocalEndpoint).Port;
+            pmSystem sys = new pmSystem();
+            sys.command = new pmCommand(net);
+            umsr_data.getInstance().main_pmSystem = sys;
+            pmBlockList list = new pmBlockList(sys);
+            for (byte i = 0; i < 3; i++)
+                list.Add(pmBlockFactory.GetBlock(null, i, AnalogInRecord()));
+
+            list.ClearBlock(2);
+            listener.Stop();
+            umsr_data.getInstance().main_pmSystem = null;
+
+            Assert.IsType<pmBlock_Keine_Funktion>(list[2]);
+            lock (writes)
+            {
+                Assert.Equal(new byte[] { (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION, 0 }, writes["1/" + pmBlockFactory.GetConfigAddresFromId(2)]);
+                Assert.Equal(250, writes["5/500"].Length);
+            }
         }
 
         [Fact]

@@ -225,7 +225,15 @@ namespace umsr_port
             set { _HasDigitalValues = value; OnPropertyChanged("HasDigitalValues"); }
         }
 
-        public pmSystem pmSys { get; set; }
+        private pmSystem _pmSys;
+        /// <summary>
+        /// Where no system was set, as for a block the program creates, the main system.
+        /// </summary>
+        public pmSystem pmSys
+        {
+            get { return _pmSys ?? umsr_data.MainPMSystem; }
+            set { _pmSys = value; }
+        }
 
         private bool _IsConfEdit;
         public bool IsConfEdit

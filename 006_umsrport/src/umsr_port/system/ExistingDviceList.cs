@@ -153,7 +153,7 @@ namespace umsr_port.system
             string info = await Ask(ip, port, "@1_").ConfigureAwait(false);
             if (string.IsNullOrEmpty(info))
                 return null;
-            return new string[] { info, await Ask(ip, port, "@38_").ConfigureAwait(false) };
+            return new string[] { info, await Ask(ip, port, "@38").ConfigureAwait(false) };
         }
 
         /// <summary>
