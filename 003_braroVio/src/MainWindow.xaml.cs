@@ -274,7 +274,9 @@ namespace braroVio
 
     private void LogWindoMenuItem_Click(object sender, RoutedEventArgs e)
     {
-      // The same log control instance is handed to the new window and hidden here.
+      // The same log control instance is handed to the new window and hidden here; a Log window
+      // still open gives it back first, on its Closed.
+      (MainWindowLogControl.Parent as LoggingWindow)?.Close();
       MainWindowLogControl.Visibility = Visibility.Collapsed;
       var loggingWindow = new LoggingWindow();
       //Übergebe die Instanz der Kontrolle

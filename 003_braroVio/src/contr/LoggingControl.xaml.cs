@@ -31,6 +31,7 @@ namespace braroVio.contr {
                 return;
 
             ((CollectionViewSource)this.Resources["umsr_LogConfigViewSource"]).Source = umsr_port.umsr_data.MainPMSystem.LogConfigList;
+            LogPropSP.DataContext = umsr_data.MainPMSystem.Parameter;
 
             UpdateLogDirList();
         }

@@ -24,6 +24,7 @@ namespace braroVio.contr
                 this.ErrorListBox.ItemsSource = umsr_port.umsr_data.MainPMSystem.ErrorCodeList;
                 // The error-list header binds to the system object itself, not to a single entry.
                 FehlerlisteGrid.DataContext = umsr_port.umsr_data.MainPMSystem;
+                ErrorPropSP.DataContext = umsr_port.umsr_data.MainPMSystem.Parameter;
             }
         }
 
