@@ -449,6 +449,9 @@ namespace braroVio.contr
                 case "PORTFUNC_Q_RESET_IN":
                     function = BLOCK_FUNCTION.BLOCK_FUNCTION_ENERGY_RESET_IN;
                     break;
+                case "PORTFUNC_VCC":
+                    function = BLOCK_FUNCTION.BLOCK_FUNCTION_SPANNUNGSVERSORGUNG;
+                    break;
             }
 
             if (function == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION) return;

@@ -133,6 +133,7 @@ namespace braroVio.contr
                             PropRegionCtrl.Content = new SystemInfoControl();
                             break;
                         case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PWM_OUT:
                             PropRegionCtrl.Content = new AnalogOutConfigControl();
                             break;
                         case BLOCK_FUNCTION.BLOCK_FUNCTION_FREQUENZ_OUT:

@@ -153,6 +153,7 @@ namespace braroVio.contr
                             PropRegionCtrl.Content = new iopropertycontrol.SystemInfoControl();
                             break;
                         case BLOCK_FUNCTION.BLOCK_FUNCTION_ANALOG_OUT:
+                        case BLOCK_FUNCTION.BLOCK_FUNCTION_PWM_OUT:
                             PropRegionCtrl.Content = new iopropertycontrol.AnalogOutConfigControl();
                             break;
                         case BLOCK_FUNCTION.BLOCK_FUNCTION_FREQUENZ_OUT:

@@ -92,11 +92,9 @@ namespace braroVio.iopropertycontrol
                  
                  // The Y axis stays at -0.1..1.1 so the 0/1 levels and their offsets remain
                  // visible.
-                 {
                      ViewportAxesRangeRestriction rectangle = new ViewportAxesRangeRestriction();
                      rectangle.YRange = new DisplayRange(-0.1, 1.1);
                      CurrentPlotter.Viewport.Restrictions.Add(rectangle);
-                 }
                  // The first tick runs at once so the chart and channel states show on load, not
                  // only after the first interval has passed.
                  dispatcherTimer_Tick(null, null); // beim Laden anzeigen
@@ -123,7 +121,6 @@ namespace braroVio.iopropertycontrol
                 Ch2SelCtrl.UpdateState();
                 Ch1SelCtrl.UpdateState();
 
-                {
                     readval = (b.IsSet ? 1 : 0);
                     Point p1 = source_values.Collection.LastOrDefault();
                     // The previous sample is repeated at the new level so the line draws a
@@ -179,7 +176,6 @@ namespace braroVio.iopropertycontrol
                         }
                     }
 
-                }
             }
             catch (Exception)
             {
