@@ -97,7 +97,7 @@ namespace DiagramDesigner
             if (dragStart.HasValue)
             {
                 Vector delta = p - dragStart.Value;
-                foreach (FrameworkElement item in SelectedItems.OfType<FrameworkElement>().Where(i => !(i is Connection) && i.Parent == this))
+                foreach (FrameworkElement item in SelectedItems.Distinct().OfType<FrameworkElement>().Where(i => !(i is Connection) && i.Parent == this))
                 {
                     double left = Canvas.GetLeft(item);
                     double top = Canvas.GetTop(item);

@@ -1,9 +1,11 @@
 // Stand-in for the DynamicDataDisplay chart library (a renderer that no package registry serves).
 // It holds only the members the project calls: data sources keep the points they are given, the axis
-// conversions are exact inverses, the viewport keeps its rectangle. Nothing is drawn.
+// conversions are exact inverses, the viewport keeps its rectangle. Line graphs draw their points within
+// the visible rectangle; axes are not drawn.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -51,9 +53,9 @@ namespace Microsoft.Research.DynamicDataDisplay
 
     public class Viewport2D
     {
-        private readonly FrameworkElement owner;
+        private readonly ChartPlotter owner;
         private DataRect visible = new DataRect(0, 0, 1, 1);
-        internal Viewport2D(FrameworkElement owner) { this.owner = owner; }
+        internal Viewport2D(ChartPlotter owner) { this.owner = owner; }
         public ObservableCollection<ViewportRestriction> Restrictions { get; } = new ObservableCollection<ViewportRestriction>();
         public CoordinateTransform Transform
         {
@@ -68,6 +70,8 @@ namespace Microsoft.Research.DynamicDataDisplay
                 foreach (ViewportRestriction res in Restrictions)
                     r = res.Apply(visible, r, this);
                 visible = r;
+                foreach (UIElement child in owner.Children)
+                    child.InvalidateVisual();
             }
         }
     }
@@ -86,25 +90,19 @@ namespace Microsoft.Research.DynamicDataDisplay
         public string Description { get; }
     }
 
-    [ContentProperty("Children")]
-    public class ChartPlotter : Control
+    /// <summary>
+    /// The children are logical and visual children, each filling the plotter's area, so their bindings
+    /// find names of the window and the mouse position on a cursor is its position on the plotter.
+    /// </summary>
+    public class ChartPlotter : Grid
     {
-        /// <summary>The children are logical children, so their bindings find names of the window.</summary>
         public ChartPlotter()
         {
             Viewport = new Viewport2D(this);
-            Children.CollectionChanged += (s, e) =>
-            {
-                if (e.OldItems != null)
-                    foreach (object o in e.OldItems) RemoveLogicalChild(o);
-                if (e.NewItems != null)
-                    foreach (object o in e.NewItems) AddLogicalChild(o);
-            };
+            Background = Brushes.Transparent;
+            ClipToBounds = true;
         }
 
-        protected override System.Collections.IEnumerator LogicalChildren { get { return Children.GetEnumerator(); } }
-
-        public ObservableCollection<object> Children { get; } = new ObservableCollection<object>();
         public Viewport2D Viewport { get; }
         public Legend Legend { get; } = new Legend();
         public Visibility LegendVisibility { get; set; }
@@ -127,11 +125,47 @@ namespace Microsoft.Research.DynamicDataDisplay
     {
         public LineGraph() { }
         public LineGraph(IPointDataSource dataSource) { DataSource = dataSource; }
-        public IPointDataSource DataSource { get; set; }
-        public Brush Stroke { get; set; }
-        public double StrokeThickness { get; set; } = 1;
+        private IPointDataSource dataSource;
+        public IPointDataSource DataSource
+        {
+            get { return dataSource; }
+            set
+            {
+                if (dataSource is INotifyCollectionChanged old) old.CollectionChanged -= DataChanged;
+                dataSource = value;
+                if (value is INotifyCollectionChanged now) now.CollectionChanged += DataChanged;
+                InvalidateVisual();
+            }
+        }
+        private void DataChanged(object sender, NotifyCollectionChangedEventArgs e) { InvalidateVisual(); }
+        public Brush Stroke { get { return LinePen.Brush; } set { LinePen.Brush = value; } }
+        public double StrokeThickness { get { return LinePen.Thickness; } set { LinePen.Thickness = value; } }
         public Pen LinePen { get; set; } = new Pen();
         public PenDescription Description { get; set; }
+
+        /// <summary>Draws the points, mapped from the plotter's visible rectangle onto this area, as one polyline.</summary>
+        protected override void OnRender(DrawingContext dc)
+        {
+            ChartPlotter plotter = Parent as ChartPlotter;
+            if (plotter == null || dataSource == null)
+                return;
+            DataRect v = plotter.Viewport.Visible;
+            StreamGeometry geometry = new StreamGeometry();
+            using (StreamGeometryContext ctx = geometry.Open())
+            {
+                bool first = true;
+                foreach (Point p in dataSource.GetPoints())
+                {
+                    Point s = new Point((p.X - v.XMin) / v.Width * ActualWidth, (v.YMin + v.Height - p.Y) / v.Height * ActualHeight);
+                    if (first)
+                        ctx.BeginFigure(s, false, false);
+                    else
+                        ctx.LineTo(s, true, false);
+                    first = false;
+                }
+            }
+            dc.DrawGeometry(null, LinePen, geometry);
+        }
     }
 
     public class MarkerPointsGraph : FrameworkElement { }
@@ -151,7 +185,7 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
         IEnumerable<Point> GetPoints();
     }
 
-    public class ObservableDataSource<T> : IPointDataSource
+    public class ObservableDataSource<T> : IPointDataSource, INotifyCollectionChanged
     {
         private Func<T, double> xMapping;
         private Func<T, double> yMapping;
@@ -160,6 +194,11 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
         public ObservableDataSource() { }
         public ObservableDataSource(IEnumerable<T> data) { foreach (T d in data) Collection.Add(d); }
         public ObservableCollection<T> Collection { get; } = new ObservableCollection<T>();
+        public event NotifyCollectionChangedEventHandler CollectionChanged
+        {
+            add { Collection.CollectionChanged += value; }
+            remove { Collection.CollectionChanged -= value; }
+        }
 
         public void SetXMapping(Func<T, double> mapping) { xMapping = mapping; }
         public void SetYMapping(Func<T, double> mapping) { yMapping = mapping; }

@@ -20,6 +20,7 @@ namespace WPFExtensions.Controls
         {
             ClipToBounds = true;
             Background = Brushes.Transparent;
+            Template = new ControlTemplate(typeof(ZoomControl)) { VisualTree = new FrameworkElementFactory(typeof(ContentPresenter)) };
         }
 
         private double Zoom
@@ -27,18 +28,16 @@ namespace WPFExtensions.Controls
             get { return scale.ScaleX; }
         }
 
-        protected override void OnContentChanged(object oldContent, object newContent)
+        /// <summary>
+        /// Zoom and pan transform the control's own presenter, so the content itself stays untransformed.
+        /// </summary>
+        public override void OnApplyTemplate()
         {
-            base.OnContentChanged(oldContent, newContent);
-            UIElement element = newContent as UIElement;
-            if (element != null)
-            {
-                TransformGroup group = new TransformGroup();
-                group.Children.Add(scale);
-                group.Children.Add(translate);
-                element.RenderTransformOrigin = new Point(0, 0);
-                element.RenderTransform = group;
-            }
+            base.OnApplyTemplate();
+            TransformGroup group = new TransformGroup();
+            group.Children.Add(scale);
+            group.Children.Add(translate);
+            ((UIElement)GetVisualChild(0)).RenderTransform = group;
         }
 
         /// <summary>
