@@ -50,7 +50,7 @@ namespace umsr.Tests
             {
                 "CREATE TABLE [metainfo] ([nr] integer PRIMARY KEY NOT NULL,[Ch] int,[Parameter] varchar(50),[Typ] int,[Modul] int," +
                 "[Titel] varchar(100),[Kategorie] varchar(100),[Hinweis] varchar(200),[Einheit] varchar(50),[Format] varchar(50),[Default] int,[Visible] int)",
-                "INSERT INTO [metainfo] VALUES (0,0,'',0,0,'Zeitcode','','','','',1,1)",
+                "INSERT INTO [metainfo] VALUES (0,0,'',0,0,'Zeitcode','','','','',0,1)",
                 "INSERT INTO [metainfo] VALUES (1,3,'Wert',1,0,'Leistung','Netz','','kW','F2',1,1)",
                 "INSERT INTO [metainfo] VALUES (2,4,'Wert',1,0,'Spannung','Netz','','V','F1',1,1)",
                 "CREATE TABLE [calcinfo] ([nr] integer PRIMARY KEY NOT NULL,[Formel] varchar(200),[Titel] varchar(200),[Kategorie] varchar(100)," +

@@ -184,6 +184,10 @@ namespace umsr.Tests
                 Assert.Equal((long)mw[0], Convert.ToInt64(r[0]));
                 Assert.Equal(230.5, Convert.ToDouble(r[1]));
 
+                // Text columns (varchar(n) in the file) come in the table too.
+                var titles = Table(Request(lc.Serverport, "SQL SELECT Titel FROM metainfo ORDER BY nr"));
+                Assert.Equal(new[] { "Zeitcode", "Spannung", "Strom" }, titles.Rows.Cast<DataRow>().Select(t => (string)t[0]));
+
                 // A failing statement is answered with its error, and the server goes on serving.
                 string err = Encoding.UTF8.GetString(Request(lc.Serverport, "SQL SELECT nix FROM mv"));
                 Assert.StartsWith("ERR ", err);

@@ -584,6 +584,7 @@ namespace solrenix {
             LogTableRow ltr = new LogTableRow();
             ltr.Nr = 0;
             ltr.Titel = "Zeitcode";
+            ltr.IsDefaultView = false;
             getInstance().RowList.Add(ltr);
 
             // Slot i gets Nr i+1. A skipped slot (0xFF or no block) still uses up its number, so

@@ -84,6 +84,7 @@ namespace solrenix
                     LogTableRow ltr0 = new LogTableRow();
                     ltr0.Nr = cnt;
                     ltr0.Titel = "Zeitcode";
+                    ltr0.IsDefaultView = false;
                     LoggerConfig.getInstance().RowList.Add(ltr0);
                 }
                 else

@@ -198,6 +198,9 @@ namespace solrenix
 
                 var dt = new DataTable();
                 dt.Load(sqlDataReader);
+                // The binary remoting format can't serialize a string column's MaxLength (varchar(n), literals).
+                foreach (DataColumn column in dt.Columns)
+                    if (column.DataType == typeof(string)) column.MaxLength = -1;
                 using (MemoryStream objStream = new MemoryStream())
                 {
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter objBinaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
