@@ -49,6 +49,13 @@ namespace Microsoft.Research.DynamicDataDisplay
             return new Point(v.XMin + p.X / transform.Screen.Width * v.Width,
                 v.YMin + (transform.Screen.Height - p.Y) / transform.Screen.Height * v.Height);
         }
+
+        public static Point DataToScreen(this Point p, CoordinateTransform transform)
+        {
+            DataRect v = transform.Visible;
+            return new Point((p.X - v.XMin) / v.Width * transform.Screen.Width,
+                transform.Screen.Height - (p.Y - v.YMin) / v.Height * transform.Screen.Height);
+        }
     }
 
     public class Viewport2D
@@ -149,14 +156,14 @@ namespace Microsoft.Research.DynamicDataDisplay
             ChartPlotter plotter = Parent as ChartPlotter;
             if (plotter == null || dataSource == null)
                 return;
-            DataRect v = plotter.Viewport.Visible;
+            CoordinateTransform transform = plotter.Viewport.Transform;
             StreamGeometry geometry = new StreamGeometry();
             using (StreamGeometryContext ctx = geometry.Open())
             {
                 bool first = true;
                 foreach (Point p in dataSource.GetPoints())
                 {
-                    Point s = new Point((p.X - v.XMin) / v.Width * ActualWidth, (v.YMin + v.Height - p.Y) / v.Height * ActualHeight);
+                    Point s = p.DataToScreen(transform);
                     if (first)
                         ctx.BeginFigure(s, false, false);
                     else
