@@ -691,8 +691,9 @@ namespace drarotor
         {
             if (currentDBSet == null || currentDBSet.CurrentData == null)
                 return;
-            // This keeps the file's year and takes today's month and day from the system date.
-            TagessauswahlDP.SelectedDate = new DateTime(currentDBSet.Jahr, DateTime.Now.Month, DateTime.Now.Day);
+            // This keeps the file's year and takes today's month and day from the system date,
+            // using the month's last day if that day does not exist in the file's year.
+            TagessauswahlDP.SelectedDate = new DateTime(currentDBSet.Jahr, DateTime.Now.Month, Math.Min(DateTime.Now.Day, DateTime.DaysInMonth(currentDBSet.Jahr, DateTime.Now.Month)));
         }
         private void NextDateBtn_Click(object sender, RoutedEventArgs e)
         {
