@@ -80,7 +80,8 @@ namespace braroVio
 
                 // The compressed .bin file is preferred. If it is absent or shorter than 5 bytes,
                 // the plain XML file is read instead, without decompression.
-                if (filedata == null || filedata.Length < 5)
+                if (filedata == null || filedata.Length < 5
+                    || Encoding.UTF8.GetString(filedata, 0, filedata.Length).IndexOf("Note: nicht vorhanden") >= 0)
                     filedata = MainPMSystem.pminterface.ReadFile("CONF/" + remotename, 0);
                 else
                     filedata = DataTools.Decompress(filedata);
