@@ -320,7 +320,7 @@ namespace braroVio.contr
                         string dir = fi.Tag.ToString();
                         // The "root" prefix is cut off, so files in the top folder get an empty
                         // dir and a path like "/name".
-                        if (dir.IndexOf("root")>=0)
+                        if (dir == "root")
                         {
                             dir = dir.Substring(4);
                         }
@@ -495,7 +495,7 @@ namespace braroVio.contr
                     dest += "." + fname[1];
                 }
                 // Files for the top folder are written without a directory prefix.
-                if (dir.IndexOf("root/")>=0)
+                if (dir == "root/")
                 {
                     dir = "";
                 }
