@@ -85,6 +85,7 @@ namespace braroVio.contr
         private void CreateContextMenuForIntBlockList()
         {
             var blockOption = umsr_port.pmBlockFactory.GetBlockOption();
+            InternBlockListCM.Items.Clear();
             // Only options that cannot sit on a physical port and that have a real function are
             // listed. Grouping by title puts the sub-function variants of one function under a
             // single parent entry.
@@ -336,6 +337,10 @@ namespace braroVio.contr
 
         private void UpdateLists()
         {
+            if (umsr_port.umsr_data.MainPMSystem == null)
+            {
+                return;
+            }
             // Firmware 3 shows the first 36 Ids (0 to 35) as IO ports. Other firmware shows every
             // Id below MAX_UMSR_REALIOBLOCK_COUNT minus 2, so the last two real IO Ids never
             // appear in either grid.
