@@ -70,13 +70,14 @@ namespace braroVio.contr.Listen
             var data = btn.DataContext as pmBlock;
             if (data == null)
                 return;
-            // Show returns at once, so the timer is on only while the window is being created, and
-            // it is stopped afterwards even while the list is still visible.
+            // Show returns at once, so afterwards the timer is stopped only if the list is
+            // no longer visible.
             dispatcherTimer.Start();
             Window_modulconfig w = new Window_modulconfig();
             w.SelectetBlock = data;
             w.Show();
-            dispatcherTimer.Stop();
+            if (!IsVisible)
+                dispatcherTimer.Stop();
         }
 
         private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
