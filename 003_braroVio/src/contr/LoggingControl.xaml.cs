@@ -40,6 +40,8 @@ namespace braroVio.contr {
             if (DesignerProperties.GetIsInDesignMode(this))
                 return;
             if ((bool)e.NewValue) {
+                if (umsr_data.MainPMSystem == null)
+                    return;
                 // Updating list
                 umsr_LogConfigDataGrid.ItemsSource = null;
                 umsr_LogConfigDataGrid.ItemsSource = umsr_data.MainPMSystem.LogConfigList;
@@ -294,7 +296,7 @@ namespace braroVio.contr {
         }
 
         private void LoadAllToCache_Click(object sender, RoutedEventArgs e) {
-            foreach (var i in LogFileListBox.Items) {
+            foreach (var i in LogFileListBox.Items.Cast<object>().ToList()) {
                 if (i is fileentry) {
                     ReadLogFile(i as fileentry);
                     System.Windows.Forms.Application.DoEvents();
