@@ -126,8 +126,7 @@ namespace braroVio.contr
 
                             if (buffer == null) throw new Exception("Lesefehler");
 
-                            string readText = UTF8Encoding.Default.GetString(buffer);
-                            System.IO.File.WriteAllText(targetPath, readText, Encoding.Default);
+                            System.IO.File.WriteAllBytes(targetPath, buffer);
                         }
                     }
                 } catch(Exception ex) {
@@ -273,11 +272,13 @@ namespace braroVio.contr
                     readText = sr.ReadLine();
                 }
                 sr.Close();
+                try
+                {
 
                 // The import file is parsed by section markers. Each section is searched by a
                 // heading word and then entered after a fixed number of header lines (3, 2, and 4
                 // below), and a line of asterisks ends it. If a heading is missing, the index runs
-                // past the list and an exception is thrown.
+                // past the list and the exception is shown in a message box.
                 int index = 0;
                 while (lines[index] != null && lines[index].IndexOf("Porteinstellungen") < 0) index++;
                 index += 3;
@@ -403,6 +404,11 @@ namespace braroVio.contr
                     umsr_data.MainPMSystem.LogConfigList[idLogCfg].Param = par;
 
                     umsr_data.MainPMSystem.LogConfigList[idLogCfg].WriteConfigToBoard();
+                }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.ToString());
                 }
             }
         }
