@@ -30,6 +30,16 @@ namespace braroVio.contr
         public PowerUserControl()
         {
             InitializeComponent();
+            Unloaded += PowerUserControl_Unloaded;
+        }
+
+        private void PowerUserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (umsr_data.MainPMSystem != null)
+                umsr_data.MainPMSystem.systemstatus.OnValueUpdata -= new System.Action(PowerUserControl_OnValueUpdata);
+            umsr_data.getInstance().AccessLevelChangeEvent -= PowerUserControl_AccessLevelChangeEvent;
+            if (Line != null)
+                this.CurrentPlotter.Children.Remove(Line);
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -42,8 +52,8 @@ namespace braroVio.contr
             if (umsr_data.MainPMSystem == null)
                 return;
             
-            // Loaded can fire again when the control is re-attached to the tree, and each run adds
-            // another handler and another LineGraph.
+            // Loaded can fire again when the control is re-attached to the tree; the handlers and
+            // the LineGraph from the previous run are removed on Unloaded.
             umsr_data.MainPMSystem.systemstatus.OnValueUpdata += new System.Action(PowerUserControl_OnValueUpdata);
 
 
@@ -110,7 +120,7 @@ namespace braroVio.contr
 
             // Checks Visibility, not e.NewValue, so a control hidden through its parent still
             // counts as visible here.
-            if (this.Visibility == Visibility.Visible)
+            if (this.Visibility == Visibility.Visible && umsr_data.MainPMSystem != null)
             {                
                 MainGrid.DataContext = umsr_data.MainPMSystem.Parameter;
             }
