@@ -127,7 +127,7 @@ namespace braroVio.contr
         {
             if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this)) return;
 
-            if ((bool)e.NewValue)
+            if ((bool)e.NewValue && umsr_port.umsr_data.MainPMSystem != null)
             {
                 // The source is set to null first so the grid rebuilds even when the same
                 // collection instance is assigned again.
