@@ -305,6 +305,7 @@ namespace braroVio.contr
 
             // Only entries that are not real IOs and have a non-zero function can be added;
             // entries are grouped by title and sorted by it.
+            AddMenu.Items.Clear();
             foreach (var blockopt_group in pmBlockFactory.GetBlockOption().Where(b => b.IsRealIO == false && b.Func != 0).GroupBy(b => b.Titel).OrderBy(b => b.Key))
             {
 
