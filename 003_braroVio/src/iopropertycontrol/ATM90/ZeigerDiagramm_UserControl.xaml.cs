@@ -120,6 +120,8 @@ namespace braroVio.iopropertycontrol.ATM90
 			//Anpassung der Größe der Spannungspfeile im Verhältnis zu den Spannungen
 			double max = (Math.Max(set.UrmsA, set.UrmsB));
 			max = (Math.Max(max, set.UrmsC));
+			if (max == 0)
+				max = 1;
 
 			double x, y;
 			// Scaling makes the largest phase reach 200 px, the canvas edge. For example,
