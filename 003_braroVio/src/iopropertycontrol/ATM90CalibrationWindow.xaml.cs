@@ -310,7 +310,7 @@ namespace braroVio.iopropertycontrol
 
                         // The value is cast to ushort for storage, so anything above 65535 would
                         // wrap. This check stops it before anything is written.
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -332,7 +332,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(VmeasBTB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(Vref_VB / Vmeas) * ExistingVoltageGainB);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -351,7 +351,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(VmeasCTB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(Vref_VC / Vmeas) * ExistingVoltageGainC);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -373,7 +373,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(ImeasATB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(IrefA / Vmeas) * ExistingCurrentGainA);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -392,7 +392,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(ImeasBTB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(IrefB / Vmeas) * ExistingCurrentGainB);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -411,7 +411,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(ImeasCTB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(IrefC / Vmeas) * ExistingCurrentGainC);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
@@ -430,7 +430,7 @@ namespace braroVio.iopropertycontrol
                         Vmeas = double.Parse(ImeasNTB.Text, NumberStyles.Float, culture.NumberFormat);
                         overwriterange = (int)((double)(IrefN / Vmeas) * ExistingCurrentGainN);
 
-                        if (overwriterange > 65535)
+                        if (!(Vmeas > 0) || overwriterange < 0 || overwriterange > 65535)
                         {
                             throw new Exception("ungültige Eingabe!");
                         }
