@@ -153,7 +153,7 @@ namespace braroVio.iopropertycontrol
                         }
 
                         in1_source_values.Collection.Add(new Point(dateAxis2.ConvertToDouble(DateTime.Now), in1val));
-                        if (in1_source_values.Collection.Count > 3000)
+                        while (in1_source_values.Collection.Count > 3000)
                         {
                             in1_source_values.Collection.RemoveAt(0);
                         }
@@ -170,7 +170,7 @@ namespace braroVio.iopropertycontrol
                         }
 
                         in2_source_values.Collection.Add(new Point(dateAxis2.ConvertToDouble(DateTime.Now), in2val));
-                        if (in2_source_values.Collection.Count > 3000)
+                        while (in2_source_values.Collection.Count > 3000)
                         {
                             in2_source_values.Collection.RemoveAt(0);
                         }
