@@ -189,9 +189,10 @@ namespace braroVio.iopropertycontrol
         }
 
         /// <summary>
-        /// Adjusts captions and visibility to the selected function. Each case sets only the
-        /// elements it names, so anything not named keeps its state from the previous selection. A
-        /// function number without a case changes no captions.
+        /// Adjusts captions and visibility to the selected function. The second input and the
+        /// state diagram are shown first; beyond that each case sets only the elements it names,
+        /// so anything else keeps its state from the previous selection. A function number without
+        /// a case changes no captions.
         /// </summary>
         private void UpdateLabels()
         {
@@ -202,6 +203,15 @@ namespace braroVio.iopropertycontrol
             // selection changes.
             block.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Has2Values"));
             block.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("HasReset"));
+
+            // The second input and the state diagram are shown by default; cases that do not use
+            // them collapse them again below.
+            Ch2SelCtrlNum.Visibility = System.Windows.Visibility.Visible;
+            this.StatePlotter.Visibility = System.Windows.Visibility.Visible;
+            this.StateTitelBorder.Visibility = System.Windows.Visibility.Visible;
+            this.Diagram2TitelSP.Visibility = System.Windows.Visibility.Visible;
+            this.Diagram2Border.Visibility = System.Windows.Visibility.Visible;
+            this.DiagramGridRow.Height = new GridLength(1, GridUnitType.Star);
 
             switch (block.Function)
             {
