@@ -77,6 +77,7 @@ namespace braroVio.iopropertycontrol
         public QResetConfigControl()
         {
             InitializeComponent();
+            Unloaded += (s, args) => dispatcherTimer.Stop();
         }
 
         private void InitDiagrammLines()
@@ -415,10 +416,10 @@ namespace braroVio.iopropertycontrol
             }
 
             // This overwrites any TimerInterval set before Loaded, so the tick always starts at
-            // one second. Loaded can fire again when the control is re-attached to the tree, which
-            // adds dispatcherTimer_Tick a second time, and every tick then records each sample
-            // twice.
+            // one second. Loaded can fire again when the control is re-attached to the tree, so
+            // dispatcherTimer_Tick is removed before it is added and stays subscribed once.
             dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000.0);
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
             dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
             dispatcherTimer.Start();
             DiagramSettingsSP.DataContext = this;
