@@ -78,10 +78,10 @@ namespace braroVio.iopropertycontrol
         private void UpdateValues()
         {
             var pmblock = DataContext as pmBlock_ATM90_In;
-            if (pmblock is null) return;
+            if (pmblock is null || listofregdesc is null) return;
 
-            // listofregdesc is only set in Loaded, so a refresh before a successful load throws
-            // here.
+            // listofregdesc is only set in Loaded, so a refresh before a successful load does
+            // nothing.
             foreach (ICRegDesc rd in listofregdesc)
             {
                 rd.ReadRegisterValue((int)pmblock.Id);
