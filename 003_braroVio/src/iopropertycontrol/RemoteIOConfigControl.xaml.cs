@@ -209,6 +209,8 @@ namespace braroVio.iopropertycontrol
         /// </summary>
         private void SettingsSelectBtn_Click(object sender, RoutedEventArgs e)
         {
+            if (currentblock == null)
+                return;
             umsr_port.pm.controls.RemoteValueSelect w = new umsr_port.pm.controls.RemoteValueSelect();
             w.function = (pmBlock_Remote.SubFuction)currentblock.Function ;
             w.ShowDialog();
