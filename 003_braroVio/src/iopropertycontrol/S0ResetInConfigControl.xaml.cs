@@ -146,6 +146,14 @@ namespace braroVio.iopropertycontrol
             dispatcherTimer.Interval = System.TimeSpan.FromMilliseconds(1000);
             dispatcherTimer.Tick += new System.EventHandler(dispatcherTimer_Tick);
 
+            if (Line1 != null)
+            {
+                CurrentPlotter.Children.Remove(Line1);
+                CurrentPlotter.Children.Remove(Line2);
+                CurrentPlotter.Children.Remove(Line3);
+                CurrentPlotter.Children.Remove(Line4);
+            }
+
             source_values1.SetXYMapping(p => p);
             Line1 = new LineGraph(source_values1);
             Line1.Stroke = new SolidColorBrush(Colors.DarkRed);
