@@ -153,7 +153,7 @@ namespace braroVio.iopropertycontrol
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Fehlerhafte Eingabe");
-                return 0;
+                return Binding.DoNothing;
             }
         }
     }
