@@ -155,8 +155,8 @@ namespace braroVio.iopropertycontrol
 
         /// <summary>
         /// Shows or hides the input fields and sets the row captions for the selected period. Every
-        /// call first restores a default layout, with day and month selectors hidden and rows 3 and
-        /// 4 visible, so switching period never keeps fields from the previous one.
+        /// call first restores a default layout, with day and month selectors hidden and rows 1, 3
+        /// and 4 visible, so switching period never keeps fields from the previous one.
         /// </summary>
         private void UpdateLabels()
         {
@@ -166,6 +166,8 @@ namespace braroVio.iopropertycontrol
             WeekDaySelectCBOn.Visibility = System.Windows.Visibility.Collapsed;
             MonSelectCBOn.Visibility = System.Windows.Visibility.Collapsed;
             MonSelectCBOff.Visibility = System.Windows.Visibility.Collapsed;
+            Val_1_On_TB.Visibility = System.Windows.Visibility.Visible;
+            Val_1_Off_TB.Visibility = System.Windows.Visibility.Visible;
             Val_3_On_TB.Visibility = System.Windows.Visibility.Visible;
             Val_3_Off_TB.Visibility = System.Windows.Visibility.Visible;
             Val_4_On_TB.Visibility = System.Windows.Visibility.Visible;
