@@ -102,8 +102,11 @@ namespace braroVio.iopropertycontrol
         /// </summary>
         private void PolynomparameterSetBtn_Click(object sender, RoutedEventArgs e)
         {
-            // a0 and a1 hold the last successful fit, or 0 if none ran yet, narrowed to float for
-            // the device.
+            // a0 and a1 hold the last successful fit, narrowed to float for the device.
+            if (!IsParameterset)
+            {
+                return;
+            }
             analogoutblock.a0 = Convert.ToSingle(a0);
             analogoutblock.a1 = Convert.ToSingle(a1);
             analogoutblock.ch_in = pre_ch_in;
@@ -241,7 +244,17 @@ namespace braroVio.iopropertycontrol
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-
+            if (analogoutblock != null && DialogResult != true)
+            {
+                analogoutblock.a0 = pre_a0;
+                analogoutblock.a1 = pre_a1;
+                analogoutblock.min = pre_min;
+                analogoutblock.max = pre_max;
+                analogoutblock.ch_in = pre_ch_in;
+                analogoutblock.ch_in_valsel = pre_ch_in_valsel;
+                analogoutblock.WriteParameter();
+                analogoutblock.UpdateConfig();
+            }
         }
 
         /// <summary>
