@@ -33,9 +33,10 @@ namespace braroVio.tools
         public void Load()
         {
             FileStream fs;
+            string Parampath = null;
             try
             {
-                string Parampath = System.IO.Path.Combine(tools.CommonFileTools.getConfigpath(), "CalParams.config");
+                Parampath = System.IO.Path.Combine(tools.CommonFileTools.getConfigpath(), "CalParams.config");
                 // OpenOrCreate only makes sure the file exists before SimpleConfigSet reads it;
                 // the stream is closed again at once.
                 fs = new FileStream(Parampath, FileMode.OpenOrCreate);
@@ -58,7 +59,16 @@ namespace braroVio.tools
 
 
             }
-            catch { }
+            catch
+            {
+                // Keep a copy of a file that could not be read so a later Save does not destroy its contents.
+                try
+                {
+                    if (Parampath != null && File.Exists(Parampath) && new FileInfo(Parampath).Length > 0)
+                        File.Copy(Parampath, Parampath + "." + System.DateTime.Now.Ticks + ".bak", false);
+                }
+                catch { }
+            }
 
            
         }
