@@ -266,8 +266,9 @@ namespace solrenix {
             get { return _filename; }
             set {
                 _filename = value;
-                // This runs on every assignment, including values loaded from XML.
-                _filename = AdjustPath(_filename);
+                // This runs on every non-null assignment, including values loaded from XML.
+                if (_filename != null)
+                    _filename = AdjustPath(_filename);
                 OnPropertyChanged(new PropertyChangedEventArgs("FileName"));
             }
         }
