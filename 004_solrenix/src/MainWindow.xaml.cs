@@ -480,8 +480,8 @@ namespace solrenix
          }
 
          // Readings are held in memory and written in batches of 100. At an interval of 1000 ms
-         // that is one write about every 100 s, and up to that much data is lost if the program
-         // ends in between.
+         // that is one write about every 100 s. Closing the window with the code writes what is
+         // held.
          count++;
          if( count >= 100 )
          {
@@ -573,6 +573,7 @@ namespace solrenix
          {
             if( mw.code == LoggerConfig.getInstance().Passwort )
             {
+               WriteAllDataToDB();
                return;
             }
             else
