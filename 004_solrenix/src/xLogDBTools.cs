@@ -341,7 +341,17 @@ namespace solrenix
 
                 MsgLog.Log(sqliteCommand.CommandText);
                 MsgLog.Log("SQL Script ausführen");
-                sqliteCommand.ExecuteNonQuery();
+                try
+                {
+                    sqliteCommand.ExecuteNonQuery();
+                }
+                catch (Exception)
+                {
+                    sqliteCommand.Dispose();
+                    sqliteConnection.Close();
+                    File.Delete(LoggerConfig.getInstance().DBFullFileName);
+                    throw;
+                }
 
 
                 sqliteConnection.Close();
