@@ -38,9 +38,9 @@ namespace umsr_port.pm
 
         /// <summary>
         /// The number goes through IPAddress.TryParse as a decimal string, then its bytes are
-        /// turned back into an address through BitConverter.ToInt32. On failure the exception
-        /// message is returned in place of an address. Input that does not parse yields an empty
-        /// string.
+        /// reversed and turned back into an address through BitConverter.ToInt32, so that it is
+        /// the inverse of IPToULong. On failure the exception message is returned in place of an
+        /// address. Input that does not parse yields an empty string.
         /// </summary>
         public static string LongToIP(long ipAddress)
         {
@@ -49,7 +49,9 @@ namespace umsr_port.pm
             {
                 try
                 {
-                    returnstr = (new IPAddress(BitConverter.ToInt32(objip.GetAddressBytes(), 0))).ToString();
+                    byte[] ipbytes = objip.GetAddressBytes();
+                    Array.Reverse(ipbytes);
+                    returnstr = (new IPAddress((uint)BitConverter.ToInt32(ipbytes, 0))).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -282,7 +284,7 @@ namespace umsr_port.pm
         /// <summary>
         /// Uploads rb as a remote file with command 204. The device must answer "ok" before the
         /// data is sent. The returned string is the device's last reply, "GetSocketError", or "" on
-        /// a busy lock.
+        /// a busy lock or a failed exchange.
         /// </summary>
         public override string WriteByteArrayToRemoteFile(byte[] rb, string RemoteFile, byte param)
         {
@@ -346,6 +348,7 @@ namespace umsr_port.pm
             catch (Exception ex)
             {
                 Logging.getInstance().LogError("sendfile fail");
+                answer = "";
             }
             finally
             {
@@ -361,7 +364,7 @@ namespace umsr_port.pm
         /// <summary>
         /// Writes a configuration block with command 206 using the same "ok" handshake as the file
         /// upload, but over TcpClient with 50, 150 and 500 ms connect attempts. Returns the
-        /// handshake reply, not the final answer.
+        /// handshake reply, not the final answer, or "" when the exchange fails.
         /// </summary>
         public override string WriteConfig(string param, string addr, string len, byte[] rb)
         {
@@ -439,6 +442,7 @@ namespace umsr_port.pm
             {
                 Logging.getInstance().LogError("WriteConfig fail");
                 IsConnected = false;
+                rs = "";
             }
             finally
             {
