@@ -218,8 +218,7 @@ namespace umsr_port.pm
                 sb.Append(filename);
                 string result = ExecCommand(sb.ToString());
                 uint res = UInt32.MaxValue;
-                UInt32.TryParse(result, out res);
-                if (res == UInt32.MaxValue)
+                if (!UInt32.TryParse(result, out res) || res == UInt32.MaxValue)
                 {
                     return null;
                 }
