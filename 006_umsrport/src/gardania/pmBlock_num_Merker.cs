@@ -285,6 +285,7 @@ namespace umsr_port
                 if (_Wert == value) return;
                 _Wert = value;
                 OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Wert)));
+                OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(WertText)));
             }
         }
 
@@ -315,8 +316,8 @@ namespace umsr_port
         {
             get
             {
-                // Format and Unit come from the base block; WertText has no change notification of
-                // its own, so the binding refreshes only when it is re-created.
+                // Format and Unit come from the base block; the Wert setter raises the change
+                // notification for WertText.
                 return Wert.ToString(Format) + " " + Unit;
             }
         }
