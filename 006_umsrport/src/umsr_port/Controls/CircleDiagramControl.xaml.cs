@@ -174,6 +174,9 @@ namespace umsr_port.Controls
 			if (!IsControl)
 				return;
 
+			if (!(PiChartCtrl.ItemsSource is PieParts[]))
+				return;
+
 			var wnd = new CircleDiagramWindow {
 				parent = this
 			}; 
