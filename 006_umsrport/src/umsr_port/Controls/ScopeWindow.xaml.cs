@@ -244,6 +244,8 @@ namespace umsr_port.Controls
 		public void FitToView()
 		{
 			_ = CurrentPlotter.Viewport.Visible;
+			if (datalist.Count == 0)
+				return;
 			double vmax = 0;
 			double vmin = 0;
 			bool firstdone = true;
@@ -397,6 +399,8 @@ namespace umsr_port.Controls
 		/// </summary>
 		public void FilterData(int w)
 		{
+			if (datalist.Count < w)
+				return;
 			List<ScopeData> xx = new List<ScopeData>();
 			for (int i = 0; i < datalist.Count; i++)
 			{
