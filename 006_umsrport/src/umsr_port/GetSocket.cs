@@ -286,7 +286,7 @@ namespace umsr_port
 
         /// <summary>
         /// Reads until at least filesize bytes have arrived, so extra bytes in the last chunk are
-        /// kept. If the whole transfer takes longer than ReceiveTimeout (1 s), that round fails.
+        /// kept. If no data arrives for longer than ReceiveTimeout (1 s), that round fails.
         /// After three failed rounds the last exception is rethrown.
         /// </summary>
         public static Byte[] SocketSendReceiveByteArray(string server, int port, string request, int filesize)
@@ -327,12 +327,16 @@ namespace umsr_port
                                 allRec = GetSocket.AppendTwoByteArrays(allRec, bytesReceived, n);
                                 section += n;
                                 fsexp -= n;
-                                // Checked only after Receive returns, and total elapsed time is
-                                // compared against the per-receive timeout.
+                                // Checked only after Receive returns, and the time since data last
+                                // arrived is compared against the per-receive timeout.
                                 if (theStopwatch.ElapsedMilliseconds > s.ReceiveTimeout)
                                 {
                                     Logging.getInstance().LogError(string.Format("time out ReadCount{0} ", section) + request);
                                     throw new Exception("read timeout ReadFile");
+                                }
+                                if (n > 0)
+                                {
+                                    theStopwatch = Stopwatch.StartNew();
                                 }
 
                             } while (fsexp > 0);
