@@ -71,6 +71,11 @@ namespace umsr_port
 
                 _data = new ObservableCollection<DataRow>();
                 _logs = new ObservableCollection<string>();
+                foreach (DiagramLine old in dlines)
+                {
+                    old.RemoveDiagramLine();
+                }
+                dlines = new DiagramLines();
 
                 DataRow first = new DataRow();
                 DataRow last = new DataRow();
