@@ -20,6 +20,8 @@ namespace umsr_port.converter
 
     public List<byte> Wert { get; set; }
 
+    private string quelle;
+
     public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
       string wert = value as string;
@@ -27,10 +29,11 @@ namespace umsr_port.converter
       {
         return "";
       }
-      // The list is parsed only on the first call and cached; later source values are ignored by
-      // this instance.
-      if (this.Wert == null)
+      // The list is parsed on the first call and cached; it is parsed again whenever the source
+      // string changes.
+      if (this.Wert == null || this.quelle != wert)
       {
+        this.quelle = wert;
         this.Wert = new List<byte>();
         foreach (var item in wert.Split('_'))
         {
