@@ -1,6 +1,7 @@
 namespace umsr_port.converter
 {
   using System;
+  using System.Linq;
   using System.Windows;
   using System.Windows.Data;
   using static umsr_port.umsr_data;
@@ -27,8 +28,14 @@ namespace umsr_port.converter
       {
         stateid = 0;
       }
-      // Unlike the config converter, an empty or missing state list is not checked here.
-      return MainPMSystem.StateList[stateid].Name;
+      // An empty or missing state list yields no value until the states are loaded.
+      var stateList = MainPMSystem.StateList;
+      if (stateList == null)
+        return DependencyProperty.UnsetValue;
+      var state = stateList.ElementAtOrDefault(stateid);
+      if (state == null)
+        return DependencyProperty.UnsetValue;
+      return state.Name;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
