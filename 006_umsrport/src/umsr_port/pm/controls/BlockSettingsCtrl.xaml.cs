@@ -36,8 +36,8 @@ namespace umsr_port.pm.controls
             if (block == null)
                 return;
 
-            // Both editors follow CanFuncEdit; CanTypEdit is not read here.
-            ModulTyp.IsEnabled = CanFuncEdit;
+            // The module type editor follows CanTypEdit; the function editor follows CanFuncEdit.
+            ModulTyp.IsEnabled = CanTypEdit;
             FunktionCB.IsEnabled = CanFuncEdit;
 
             this.DataContext = block;
