@@ -458,8 +458,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 // When network settings are excluded, the board's present IP,
                                 // subnet and gateway are written over the backup image first, so
                                 // the board keeps its current address.
@@ -490,8 +489,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.command.SystemWriteConfig("5", "0", data.Length.ToString(), data);
                             }
                         }
@@ -503,8 +501,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.command.SystemWriteConfig("6", "0", data.Length.ToString(), data);
                             }
                         }
@@ -522,8 +519,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.pminterface.WriteByteArrayToRemoteFile(data, "CONF/dsg.xml", 0);
                             }
                         }
@@ -539,8 +535,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.pminterface.WriteByteArrayToRemoteFile(data, "CONF/dsb.bin", 0);
                             }
                         }
@@ -556,8 +551,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.pminterface.WriteByteArrayToRemoteFile(data, "CONF/vv.bin", 0);
                             }
                         }
@@ -574,8 +568,7 @@ namespace umsr_port.pm
                         {
                             using (var br = new BinaryReader(ds))
                             {
-                                byte[] data = new byte[f.Length];
-                                br.Read(data, 0, (int)f.Length);
+                                byte[] data = br.ReadBytes((int)f.Length);
                                 MainPMSystem.pminterface.WriteByteArrayToRemoteFile(data, "CONF/rfid.xml", 0);
                             }
                         }
