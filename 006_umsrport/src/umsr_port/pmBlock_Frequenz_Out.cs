@@ -1052,6 +1052,8 @@ namespace umsr_port
                 m = (int)((double)cf / value - 1);
                 if (m < 1)
                     m = 1;
+                if (m > 65535)
+                    m = 65535;
                 this.min = (UInt16)m;
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMax"));
             }
@@ -1086,10 +1088,12 @@ namespace umsr_port
             {
                 int m;
                 // Microseconds to ticks: 100 µs at 2 MHz gives 2e6 * 100 / 1e6 - 1 = 199. This
-                // setter only raises the value to at least 1 and does not cap it at 65535.
+                // setter raises the value to at least 1 and caps it at 65535.
                 m = (int)((double)cf * value / 1e6 - 1);
                 if (m < 1)
                     m = 1;
+                if (m > 65535)
+                    m = 65535;
                 this.max = (UInt16)m;
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMaxT"));
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMin"));
@@ -1266,14 +1270,12 @@ namespace umsr_port
 
                     break;
                 case SubFuction.Frequenz_mit_Counter_Stopp:
-                    // In this sub-function the InIndex values differ from the ones SetInToBlock
-                    // handles: "Frq-Wert" uses 1, which SetInToBlock maps to ch_run, and
-                    // "Zählwert" uses 4, which has no case there. A change to either mapping has
-                    // to be checked against the other.
-                    io.Add(new pmBlockIODesc() { IsDigital = false, IsIn = true, Ch = ch_in, ChSel = ch_in_valsel, Label = "Frq-Wert", Desc = "Eingangswert-Kanalnummer", InIndex = 1 });                    //01
-                    io.Add(new pmBlockIODesc() { IsDigital = false, IsIn = true, Ch = ch_cnt, ChSel = ch_cnt_valsel, Label = "Zählwert", Desc = "Kanalnummer für Zählwert-Vergleichswert", InIndex = 4 });   //04
-                    io.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch_run, ChSel = 201, Label = "Ein-Flanke", Desc = "Ausgabe einschalten bei steigender Flanke", InIndex = 2 });                      //02
-                    io.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = chreset, ChSel = 201, Label = "Reset", Desc = "Reset-Kanalnummer", InIndex = 3 });                    //03
+                    // In this sub-function the InIndex values follow the ones SetInToBlock
+                    // handles. A change to either mapping has to be checked against the other.
+                    io.Add(new pmBlockIODesc() { IsDigital = false, IsIn = true, Ch = ch_in, ChSel = ch_in_valsel, Label = "Frq-Wert", Desc = "Eingangswert-Kanalnummer", InIndex = 0 });                    //00
+                    io.Add(new pmBlockIODesc() { IsDigital = false, IsIn = true, Ch = ch_cnt, ChSel = ch_cnt_valsel, Label = "Zählwert", Desc = "Kanalnummer für Zählwert-Vergleichswert", InIndex = 3 });   //03
+                    io.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = ch_run, ChSel = 201, Label = "Ein-Flanke", Desc = "Ausgabe einschalten bei steigender Flanke", InIndex = 1 });                      //01
+                    io.Add(new pmBlockIODesc() { IsDigital = true, IsIn = true, Ch = chreset, ChSel = 201, Label = "Reset", Desc = "Reset-Kanalnummer", InIndex = 2 });                    //02
                     io.Add(new pmBlockIODesc() { IsDigital = false, IsIn = false, Ch = 255, ChSel = 1, Label = "Counter", Desc = "Anzahl Impulse", IsCodeVal = false });
 
                     break;
