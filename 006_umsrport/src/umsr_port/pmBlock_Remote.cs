@@ -754,10 +754,11 @@ namespace umsr_port
                     break;
             }
 
-            // This setter only ever turns HasDigitalValues off. Switching back from analog to a
-            // digital sub-function does not turn it on again here.
+            // HasDigitalValues follows the sub-function: off for analog ones, on for all others.
             if (Function == 3 || Function == 4)
                 HasDigitalValues = false; // bei Aus und Ein gibt es keine digitalen Ausgänge
+            else
+                HasDigitalValues = true;
             return res;
         }
 
