@@ -44,8 +44,9 @@ namespace umsr_port
             if (res[0] == 'e')
             {
                 // The length check keeps ordinary replies that happen to start with 'e' from being
-                // read as error codes.
-                if (res.Length == 2)
+                // read as error codes. A parameter error ('7') may carry its hex mask after the
+                // code; it counts where that mask names a faulty parameter.
+                if (res.Length == 2 || AnalyseErrorCode(res).Length > 0)
                 {
                     if (Char.IsDigit(res[1]))
                     {
