@@ -369,7 +369,7 @@ namespace umsr_port
 		/// Stored in Base64 with Count = 15, so the encoded text must fit into 15 chars.
 		/// </summary>
 		private parameter_enrtry _p_MailPWD = new parameter_enrtry
-		{ Name = "MailPWD", Adresse = ParamAdress.UMSR_ADRESS_MAIL_MAILPWD, Desc = "Mail-Passwort im Base 64 Format", DefaultValue = "leer", Kategorie = "Mail", Type = "char", IsAdminParameter = false, IsReadOnly = false, IsPublicRead = true, Count = 15 };
+		{ Name = "MailPWD", Adresse = ParamAdress.UMSR_ADRESS_MAIL_MAILPWD, Desc = "Mail-Passwort im Base 64 Format", DefaultValue = "leer", Kategorie = "Mail", Type = "char", IsAdminParameter = false, IsReadOnly = false, IsPublicRead = false, Count = 15 };
 
 		public parameter_enrtry MailPWD
 		{
