@@ -346,12 +346,12 @@ namespace umsr_port.system
         {
             get
             {
-                // 0 gives a fixed text. 1 to 249 are used as an index into pmSys.BlockList, which
-                // must hold that many entries. 254 and 255 give resource texts, and 250 to 253 are
-                // shown as the bare number.
+                // 0 gives a fixed text. 1 to 245 are used as an index into pmSys.BlockList, which
+                // must hold that many entries. 246 to 249, 254 and 255 give resource texts, and
+                // 250 to 253 are shown as the bare number.
                 if (_reason == 0)
                     return (string)Application.Current.TryFindResource("Text_StateConfig_170420_071059");
-                else if (_reason < 250)
+                else if (_reason < 246)
                     return "ausgelöst von " + pmSys.BlockList[_reason].NameIdText + " ";
                 else switch (_reason)
                     {
