@@ -35,14 +35,17 @@ namespace umsr_port
             gc.AccessLevelChangeEvent += gc_AccessLevelChangeEvent;
         }        
         /// <summary>
-        /// Only the three Visibility properties are re-announced. Bindings to IfSystemAccess,
-        /// IfReadOnlyAccess and IfWriteAccess get no change notification when the level changes.
+        /// The three Visibility properties and IfSystemAccess, IfReadOnlyAccess and IfWriteAccess
+        /// are re-announced when the level changes.
         /// </summary>
         private void gc_AccessLevelChangeEvent()
         {
             OnPropertyChanged(new PropertyChangedEventArgs("ShowIfSuperUserAccess"));
             OnPropertyChanged(new PropertyChangedEventArgs("ShowIfAdminAccess"));
             OnPropertyChanged(new PropertyChangedEventArgs("ShowIfSystemAccess"));
+            OnPropertyChanged(new PropertyChangedEventArgs("IfSystemAccess"));
+            OnPropertyChanged(new PropertyChangedEventArgs("IfReadOnlyAccess"));
+            OnPropertyChanged(new PropertyChangedEventArgs("IfWriteAccess"));
         }
         #region Access Levels
         /// <summary>
