@@ -131,6 +131,30 @@ namespace umsr.Tests
             }
         }
 
+        [Fact]
+        public void CreateDB_FailedScript_LeavesNoFile_SoTheNextCallCreatesIt()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "h6_" + Guid.NewGuid().ToString("N"));
+            var lc = UseConfig(dir);
+            try
+            {
+                // Two rows with one number break the metainfo key, so the creation script fails.
+                lc.RowList.Add(new LogTableRow { Nr = 2, Titel = "Doppelt" });
+                xLogDBTools.CreateDB();
+                Assert.False(File.Exists(lc.DBFullFileName));
+
+                lc.RowList.RemoveAt(3);
+                xLogDBTools.SaveInDB("mv", new List<Messwert> { new Messwert("1\t230.5\t1.5") });
+                var rows = drarotor.DataTools.GetData(lc.DBFullFileName, "mv", "dt,c1,c2", DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+                Assert.Single(rows);
+            }
+            finally
+            {
+                DeleteDB(lc);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+
         static byte[] Request(int port, string request)
         {
             using (var client = new TcpClient())
