@@ -113,7 +113,7 @@ namespace braroVio
 					{
 						string x = folder.Tag.ToString();
 						// For the root tag this leaves an empty dir, so paths become "/name".
-						if (x.IndexOf("root") >= 0)
+						if (x == "root")
 						{
 							x = x.Substring(4);
 						}
@@ -310,7 +310,7 @@ namespace braroVio
 				}
 
 				// Files for the root are written without a folder prefix.
-				if (tag.IndexOf("root/") >= 0)
+				if (tag == "root/")
 					tag = "";
 
 				MainPMSystem.pminterface.WriteFile(lfiles, tag + rfile, 0x00);
@@ -418,7 +418,7 @@ namespace braroVio
 					rfile = rfile + "." + ar[1];
 				}
 
-				if (tag.IndexOf("root/") >= 0)
+				if (tag == "root/")
 					tag = "";
 
 				MainPMSystem.pminterface.WriteFile(lfiles, tag + rfile, 0x00);
