@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using umsr_port;
+using umsr_port.pm;
 using umsr_port.pmsystem;
 using umsr_port.system;
 using Xunit;
@@ -105,6 +107,45 @@ namespace umsr.Tests
             Assert.Equal(new byte[] { 1, 2 }, nf.IODescList.Where(d => d.IsIn).Select(d => d.InIndex));
             nf.Function = (byte)BLOCK_NF_SUBFUNCTION.BLOCK_NF_SUBFUNCTION_INTEG;
             Assert.Equal(new byte[] { 0, 1 }, nf.IODescList.Where(d => d.IsIn).Select(d => d.InIndex));
+        }
+
+        private static pmBlock_Frequenz_Out FrequencyOut(pmSystem sys, byte subFunction)
+        {
+            byte[] rec = new byte[19];
+            rec[0] = (byte)BLOCK_FUNCTION.BLOCK_FUNCTION_FREQUENZ_OUT;
+            rec[1] = (byte)(subFunction << 5);
+            rec[6] = rec[8] = rec[11] = rec[17] = 255;
+            rec[16] = 4;
+            return (pmBlock_Frequenz_Out)pmBlockFactory.GetBlock(sys, 7, rec);
+        }
+
+        [Fact]
+        public void FrequencyOut_LimitsBeyondTheTimerRange_StopAt65535Ticks()
+        {
+            pmBlock_Frequenz_Out fo = FrequencyOut(null, 1);
+
+            // At 2 MHz, 10 Hz would need 199999 ticks and 50 ms 99999.
+            fo.RealMax = 10;
+            fo.RealMaxT = 50000;
+
+            Assert.Equal(65535, fo.min);
+            Assert.Equal(65535, fo.max);
+        }
+
+        [Fact]
+        public void FrequencyOutWithCounterStop_ConnectsEachInputToItsOwnChannel()
+        {
+            // The interface's constructor needs WPF's Application; the bare base interface sends
+            // nothing.
+            pmSystem sys = new pmSystem();
+            sys.command = new pmCommand((pmInterface)RuntimeHelpers.GetUninitializedObject(typeof(pmInterface)));
+            pmBlock_Frequenz_Out fo = FrequencyOut(sys, 3);
+
+            byte source = 60;
+            foreach (pmBlockIODesc d in fo.IODescList.Where(d => d.IsIn))
+                fo.SetInToBlock(d.InIndex, source++, 0);
+
+            Assert.Equal(new byte[] { 60, 61, 62, 63 }, fo.IODescList.Where(d => d.IsIn).Select(d => d.Ch));
         }
 
         [Fact]

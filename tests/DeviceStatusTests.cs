@@ -12,8 +12,8 @@ namespace umsr.Tests
 {
     /// <summary>
     /// The device search and status of the library (ExistingDviceList, pmSystemStatus) against a
-    /// loopback listener that answers like a device, and the licence lookup of the connection
-    /// dialog.
+    /// loopback listener that answers like a device, the reading of the device's error answers,
+    /// and the licence lookup of the connection dialog.
     /// </summary>
     public class DeviceStatusTests
     {
@@ -128,6 +128,14 @@ namespace umsr.Tests
 
                 Assert.False(Assert.Single(list).IsConnected);
             }
+        }
+
+        [Fact]
+        public void ParameterErrorWithItsMask_IsAnError_ADataAnswerStartingLikeItIsNot()
+        {
+            Assert.False(pmCommand.AnalyseResult("e2"));
+            Assert.False(pmCommand.AnalyseResult("e7   0034"));
+            Assert.True(pmCommand.AnalyseResult("e7A1B2\tTestBoard\t4.2\x04\n"));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using umsr_port;
 using Xunit;
@@ -55,6 +57,43 @@ namespace umsr.Tests
             listener.Stop();
 
             Assert.Equal("", GetSocket.SocketReceive("127.0.0.1", port, true));
+        }
+
+        [Fact]
+        public void FileSentSlowerThanTheTimeoutButWithShortGaps_IsReadWhole()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            // Six pieces of 100 bytes, 300 ms apart: 1.5 s in all, against a 1 s receive timeout.
+            Task server = Task.Factory.StartNew(() =>
+            {
+                while (true)
+                {
+                    Socket client;
+                    try { client = listener.AcceptSocket(); }
+                    catch (SocketException) { return; }
+                    try
+                    {
+                        client.Receive(new byte[256]);
+                        for (int i = 0; i < 6; i++)
+                        {
+                            if (i > 0) Thread.Sleep(300);
+                            client.Send(Enumerable.Repeat((byte)('a' + i), 100).ToArray());
+                        }
+                        client.Shutdown(SocketShutdown.Send);
+                    }
+                    catch (SocketException) { }
+                    client.Close();
+                }
+            }, TaskCreationOptions.LongRunning);
+
+            byte[] file = GetSocket.SocketSendReceiveByteArray("127.0.0.1", port, "CONF/vv.bin", 600);
+
+            listener.Stop();
+            server.Wait(5000);
+            Assert.Equal(600, file.Length);
+            Assert.Equal((byte)'f', file[599]);
         }
     }
 }
