@@ -51,6 +51,9 @@ namespace braroVio.iopropertycontrol
             this.SelectSensorCB.ItemsSource = ATMCalibrationDataList.getInstance().dadalist;
             this.SelectSensorCB.DataContext = par;
 
+            if (Line != null)
+                this.CurrentPlotter.Children.Remove(Line);
+
             // The points already hold x and y, so they are mapped unchanged.
             source_values.SetXYMapping(p => p);
             Line = new Y.LineGraph(source_values);
