@@ -72,10 +72,13 @@ namespace braroVio.iopropertycontrol
             if (block != null)
             {
                 // Loaded can run more than once if the control is re-attached; each run adds
-                // another Tick handler and another LineGraph.
+                // another Tick handler.
                 dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Start();
+
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
 
                 // Points are stored already in chart coordinates, so the mapping passes them
                 // through unchanged.
