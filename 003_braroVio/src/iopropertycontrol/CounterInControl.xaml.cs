@@ -72,6 +72,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping((p) => p);
 
                 Line = new LineGraph(source_values);
