@@ -79,6 +79,8 @@ namespace braroVio.iopropertycontrol
                 // subscription and the block would be polled several times per tick.
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
                 source_values.SetXYMapping(p => p);
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Blue);
