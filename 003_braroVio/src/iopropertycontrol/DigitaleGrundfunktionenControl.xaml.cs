@@ -71,6 +71,14 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
+                if (Line != null)
+                {
+                    CurrentPlotter.Children.Remove(Line);
+                    InPlotter.Children.Remove(Line_In1);
+                    InPlotter.Children.Remove(Line_In2);
+                    InPlotter.Children.Remove(Line_In3);
+                    InPlotter.Children.Remove(Line_In4);
+                }
                 source_values.SetXYMapping(p => p);
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Blue);
