@@ -69,6 +69,13 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start(); 
 
+                 if (Line != null)
+                 {
+                     CurrentPlotter.Children.Remove(Line);
+                     CurrentPlotter.Children.Remove(Line_In1);
+                     CurrentPlotter.Children.Remove(Line_In2);
+                 }
+
                  source_values.SetXYMapping(p => p);
                  Line = new LineGraph(source_values);
                  Line.Stroke = new SolidColorBrush(Colors.Blue);
