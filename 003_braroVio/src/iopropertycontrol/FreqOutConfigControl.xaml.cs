@@ -72,6 +72,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Start();
 
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 // Points are stored already as (x, y), so the mapping passes them through
                 // unchanged.
                 source_values.SetXYMapping(point => point);
