@@ -75,6 +75,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 // Points are stored already as (time, value), so the mapping passes them through
                 // unchanged.
                 source_values.SetXYMapping((p) =>
