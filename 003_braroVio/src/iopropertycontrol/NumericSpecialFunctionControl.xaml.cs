@@ -74,6 +74,12 @@ namespace braroVio.iopropertycontrol
             this.dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
             this.dispatcherTimer.Start();
 
+            if (this.Line != null)
+            {
+                this.CurrentPlotter.Children.Remove(this.Line);
+                this.StatePlotter.Children.Remove(this.state_Line);
+            }
+
             // The identity mapping is valid because the points are stored already in plot
             // coordinates (x from the date axis, y as the value).
             this.source_values.SetXYMapping(
