@@ -78,6 +78,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(p => p);
                 Line = new Microsoft.Research.DynamicDataDisplay.LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Blue);
