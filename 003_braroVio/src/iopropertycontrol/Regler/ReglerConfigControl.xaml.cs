@@ -76,6 +76,16 @@ namespace braroVio.iopropertycontrol.Regler
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                {
+                    CurrentPlotter.Children.Remove(Line);
+                    CurrentPlotter.Children.Remove(Line3);
+                    PIDCurrentPlotter.Children.Remove(Line2);
+                    PIDCurrentPlotter.Children.Remove(LineP);
+                    PIDCurrentPlotter.Children.Remove(LineI);
+                    PIDCurrentPlotter.Children.Remove(LineD);
+                }
+
                 source_values.SetXYMapping(p => { return p; });
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.DarkRed);
