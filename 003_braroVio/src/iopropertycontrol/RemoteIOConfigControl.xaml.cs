@@ -66,6 +66,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Start();
 
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(point => point);
                 // Create graph and add it to Plotter:
                 Line = new Microsoft.Research.DynamicDataDisplay.LineGraph(source_values);
