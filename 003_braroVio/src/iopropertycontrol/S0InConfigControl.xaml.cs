@@ -77,6 +77,8 @@ namespace braroVio.iopropertycontrol
             // early.
             dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
             dispatcherTimer.Tick += dispatcherTimer_Tick;
+            if (Line != null)
+                CurrentPlotter.Children.Remove(Line);
             source_values.SetXYMapping(p => p);
             Line = new Microsoft.Research.DynamicDataDisplay.LineGraph(source_values);
             Line.Stroke = new SolidColorBrush(Colors.Red);
