@@ -65,6 +65,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(p => p);
                 
 
