@@ -68,6 +68,8 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
+                if (Line != null)
+                    this.CurrentPlotter.Children.Remove(Line);
                 source_values.SetXYMapping(p => p);
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Red);
