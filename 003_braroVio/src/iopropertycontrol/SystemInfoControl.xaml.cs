@@ -59,6 +59,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 // Points are already stored as chart coordinates, so the mapping passes them
                 // through unchanged.
                 source_values.SetXYMapping(p => { return p; });
