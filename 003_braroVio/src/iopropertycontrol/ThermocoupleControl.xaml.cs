@@ -62,6 +62,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(p => { return p; });
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Red);
