@@ -59,10 +59,13 @@ namespace braroVio.iopropertycontrol
             {
                 dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 // Loaded can fire more than once for the same control, and each time adds another
-                // Tick handler and another line graph; Unloaded removes only one handler.
+                // Tick handler; Unloaded removes only one handler.
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Start();
                 
+
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
 
                 source_values.SetXYMapping(p => p);
                 Line = new LineGraph(source_values);
