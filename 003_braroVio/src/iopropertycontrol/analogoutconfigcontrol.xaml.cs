@@ -63,6 +63,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(p => p);
                 this.Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Red);
