@@ -69,6 +69,13 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start(); 
 
+                 if (Line != null)
+                 {
+                     CurrentPlotter.Children.Remove(Line);
+                     CurrentPlotter.Children.Remove(Line_In1);
+                     CurrentPlotter.Children.Remove(Line_In2);
+                 }
+
                  source_values.SetXYMapping(p => p);
                  Line = new LineGraph(source_values);
                  Line.Stroke = new SolidColorBrush(Colors.Blue);
@@ -153,7 +160,7 @@ namespace braroVio.iopropertycontrol
                         }
 
                         in1_source_values.Collection.Add(new Point(dateAxis2.ConvertToDouble(DateTime.Now), in1val));
-                        if (in1_source_values.Collection.Count > 3000)
+                        while (in1_source_values.Collection.Count > 3000)
                         {
                             in1_source_values.Collection.RemoveAt(0);
                         }
@@ -170,7 +177,7 @@ namespace braroVio.iopropertycontrol
                         }
 
                         in2_source_values.Collection.Add(new Point(dateAxis2.ConvertToDouble(DateTime.Now), in2val));
-                        if (in2_source_values.Collection.Count > 3000)
+                        while (in2_source_values.Collection.Count > 3000)
                         {
                             in2_source_values.Collection.RemoveAt(0);
                         }

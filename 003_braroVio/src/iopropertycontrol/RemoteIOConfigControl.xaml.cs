@@ -66,6 +66,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Start();
 
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(point => point);
                 // Create graph and add it to Plotter:
                 Line = new Microsoft.Research.DynamicDataDisplay.LineGraph(source_values);
@@ -209,6 +212,8 @@ namespace braroVio.iopropertycontrol
         /// </summary>
         private void SettingsSelectBtn_Click(object sender, RoutedEventArgs e)
         {
+            if (currentblock == null)
+                return;
             umsr_port.pm.controls.RemoteValueSelect w = new umsr_port.pm.controls.RemoteValueSelect();
             w.function = (pmBlock_Remote.SubFuction)currentblock.Function ;
             w.ShowDialog();

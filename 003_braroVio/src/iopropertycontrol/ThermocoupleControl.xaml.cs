@@ -62,6 +62,9 @@ namespace braroVio.iopropertycontrol
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Start();
 
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
+
                 source_values.SetXYMapping(p => { return p; });
                 Line = new LineGraph(source_values);
                 Line.Stroke = new SolidColorBrush(Colors.Red);
@@ -153,7 +156,7 @@ namespace braroVio.iopropertycontrol
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Fehlerhafte Eingabe");
-                return 0;
+                return Binding.DoNothing;
             }
         }
     }

@@ -59,10 +59,13 @@ namespace braroVio.iopropertycontrol
             {
                 dispatcherTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 // Loaded can fire more than once for the same control, and each time adds another
-                // Tick handler and another line graph; Unloaded removes only one handler.
+                // Tick handler; Unloaded removes only one handler.
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Start();
                 
+
+                if (Line != null)
+                    CurrentPlotter.Children.Remove(Line);
 
                 source_values.SetXYMapping(p => p);
                 Line = new LineGraph(source_values);
@@ -155,8 +158,8 @@ namespace braroVio.iopropertycontrol
 
         /// <summary>
         /// Shows or hides the input fields and sets the row captions for the selected period. Every
-        /// call first restores a default layout, with day and month selectors hidden and rows 3 and
-        /// 4 visible, so switching period never keeps fields from the previous one.
+        /// call first restores a default layout, with day and month selectors hidden and rows 1, 3
+        /// and 4 visible, so switching period never keeps fields from the previous one.
         /// </summary>
         private void UpdateLabels()
         {
@@ -166,6 +169,8 @@ namespace braroVio.iopropertycontrol
             WeekDaySelectCBOn.Visibility = System.Windows.Visibility.Collapsed;
             MonSelectCBOn.Visibility = System.Windows.Visibility.Collapsed;
             MonSelectCBOff.Visibility = System.Windows.Visibility.Collapsed;
+            Val_1_On_TB.Visibility = System.Windows.Visibility.Visible;
+            Val_1_Off_TB.Visibility = System.Windows.Visibility.Visible;
             Val_3_On_TB.Visibility = System.Windows.Visibility.Visible;
             Val_3_Off_TB.Visibility = System.Windows.Visibility.Visible;
             Val_4_On_TB.Visibility = System.Windows.Visibility.Visible;
