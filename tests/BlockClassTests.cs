@@ -11,7 +11,7 @@ using Xunit;
 namespace umsr.Tests
 {
     /// <summary>
-    /// The block classes the factory creates for a device configuration (issue 4), the ATM90
+    /// The block classes the factory creates for a device configuration, the ATM90
     /// register table and calibration sets.
     /// </summary>
     public class BlockClassTests
