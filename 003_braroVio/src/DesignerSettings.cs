@@ -35,7 +35,7 @@ namespace braroVio
 		}
 
 		/***********************************************/
-		public DesignerSettings(int uztr)
+		public DesignerSettings(int par)
 		{
 			// Read logs its own errors. This catch only keeps construction going, so a missing or
 			// broken file leaves the lists at their defaults.

@@ -414,18 +414,18 @@ namespace braroVio
             else if (block.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_STATE)
             {
                 b.Background = new SolidColorBrush(Colors.PaleGreen);
-                var bbb = block as pmBlock_State;
+                var stateBlock = block as pmBlock_State;
 
-                if(bbb != null)
+                if(stateBlock != null)
                 {
                     // State block colouring: Function 0 to 4 is drawn green, 5 to 8 gets a dark
                     // red border, and above 8 keeps the pale green background.
-                    if (bbb.Function <= 4)
+                    if (stateBlock.Function <= 4)
                     {
                         b.BorderBrush = new SolidColorBrush(Colors.DarkGreen);
                         b.Background = new SolidColorBrush(Colors.LimeGreen);
                     }
-                    else if (bbb.Function <= 8)
+                    else if (stateBlock.Function <= 8)
                     {
                         b.BorderBrush = new SolidColorBrush(Colors.DarkRed);
                     }

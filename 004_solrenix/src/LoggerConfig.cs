@@ -98,7 +98,7 @@ namespace solrenix {
         int _jaresdatenpunkte = 0;
         int _jahresinterval = 10800;
 
-        string passaort = "";
+        string passwort = "";
 
         private int _loescheRohdatenNachTagen = 60;
 
@@ -422,10 +422,10 @@ namespace solrenix {
 
         public string Passwort
         {
-            get { return passaort; }
+            get { return passwort; }
             set
             {
-                passaort = value;
+                passwort = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("Passwort"));
             }
         }

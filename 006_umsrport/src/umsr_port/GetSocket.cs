@@ -316,7 +316,7 @@ namespace umsr_port
                             Stopwatch theStopwatch = new Stopwatch();
                             theStopwatch.Start();
                             int section = 0;
-                            int fsexp = filesize;
+                            int remaining = filesize;
                             do
                             {
                                 // If the peer closes early, n is 0 and the loop keeps spinning
@@ -326,7 +326,7 @@ namespace umsr_port
                                 // quadratically with file size.
                                 allRec = GetSocket.AppendTwoByteArrays(allRec, bytesReceived, n);
                                 section += n;
-                                fsexp -= n;
+                                remaining -= n;
                                 // Checked only after Receive returns, and the time since data last
                                 // arrived is compared against the per-receive timeout.
                                 if (theStopwatch.ElapsedMilliseconds > s.ReceiveTimeout)
@@ -339,7 +339,7 @@ namespace umsr_port
                                     theStopwatch = Stopwatch.StartNew();
                                 }
 
-                            } while (fsexp > 0);
+                            } while (remaining > 0);
                         }
                         catch (Exception e)
                         {

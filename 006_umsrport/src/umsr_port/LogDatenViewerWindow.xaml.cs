@@ -65,11 +65,11 @@ namespace umsr_port {
 
                 // The cell background comes from the converter, scaled between the line's miny and
                 // maxy. The value is read through the row indexer with dl.Id.
-                Setter seba = new Setter(DataGridCell.BackgroundProperty, new Binding() { Path = new PropertyPath("[(0)]", dl.Id), Converter = new ValueToColorBruschConverter { min = dl.miny, max = dl.maxy } });
+                Setter backgroundSetter = new Setter(DataGridCell.BackgroundProperty, new Binding() { Path = new PropertyPath("[(0)]", dl.Id), Converter = new ValueToColorBruschConverter { min = dl.miny, max = dl.maxy } });
                 Style sty = new Style(typeof(DataGridCell));
-                sty.Setters.Add(seba);
-                Setter sefr = new Setter(DataGridCell.ForegroundProperty, fc);
-                sty.Setters.Add(sefr);
+                sty.Setters.Add(backgroundSetter);
+                Setter foregroundSetter = new Setter(DataGridCell.ForegroundProperty, fc);
+                sty.Setters.Add(foregroundSetter);
 
                 datecol.CellStyle = sty;
                 // Doubled braces keep the placeholder in the format. Example: Format "0.00" and

@@ -168,9 +168,9 @@ namespace braroVio.contr.Listen
                     if (!(((TextBlock)sender).DataContext is pmBlock block))
                         return;
 
-                    Window_modulconfig owas = new Window_modulconfig();
-                    owas.SelectetBlock = block;
-                    owas.Show();
+                    Window_modulconfig window = new Window_modulconfig();
+                    window.SelectetBlock = block;
+                    window.Show();
                 }
             }
         }

@@ -206,160 +206,159 @@ namespace umsr_port.Controls
     {
       // Only blocks with an Id below 30 have a matching entry in conlist.
       this.conlist.UpdateFromPortList(MainPMSystem.BlockList.Where(b => (int)b.Id < 30).ToList<pmBlock>());
-      int num = 0;
-      for (; num < 4; num++)
+      int row = 0;
+      for (; row < 4; row++)
       {
-        this.SetRowBG(num, true);
-        this.InsertLabel(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_141953"));
-        this.InsertAnschlussText(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142326"), "+24V");
+        this.SetRowBG(row, true);
+        this.InsertLabel(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_141953"));
+        this.InsertAnschlussText(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142326"), "+24V");
       }
-      for (; num < 7; num++)
+      for (; row < 7; row++)
       {
-        this.SetRowBG(num, true);
-        this.InsertLabel(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142343"));
-        this.InsertAnschlussText(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142417"));
+        this.SetRowBG(row, true);
+        this.InsertLabel(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142343"));
+        this.InsertAnschlussText(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142417"));
       }
       // Set when any of connections 24–29 is a thermocouple. Those connections land on rows 32–37.
-      bool flag = false;
+      bool hasThermocouple = false;
 
       // Indexes 24 to 29 rely on conlist holding the 30 entries created by its constructor.
       for (int i = 24; i < 30; i++)
       {
         if (this.conlist[i].Typ == BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE)
         {
-          flag = true;
+          hasThermocouple = true;
         }
       }
-      foreach (Anschluss current in this.conlist)
+      foreach (Anschluss anschluss in this.conlist)
       {
         // Inserted once, between connection 13 on row 20 and connection 14, which then takes row
         // 22. From there on every connection sits at row Id + 8, e.g. Id 24 on row 32.
-        if (num == 21)
+        if (row == 21)
         {
-          this.SetRowBG(num, true);
-          this.InsertLabel(num, "");
-          this.InsertAnschlussText(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"));
-          num++;
+          this.SetRowBG(row, true);
+          this.InsertLabel(row, "");
+          this.InsertAnschlussText(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"));
+          row++;
         }
-        this.InsertAnschlussNumber_Column1(num, current.IdText);
-        this.InsertSymbol_Column2(num, this.ic.Convert(current.Typ, null, null, null) as System.Windows.Media.Imaging.BitmapImage);
+        this.InsertAnschlussNumber_Column1(row, anschluss.IdText);
+        this.InsertSymbol_Column2(row, this.ic.Convert(anschluss.Typ, null, null, null) as System.Windows.Media.Imaging.BitmapImage);
         // Rows of connections without a function are shown gray.
-        this.SetRowBG(num, current.Typ != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION);
-        string text = "";
-        string text2 = "";
-        // text is the lower terminal, text2 the upper one. Modules without a case, and the cases
-        // that only break, leave both empty.
-        switch (current.Modul)
+        this.SetRowBG(row, anschluss.Typ != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION);
+        string lowerText = "";
+        string upperText = "";
+        // Modules without a case, and the cases that only break, leave both terminal texts empty.
+        switch (anschluss.Modul)
         {
           case PORTMODUL.MODUL_USER_DEF:
-            text = "o";
-            text2 = "o";
+            lowerText = "o";
+            upperText = "o";
             break;
           case PORTMODUL.MODUL_VCC_24V_24V:
-            text = "+24V";
-            text2 = "+24V";
+            lowerText = "+24V";
+            upperText = "+24V";
             break;
           case PORTMODUL.MODUL_VCC_GND_5V:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+5V";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+5V";
             break;
           case PORTMODUL.MODUL_VCC_GND_12V:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+12V";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+12V";
             break;
           case PORTMODUL.MODUL_VCC_GND_24V:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+24V";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+24V";
             break;
           case PORTMODUL.MODUL_VCC_GND_GND:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
             break;
           case PORTMODUL.MODUL_DIGITAL_OK_IN:
-            text = "-24V In";
-            text2 = "+24V In";
+            lowerText = "-24V In";
+            upperText = "+24V In";
             break;
           case PORTMODUL.MODUL_DIGITAL_OK_IN_GROUND:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+24V In";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+24V In";
             break;
           case PORTMODUL.MODUL_ANALOG_100Ohm_IN:
           case PORTMODUL.MODUL_ANALOG_500Ohm_IN:
           case PORTMODUL.MODUL_ANALOG_1kOhm_IN:
-            text = "R-";
-            text2 = "R+";
+            lowerText = "R-";
+            upperText = "R+";
             break;
           case PORTMODUL.MODUL_DIGITAL_5V_OUT:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+5V Out";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+5V Out";
             break;
           case PORTMODUL.MODUL_DIGITAL_3V_OUT:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "+3,3 Out";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "+3,3 Out";
             break;
           case PORTMODUL.MODUL_DIGITAL_ITS4142_OUT:
           case PORTMODUL.MODUL_DIGITAL_BTS6143_OUT:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142712");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142712");
             break;
           case PORTMODUL.MODUL_DIGITAL_OK_OUT:
             // Unlike FindResource, TryFindResource returns null instead of throwing when the key
             // is missing. It is asked of the application resources rather than this control, and a
             // null text shows as empty.
-            text = (string)Application.Current.TryFindResource("Text_HardwareConnectControl.xaml_170416_142722");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142739");
+            lowerText = (string)Application.Current.TryFindResource("Text_HardwareConnectControl.xaml_170416_142722");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142739");
             break;
           case PORTMODUL.MODUL_DIGITAL_OK_OUT_GND:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142739");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142739");
             break;
           case PORTMODUL.MODUL_DIGITAL_OK_OUT_24V:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142906");
-            text2 = "+24V";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142906");
+            upperText = "+24V";
             break;
           case PORTMODUL.MODUL_AANALOG_300MA24V_OUT:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142848");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142848");
             break;
           case PORTMODUL.MODUL_AANALOG_300MA10V_OUT:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142918");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142918");
             break;
           case PORTMODUL.MODUL_AANALOG_1MA10V_OUT:
             break;
           case PORTMODUL.MODUL_AANALOG_1MA24V_OUT:
             break;
           case PORTMODUL.MODUL_ANALOG_120V_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = "0 .. 120V In";
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = "0 .. 120V In";
             break;
           case PORTMODUL.MODUL_ANALOG_24V_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142929");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142929");
             break;
           case PORTMODUL.MODUL_ANALOG_10V_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142942");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142942");
             break;
           case PORTMODUL.MODUL_ANALOG_5V_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142956");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142956");
             break;
           case PORTMODUL.MODUL_ANALOG_1V_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143006");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143006");
             break;
           case PORTMODUL.MODUL_ANALOG_100mV_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143015");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143015");
             break;
           case PORTMODUL.MODUL_ANALOG_20MAHS_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143026");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143026");
             break;
           case PORTMODUL.MODUL_ANALOG_20MALS_IN:
-            text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-            text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143036");
+            lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+            upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_143036");
             break;
           case PORTMODUL.MODUL_ATM_3X3P_V21_R94:
             break;
@@ -370,23 +369,23 @@ namespace umsr_port.Controls
         }
         // With a thermocouple present, rows 32 and up (connections 24–29) get the label "ex" and
         // fixed terminal texts that replace the module texts.
-        if (num >= 32 & flag)
+        if (row >= 32 & hasThermocouple)
         {
-          this.InsertLabel(num, "ex");
-          text = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
-          text2 = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142417");
+          this.InsertLabel(row, "ex");
+          lowerText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405");
+          upperText = (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142417");
         }
         else
         {
-          this.InsertLabel(num, current.Label);
+          this.InsertLabel(row, anschluss.Label);
         }
-        this.InsertAnschlussText(num, text, text2);
-        num++;
+        this.InsertAnschlussText(row, lowerText, upperText);
+        row++;
       }
       // Closing row after the last connection: row 38 when conlist holds 30 entries.
-      this.SetRowBG(num, true);
-      this.InsertLabel(num, "");
-      this.InsertAnschlussText(num, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"));
+      this.SetRowBG(row, true);
+      this.InsertLabel(row, "");
+      this.InsertAnschlussText(row, (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"), (string)this.FindResource("Text_HardwareConnectControl.xaml_170416_142405"));
     }
 
     private void PrintBtn_Click(object sender, RoutedEventArgs e)

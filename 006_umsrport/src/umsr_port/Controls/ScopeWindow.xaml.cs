@@ -64,14 +64,14 @@ namespace umsr_port.Controls
 
 			if (pmBlock_nr != 0xFF)
 			{
-				if ((umsr_data.MainPMSystem.BlockList[pmBlock_nr] is pmBlock_Scope SCpmb))
+				if ((umsr_data.MainPMSystem.BlockList[pmBlock_nr] is pmBlock_Scope scopeBlock))
 				{
-					SCpmb.UpdateValues();
+					scopeBlock.UpdateValues();
 					datablock1 = datablock2 = datablock3 = null;
 					// A channel number of 0xFF marks an unused channel. Its curves are hidden and
 					// its label is cleared. The three blocks are reset first so a channel dropped
 					// since the last read does not keep its old name.
-					if (SCpmb.ch1 == 0xFF)
+					if (scopeBlock.ch1 == 0xFF)
 					{
 						FFTLine1CB.IsChecked = Line1CB.IsChecked = false;
 						FFTWert1TB.Text = Wert1TB.Text = "";
@@ -79,11 +79,11 @@ namespace umsr_port.Controls
 					else
 					{
 						FFTLine1CB.IsChecked = Line1CB.IsChecked = true;
-						datablock1 = umsr_data.MainPMSystem.BlockList[SCpmb.ch1];
+						datablock1 = umsr_data.MainPMSystem.BlockList[scopeBlock.ch1];
 						if (datablock1 != null)
 							FFTWert1TB.Text = Wert1TB.Text = datablock1.NameIdText;
 					}
-					if (SCpmb.ch2 == 0xFF)
+					if (scopeBlock.ch2 == 0xFF)
 					{
 						FFTLine2CB.IsChecked = Line2CB.IsChecked = false;
 						FFTWert2TB.Text = Wert2TB.Text = "";
@@ -91,11 +91,11 @@ namespace umsr_port.Controls
 					else
 					{
 						FFTLine2CB.IsChecked = Line2CB.IsChecked = true;
-						datablock2 = umsr_data.MainPMSystem.BlockList[SCpmb.ch2];
+						datablock2 = umsr_data.MainPMSystem.BlockList[scopeBlock.ch2];
 						if (datablock2 != null)
 							FFTWert2TB.Text = Wert2TB.Text = datablock2.NameIdText;
 					}
-					if (SCpmb.ch3 == 0xFF)
+					if (scopeBlock.ch3 == 0xFF)
 					{
 						FFTLine3CB.IsChecked = Line3CB.IsChecked = false;
 						FFTWert3TB.Text = Wert3TB.Text = "";
@@ -103,16 +103,16 @@ namespace umsr_port.Controls
 					else
 					{
 						FFTLine3CB.IsChecked = Line3CB.IsChecked = true;
-						datablock3 = umsr_data.MainPMSystem.BlockList[SCpmb.ch3];
+						datablock3 = umsr_data.MainPMSystem.BlockList[scopeBlock.ch3];
 						if (datablock3 != null)
 							FFTWert3TB.Text = Wert3TB.Text = datablock3.NameIdText;
 					}
 
 					// The trigger time becomes the time base. Each sample's date is this time plus
 					// its offset in microseconds.
-					startant0 = tc_conv.GetDateTimeFromUMSRTimeCode(SCpmb.TrgTime);
-					TitelTB.Text = string.Format((string)FindResource("Text_170413_142450"), SCpmb.NameIdText, startant0.ToLongTimeString());
-					NumValues = SCpmb.MessValueCount;
+					startant0 = tc_conv.GetDateTimeFromUMSRTimeCode(scopeBlock.TrgTime);
+					TitelTB.Text = string.Format((string)FindResource("Text_170413_142450"), scopeBlock.NameIdText, startant0.ToLongTimeString());
+					NumValues = scopeBlock.MessValueCount;
 				}
 			}
 			int cnt = 0;
