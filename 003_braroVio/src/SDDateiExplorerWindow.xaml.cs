@@ -389,9 +389,8 @@ namespace braroVio
 
 			// Only the top-level files of the chosen folder are sent, with the same 8.3
 			// shortening. Two local names can shorten to the same device name.
-			foreach (var i in Directory.GetFiles(fd.SelectedPath))
+			foreach (var lfiles in Directory.GetFiles(fd.SelectedPath))
 			{
-				string lfiles = i;
 				string rfile = Path.GetFileName(lfiles);
 				string[] ar = rfile.Split('.');
 				if (ar.Length > 0)

@@ -89,8 +89,7 @@ namespace umsr_port
 
         public override List<pmBlockParamDesc> GetParamOptionList()
         {
-            var b = new List<pmBlockParamDesc>();
-            return b;
+            return new List<pmBlockParamDesc>();
         }
 
         /// <summary>

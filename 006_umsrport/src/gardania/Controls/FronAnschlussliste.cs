@@ -23,17 +23,16 @@ namespace umsr_port.Controls
     {
       foreach (Anschluss anschluss in this)
       {
-        Anschluss akl = anschluss;
-        pmBlock portlineTmp = pl.FindAll(b => (int)b.Id == (int)akl.Id).FirstOrDefault<pmBlock>();
+        pmBlock portlineTmp = pl.FindAll(b => (int)b.Id == (int)anschluss.Id).FirstOrDefault<pmBlock>();
         if (portlineTmp != null)
         {
-          akl.Label = portlineTmp.Label;
-          akl.Modul = portlineTmp.Modul;
-          if (akl.Typ != portlineTmp.BlockFunction)
+          anschluss.Label = portlineTmp.Label;
+          anschluss.Modul = portlineTmp.Modul;
+          if (anschluss.Typ != portlineTmp.BlockFunction)
           {
-            akl.Typ = portlineTmp.BlockFunction;
-            akl.UpName = "";
-            akl.DownName = "";
+            anschluss.Typ = portlineTmp.BlockFunction;
+            anschluss.UpName = "";
+            anschluss.DownName = "";
           }
         }
       }

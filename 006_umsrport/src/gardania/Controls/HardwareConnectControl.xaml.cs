@@ -32,8 +32,7 @@ namespace umsr_port.Controls
       {
         return;
       }
-      string systemName = MainPMSystem.SystemName;
-      this.TitelTB.Text = systemName;
+      this.TitelTB.Text = MainPMSystem.SystemName;
       // The timestamp uses the current culture's default date and time format.
       this.TimeTB.Text = DateTime.Now.ToString() + "      (" + MainPMSystem.pminterface.ConText + ")";
       this.InitAnschlussTabelle();

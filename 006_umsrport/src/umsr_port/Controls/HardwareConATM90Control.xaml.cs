@@ -34,8 +34,7 @@ namespace umsr_port.Controls
                 return;
             }
 
-            String TitelString = umsr_data.MainPMSystem.SystemName;
-            TitelTB.Text = TitelString;
+            TitelTB.Text = umsr_data.MainPMSystem.SystemName;
             // The time is taken once at load and is not refreshed afterwards. The connection text
             // is read from pminterface without a null check.
             TimeTB.Text = DateTime.Now.ToString() + "      (" + umsr_data.MainPMSystem.pminterface.ConText + ")";
