@@ -439,12 +439,12 @@ namespace drarotor
                         {
                             r2 = new CalcRow();
                             r2.Nr = (int)reader.GetInt64(0);
-                            r2.Formel = (string)reader["Formel"].ToString();
-                            r2.Titel = (string)reader["Titel"].ToString();
-                            r2.Kategorie = (string)reader["Kategorie"].ToString();
-                            r2.Hinweis = (string)reader["Hinweis"].ToString();
-                            r2.Einheit = (string)reader["Einheit"].ToString();
-                            r2.Format = (string)reader["Format"].ToString();
+                            r2.Formel = reader["Formel"].ToString();
+                            r2.Titel = reader["Titel"].ToString();
+                            r2.Kategorie = reader["Kategorie"].ToString();
+                            r2.Hinweis = reader["Hinweis"].ToString();
+                            r2.Einheit = reader["Einheit"].ToString();
+                            r2.Format = reader["Format"].ToString();
                             r2.IsDefaultView = ((int)reader["Default"] > 0);
                             r2.IsVisible = ((int)reader["Visible"] > 0);
                             CalcList.Add(r2);

@@ -89,7 +89,7 @@ namespace braroVio
                         Image img2 = new Image();
                         img2.MaxWidth = 25;
                         img2.MaxHeight = 22;
-                        img2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)fi.Func, (byte)item.SubFunc);
+                        img2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)fi.Func, item.SubFunc);
                         MenuItem newMenuItem1 = new MenuItem();
                         newMenuItem1.Header = item.SubFuncTitel;
                         newMenuItem1.DataContext = item;
@@ -157,7 +157,7 @@ namespace braroVio
             if (bop == null) return;
 
             var newBlock = umsr_port.pmBlockFactory.GetBlock(block.Id, (BLOCK_FUNCTION)bop.Func);
-            newBlock.Function = (byte)bop.SubFunc;
+            newBlock.Function = bop.SubFunc;
             newBlock.SetDefault();
             newBlock.SetDefaultMetaInfo();
 

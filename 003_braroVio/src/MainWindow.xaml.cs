@@ -129,7 +129,7 @@ namespace braroVio
       VerbundenBtn.DataContext = pminterface;
       BordLabelTB.DataContext = umsr_data.MainPMSystem;
       this.Title = str + string.Format(" / Board: {0} / Version: {1}",
-        (object)umsr_data.MainPMSystem.SystemName, umsr_data.getInstance().CurrentSoftwareVersion);
+        umsr_data.MainPMSystem.SystemName, umsr_data.getInstance().CurrentSoftwareVersion);
 
       HeaderSP.DataContext = umsr_data.getInstance();
 

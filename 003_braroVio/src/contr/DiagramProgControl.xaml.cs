@@ -83,7 +83,7 @@ namespace braroVio.contr
                         {
                             MaxWidth = 25,
                             MaxHeight = 22,
-                            Source = pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)fb.Func, (byte)c2.SubFunc),
+                            Source = pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)fb.Func, c2.SubFunc),
                         };
 
                         MenuItem newMenuItem2 = new MenuItem() { Header = c2.SubFuncTitel, DataContext = c2, Icon = img };
@@ -162,7 +162,7 @@ namespace braroVio.contr
                 return;
 
             pmBlock nb = pmBlockFactory.GetBlock(SelectetBlock.Id, (BLOCK_FUNCTION)bo.Func);
-            nb.Function = (byte)bo.SubFunc;
+            nb.Function = bo.SubFunc;
             nb.SetDefault();
             nb.SetDefaultMetaInfo();
             umsr_port.pm.controls.BlockSettingsWindow bcw = new umsr_port.pm.controls.BlockSettingsWindow() { block = nb, CanTypEdit = false, CanFuncEdit = false };
@@ -451,13 +451,13 @@ namespace braroVio.contr
                 {
                     // State blocks with Function 0..4 are drawn as status blocks and 5..8 as error
                     // blocks. Higher values keep the plain state colours.
-                    if ( ((pmBlock)bs).Function <= 0x04 )
+                    if ( bs.Function <= 0x04 )
                     {
                         //Status
                         blockUI.BorderBrush = new SolidColorBrush(Colors.DarkGreen);
                         blockUI.Background = new SolidColorBrush(Colors.LimeGreen);
                     }
-                    else if (((pmBlock)bs).Function <= 0x08)
+                    else if (bs.Function <= 0x08)
                     {
                         //Error
                         blockUI.BorderBrush = new SolidColorBrush(Colors.DarkRed);

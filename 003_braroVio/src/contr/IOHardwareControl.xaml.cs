@@ -126,7 +126,7 @@ namespace braroVio.contr
                         var image2 = new Image() { MaxWidth = 25, MaxHeight = 22 };
                         // The child icon uses the group's first Func with each item's SubFunc.
                         // Every item in a group is assumed to share the same Func.
-                        image2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)uniqueBlockObj.Func, (byte)item.SubFunc);
+                        image2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)uniqueBlockObj.Func, item.SubFunc);
                         MenuItem newMenuItem2 = new MenuItem()
                         {
                             Header = item.SubFuncTitel,
@@ -169,7 +169,7 @@ namespace braroVio.contr
             // Same order as for IO ports: the sub-function is set before the defaults are applied.
             // Internal blocks skip InitExtValues and do not allow a change of function in the
             // dialog.
-            blockObj.Function = (byte)blockOption.SubFunc;
+            blockObj.Function = blockOption.SubFunc;
             blockObj.SetDefault();
             blockObj.SetDefaultMetaInfo();
             var blockwin = new BlockSettingsWindow();
@@ -246,7 +246,7 @@ namespace braroVio.contr
                         foreach (var item in grouping)
                         {
                             var image2 = new Image() { MaxWidth = 25, MaxHeight = 22 };
-                            image2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)uniqueBlockObj.Func, (byte)item.SubFunc);
+                            image2.Source = umsr_port.pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)uniqueBlockObj.Func, item.SubFunc);
                             MenuItem newMenuItem2 = new MenuItem()
                             {
                                 Header = item.SubFuncTitel,
@@ -289,7 +289,7 @@ namespace braroVio.contr
             // sub-function has to be set before SetDefault, so the defaults that get applied match
             // the chosen variant.
             var blockObj = umsr_port.pmBlockFactory.GetBlock(block.Id, (BLOCK_FUNCTION)blockOption.Func);
-            blockObj.Function = (byte)blockOption.SubFunc;
+            blockObj.Function = blockOption.SubFunc;
             blockObj.SetDefault();
             blockObj.InitExtValues();
             blockObj.SetDefaultMetaInfo();

@@ -104,7 +104,7 @@ namespace braroVio.contr
 
                 if (_sel_block != null)
                 {
-                    switch ((BLOCK_FUNCTION)_sel_block.BlockFunction)
+                    switch (_sel_block.BlockFunction)
                     {
                         case BLOCK_FUNCTION.BLOCK_FUNCTION_THERMOCOUPLE:
                             PropRegionCtrl.Content = new ThermocoupleControl();

@@ -347,7 +347,7 @@ namespace braroVio.contr
                         img.MaxHeight = 22;
                         // The icon uses the function of the group's first entry together with this
                         // entry's sub function.
-                        img.Source = pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)block_opt.Func, (byte)blockopt.SubFunc);
+                        img.Source = pmBlockFactory.GetBlockSymbol((BLOCK_FUNCTION)block_opt.Func, blockopt.SubFunc);
 
                         MenuItem submenu = new MenuItem();
                         submenu.Header = blockopt.SubFuncTitel;// displayed sub-menu name
@@ -419,7 +419,7 @@ namespace braroVio.contr
 
             // The sub function is set before SetDefault, so the defaults are those of the chosen
             // sub function.
-            block.Function = (byte)block_option.SubFunc;
+            block.Function = block_option.SubFunc;
 
             block.SetDefault();
             block.SetDefaultMetaInfo();

@@ -483,37 +483,37 @@ namespace braroVio.iopropertycontrol
                 switch (btnType)
                 {
                     case "VA":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "97", ((int)defaultgain_v).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "97", defaultgain_v.ToString());
                         //zum Test auslesen
                         ReadExistingVoltageGainA();
                         break;
                     case "VB":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "101", ((int)defaultgain_v).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "101", defaultgain_v.ToString());
                         //zum Test auslesen
                         ReadExistingVoltageGainB();
                         break;
                     case "VC":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "105", ((int)defaultgain_v).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "105", defaultgain_v.ToString());
                         //zum Test auslesen
                         ReadExistingVoltageGainC();
                         break;
                     case "IA":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "98", ((int)defaultgain_i).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "98", defaultgain_i.ToString());
                         //zum Test auslesen
                         ReadExistingCurrentGainA();
                         break;
                     case "IB":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "102", ((int)defaultgain_i).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "102", defaultgain_i.ToString());
                         //zum Test auslesen
                         ReadExistingCurrentGainB();
                         break;
                     case "IC":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "106", ((int)defaultgain_i).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "106", defaultgain_i.ToString());
                         //zum Test auslesen
                         ReadExistingCurrentGainC();
                         break;
                     case "IN":
-                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "109", ((int)defaultgain_i).ToString());
+                        par.pmSys.command.BlockSetValuesToExtSPIBus(Kanalnummer.ToString(), "109", defaultgain_i.ToString());
                         //zum Test auslesen
                         ReadExistingCurrentGainN();
                         break;

@@ -89,7 +89,7 @@ namespace braroVio.iopropertycontrol
 
                 // Hides options that do not apply to the function. An unlisted function leaves
                 // every option visible.
-                switch (((pmBlock_Frequenz_Out)b as pmBlock_Frequenz_Out).Function)
+                switch (((pmBlock_Frequenz_Out)b).Function)
                 {
                     case (int)pmBlock_Frequenz_Out.SubFuction.Frequenz:
                         {

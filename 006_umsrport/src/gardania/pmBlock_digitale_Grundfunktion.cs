@@ -287,7 +287,7 @@ namespace umsr_port
                 // 0x10 and reads back as 1, so valid codes are 0 to 15.
                 byte val1 = (byte)(value << 4);
                 param = (byte)(param & ~Function_BM);
-                param = (byte)((byte)(param | val1));
+                param = (byte)(param | val1);
                 // The texts and symbol derive from Function, so they are refreshed here. The HasCh
                 // properties are not refreshed here; UpdateLabelText raises those.
                 OnPropertyChanged(new PropertyChangedEventArgs("Function"));

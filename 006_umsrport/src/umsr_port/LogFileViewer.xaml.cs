@@ -353,7 +353,7 @@ namespace umsr_port
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            CursorA1.XTextMapping = (Func<double, string>)delegate (double value)
+            CursorA1.XTextMapping = delegate (double value)
             {
                 // NaN gives an empty label instead of a converted date.
                 if (double.IsNaN(value)) return "";

@@ -47,11 +47,10 @@ namespace umsr_port
 
         /// <summary>
         /// The extended parameter area starts right after the last block record: 50 * 20 + (250 -
-        /// 50) * 12 = 1000 + 2400 = 3400. The casts to int keep the arithmetic out of byte range
-        /// before the final narrowing to UInt16.
+        /// 50) * 12 = 1000 + 2400 = 3400.
         /// </summary>
-        public static UInt16 BEGIN_EXT_PARAMETER_ADDR = (UInt16)((int)MAX_UMSR_REALIOBLOCK_COUNT * (int)UMSR_REALIOBLOCK_CONFIGSIZE +
-                    ((int)MAX_UMSRBLOCK_COUNT - (int)MAX_UMSR_REALIOBLOCK_COUNT) * (int)UMSR_INTERNBLOCK_CONFIGSIZE);
+        public static UInt16 BEGIN_EXT_PARAMETER_ADDR = (UInt16)(MAX_UMSR_REALIOBLOCK_COUNT * UMSR_REALIOBLOCK_CONFIGSIZE +
+                    (MAX_UMSRBLOCK_COUNT - MAX_UMSR_REALIOBLOCK_COUNT) * UMSR_INTERNBLOCK_CONFIGSIZE);
 
         /// <summary>
         /// With 20 entries of 50 bytes, the extended area covers 3400 to 4399, which ends below

@@ -137,7 +137,7 @@ namespace umsr_port
             }
             set
             {
-                byte lv = (byte)value;
+                byte lv = value;
                 param &= (byte)(~FilterType_BM);
                 param |= lv;
 

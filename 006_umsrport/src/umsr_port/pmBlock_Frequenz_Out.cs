@@ -911,13 +911,13 @@ namespace umsr_port
             ba[0] = (byte)num_get_vals;
             ba[1] = (byte)(num_get_vals >> 8);
 
-            ba[2] = (byte)(this.Id);
+            ba[2] = this.Id;
             ba[3] = (byte)0;
 
-            ba[4] = (byte)(this.Id);
+            ba[4] = this.Id;
             ba[5] = (byte)1;
 
-            ba[6] = (byte)(this.Id);
+            ba[6] = this.Id;
             ba[7] = (byte)200;
 
 
@@ -1136,7 +1136,7 @@ namespace umsr_port
             get { return this.max; }
             set
             {
-                this.max = (UInt16)value;
+                this.max = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMaxT"));
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMin"));
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMaxTicks"));
@@ -1153,7 +1153,7 @@ namespace umsr_port
             get { return this.min; }
             set
             {
-                this.min = (UInt16)value;
+                this.min = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMax"));
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMinT"));
                 OnPropertyChanged(new PropertyChangedEventArgs("RealMinTicks"));
@@ -1206,10 +1206,10 @@ namespace umsr_port
             // / (ticks + 1) = Wert. Example: Wert = 1000 Hz at 2 MHz gives 1999. If Wert is 0, the
             // float division gives infinity, and the cast result is then not defined by the
             // language.
-            get { return (UInt16)(Math.Abs((((float)cf / this.Wert) - 1))); }
+            get { return (UInt16)(Math.Abs(((cf / this.Wert) - 1))); }
             set
             {
-                this.Wert = (float)cf / (value + 1);
+                this.Wert = cf / (value + 1);
                 OnPropertyChanged(new PropertyChangedEventArgs("cca_Val"));
             }
 
@@ -1218,7 +1218,7 @@ namespace umsr_port
 
 
         //raw-Wert des Prozessor-Zählers
-        public UInt32 TrueCounts { get { return this.counts; } set { this.counts = (UInt32)value; } }
+        public UInt32 TrueCounts { get { return this.counts; } set { this.counts = value; } }
 
         public String ValueText
         {

@@ -167,7 +167,7 @@ namespace umsr_port
             get { return (byte)((param & Function_BM) >> 4); }
             set
             {
-                byte x = ((byte)((byte)value << 4));
+                byte x = (byte)(value << 4);
                 param &= (byte)(~Function_BM);
                 param |= x;
                 OnPropertyChanged(new PropertyChangedEventArgs("Function"));

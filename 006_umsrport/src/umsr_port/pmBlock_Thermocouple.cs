@@ -452,15 +452,15 @@ namespace umsr_port {
             param[0] = (byte)tempval;
             param[1] = (byte)(tempval >> 8);
             //DSET Prop_read
-            param[2] = (byte)Id;
+            param[2] = Id;
             // Bit 7 clear selects direct access, as described in the layout above.
             param[3] = 0x00;
             // zweiter Wert Temperatur
-            param[4] = (byte)Id;
+            param[4] = Id;
             // The request continues with id/value-selection byte pairs, one pair per value
             // requested.
             param[5] = 1;
-            param[6] = (byte)Id;
+            param[6] = Id;
             param[7] = 200;
 
             // The reply must hold two floats followed by one status byte, 9 bytes in all.

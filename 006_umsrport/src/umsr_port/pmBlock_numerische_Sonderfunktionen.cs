@@ -368,7 +368,7 @@ namespace umsr_port
             {
                 // Only the low four bits of value survive the shift. Example: 13 << 4 = 0xD0. The
                 // lower flag bits of param are kept.
-                byte x = ((byte)((byte)value << 4));
+                byte x = (byte)(value << 4);
                 param &= (byte)(~Function_BM);//0xF0
                 param |= x;
                 // Symbol, the texts and NameIdText all depend on Function, so the UI is told to
@@ -760,10 +760,10 @@ namespace umsr_port
             ushort val = 2;
             readarr[0] = (byte)(val & 0xFF);
             readarr[1] = (byte)((val & 0xFF00) >> 8);
-            readarr[2] = (byte)(Id);
+            readarr[2] = Id;
             readarr[3] = (byte)0x00;
             // Each request is a pair made of the block id and a selector.
-            readarr[4] = (byte)(Id); readarr[5] = (byte)200;
+            readarr[4] = Id; readarr[5] = (byte)200;
             byte[] valarray = pmSys.command.SystemReadValues(readarr, 5);
             // The reply must hold at least 5 bytes: bytes 0-3 are the float Wert and byte 4 is the
             // device's param.

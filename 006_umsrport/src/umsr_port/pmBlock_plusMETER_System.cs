@@ -743,7 +743,7 @@ namespace umsr_port
             // The edit flag is saved before the live bit is applied and restored afterwards, so a
             // live update leaves the edit state as it was.
             var conf = this.IsConfEdit;
-            byte bm = (byte)data[8];
+            byte bm = data[8];
 
             // Only the IsSet bit (0x08) of the live bitmask is taken. The Function nibble in param
             // stays unchanged.

@@ -284,7 +284,7 @@ namespace umsr_port
 
         public override void ReadParameter()
         {
-            uint offs = (uint)pmBlockFactory.GetConfigAddresFromId(this.Id);
+            uint offs = pmBlockFactory.GetConfigAddresFromId(this.Id);
             // Reads 12 bytes from the config address of this block id. A null or short result
             // makes InitParameter throw.
             byte[] ba = pmSys.command.SystemBinReadConfig("1", offs.ToString(), "12");
@@ -331,11 +331,11 @@ namespace umsr_port
             System.Buffer.BlockCopy(System.BitConverter.GetBytes(settings), 0, ba, 3, 4);
             ba[7] = ch_in2;
             System.Buffer.BlockCopy(System.BitConverter.GetBytes(savedata), 0, ba, 8, 4);
-            uint offs = (uint)pmBlockFactory.GetConfigAddresFromId(this.Id);
+            uint offs = pmBlockFactory.GetConfigAddresFromId(this.Id);
             // Copies the record into the caller's image at the block's config address, so
             // destarray must hold at least offset + 12 bytes or BlockCopy throws
             // ArgumentException. Nothing is sent to the device here.
-            System.Buffer.BlockCopy(ba, 0, destarray, (int)offs, (int)12);
+            System.Buffer.BlockCopy(ba, 0, destarray, (int)offs, 12);
             IsConfEdit = false;
             WriteExtParameter();
         }

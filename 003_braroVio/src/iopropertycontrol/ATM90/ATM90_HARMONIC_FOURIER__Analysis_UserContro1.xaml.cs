@@ -60,14 +60,14 @@ namespace braroVio.iopropertycontrol.ATM90
                 // Writing 1 to register 465 comes first. The 600 ms wait means the result
                 // registers starting at 448 are read at least that long afterwards. The wait runs
                 // on the UI thread, so the screen does not respond during it.
-                par.pmSys.command.BlockSetValuesToExtSPIBus(((pmBlock)par).Id.ToString(), 465.ToString(), 1.ToString());
+                par.pmSys.command.BlockSetValuesToExtSPIBus(par.Id.ToString(), 465.ToString(), 1.ToString());
                 System.Threading.Thread.Sleep(600);
-                string data = par.pmSys.command.BlockGetValuesFromExtSPIBus(((pmBlock)par).Id.ToString(), 448.ToString(), 6.ToString());
+                string data = par.pmSys.command.BlockGetValuesFromExtSPIBus(par.Id.ToString(), 448.ToString(), 6.ToString());
                 string[] strArray = data.Split('\t');
                 // With fewer than six fields, the method returns before anything is changed, so
                 // the table and chart keep their previous values. The same holds for any field
                 // that fails to parse.
-                if (strArray.Count<string>() < 6)
+                if (strArray.Count() < 6)
                     return;
                 ushort result;
                 // The six fields alternate between the two row groups. Even fields go to rows 1–3
@@ -93,8 +93,8 @@ namespace braroVio.iopropertycontrol.ATM90
                 // The rows raise no change notification, and the list is not observable. Clearing
                 // ItemsSource and setting it again forces the grid to rebuild its rows with the
                 // new values.
-                this.fourierentryDataGrid.ItemsSource = (IEnumerable)null;
-                this.fourierentryDataGrid.ItemsSource = (IEnumerable)this.fdata;
+                this.fourierentryDataGrid.ItemsSource = null;
+                this.fourierentryDataGrid.ItemsSource = this.fdata;
                 //hier Diagramm updaten
                 this.UpdateDiagram();
             }
@@ -197,7 +197,7 @@ namespace braroVio.iopropertycontrol.ATM90
         protected virtual void OnPropertyChanged(System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (this.PropertyChanged != null)
-                this.PropertyChanged((object)this, e);
+                this.PropertyChanged(this, e);
         }
 
         public fourierentry() { }
@@ -242,11 +242,11 @@ namespace braroVio.iopropertycontrol.ATM90
                 this.hr32th = 1600.0;
                 return;
             }
-            string data = par.pmSys.command.BlockGetValuesFromExtSPIBus(((pmBlock)par).Id.ToString(), this.address.ToString(), 32.ToString());
+            string data = par.pmSys.command.BlockGetValuesFromExtSPIBus(par.Id.ToString(), this.address.ToString(), 32.ToString());
             string[] strArray = data.Split('\t');
             // With fewer than 32 fields, the whole row keeps its old harmonic values. A single
             // unparsable field keeps only that one old value.
-            if (strArray.Count<string>() < 32)
+            if (strArray.Count() < 32)
                 return;
             // NormFactor turns the fundamental into a percent base, so ReadData has to run after
             // fundamental is set. A raw value of 16384 is 100 % of the fundamental. For example,

@@ -23,7 +23,7 @@ namespace umsr_port.Controls
     {
       foreach (Anschluss anschluss in this)
       {
-        pmBlock portlineTmp = pl.FindAll(b => (int)b.Id == (int)anschluss.Id).FirstOrDefault<pmBlock>();
+        pmBlock portlineTmp = pl.FindAll(b => (int)b.Id == anschluss.Id).FirstOrDefault();
         if (portlineTmp != null)
         {
           anschluss.Label = portlineTmp.Label;

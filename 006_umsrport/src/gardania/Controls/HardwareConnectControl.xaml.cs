@@ -64,7 +64,7 @@ namespace umsr_port.Controls
       System.Windows.Controls.Image child = new System.Windows.Controls.Image
       {
         Height = 18.0,
-        Source = (ImageSource)s
+        Source = s
       };
 
       Grid.SetRow(child, row);
@@ -83,10 +83,10 @@ namespace umsr_port.Controls
       Border border = new Border();
       if (!enable)
       {
-        border.Background = (Brush)new SolidColorBrush(Colors.LightGray);
+        border.Background = new SolidColorBrush(Colors.LightGray);
       }
 
-      border.BorderBrush = (Brush)new SolidColorBrush(Colors.DarkGreen);
+      border.BorderBrush = new SolidColorBrush(Colors.DarkGreen);
       border.BorderThickness = new Thickness(1.0);
       Grid.SetRow(border, row);
       Grid.SetColumnSpan(border, 5);
@@ -94,10 +94,10 @@ namespace umsr_port.Controls
       Border border2 = new Border();
       if (!enable)
       {
-        border2.Background = (Brush)new SolidColorBrush(Colors.LightGray);
+        border2.Background = new SolidColorBrush(Colors.LightGray);
       }
 
-      border2.BorderBrush = (Brush)new SolidColorBrush(Colors.DarkGreen);
+      border2.BorderBrush = new SolidColorBrush(Colors.DarkGreen);
       border2.BorderThickness = new Thickness(1.0);
       Grid.SetRow(border2, row);
       Grid.SetColumn(border2, 1);
@@ -110,7 +110,7 @@ namespace umsr_port.Controls
         HorizontalAlignment = HorizontalAlignment.Right,
         FontSize = 16.0,
         FontWeight = FontWeights.Bold,
-        Foreground = (Brush)new SolidColorBrush(Colors.DarkGreen),
+        Foreground = new SolidColorBrush(Colors.DarkGreen),
         Margin = new Thickness(8.0, 4.0, 8.0, 4.0)
       };
 
@@ -123,7 +123,7 @@ namespace umsr_port.Controls
         VerticalAlignment = VerticalAlignment.Center,
         FontSize = 16.0,
         FontWeight = FontWeights.Bold,
-        Foreground = (Brush)new SolidColorBrush(Colors.DarkGreen),
+        Foreground = new SolidColorBrush(Colors.DarkGreen),
         Margin = new Thickness(8.0, 4.0, 8.0, 4.0)
       };
 
@@ -204,7 +204,7 @@ namespace umsr_port.Controls
     private void InitAnschlussTabelle()
     {
       // Only blocks with an Id below 30 have a matching entry in conlist.
-      this.conlist.UpdateFromPortList(MainPMSystem.BlockList.Where(b => (int)b.Id < 30).ToList<pmBlock>());
+      this.conlist.UpdateFromPortList(MainPMSystem.BlockList.Where(b => (int)b.Id < 30).ToList());
       int row = 0;
       for (; row < 4; row++)
       {

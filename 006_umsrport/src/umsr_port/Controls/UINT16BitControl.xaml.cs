@@ -23,7 +23,7 @@ namespace umsr_port.Controls
 		{
 			get => (ushort)GetValue(StatesProperty);
 			set {
-                SetValue(StatesProperty, (ushort)(value));
+                SetValue(StatesProperty, value);
                 // Raising Bit0-Bit15 after SetValue makes the checkboxes reread the new word;
                 // CurrentValue is not raised here, only by its own setter and the bit setters.
                 OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Bit0"));

@@ -100,7 +100,7 @@ namespace umsr_port.pm.bl
             this.Clear();
             // The size runs up to the address of the id after the last block plus one internal
             // block, covering every block slot.
-            int configSize = (int)pmBlockFactory.GetConfigAddresFromId((byte)pmBlockFactory.MAX_UMSRBLOCK_COUNT) + pmBlockFactory.UMSR_INTERNBLOCK_CONFIGSIZE;
+            int configSize = (int)pmBlockFactory.GetConfigAddresFromId(pmBlockFactory.MAX_UMSRBLOCK_COUNT) + pmBlockFactory.UMSR_INTERNBLOCK_CONFIGSIZE;
             byte[] ba = new byte[configSize];
 
             int metasize = 62500;

@@ -278,7 +278,7 @@ namespace umsr_port.pm.error
         {
             get
             {
-                return (ErrorTyp)((this.Parameter & (byte)TypeBM));
+                return (ErrorTyp)((this.Parameter & TypeBM));
             }
             set
             {

@@ -114,7 +114,7 @@ namespace umsr_port.pm.rfid
             XmlSerializer xmlser = new XmlSerializer(typeof(RFIDDataList));
             MemoryStream ms = new MemoryStream();
             XmlWriter xmlwriter = new XmlTextWriter(ms, Encoding.UTF8);
-            xmlser.Serialize(xmlwriter, (RFIDDataList)this);
+            xmlser.Serialize(xmlwriter, this);
 
             ms.Flush();
             byte[] ba = ms.ToArray();
