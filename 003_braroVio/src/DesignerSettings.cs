@@ -51,7 +51,7 @@ namespace braroVio
 			// more, so a fresh layout has 290.
 			if (blocklist.Count == 0)
 			{
-				for (int i = 0; i < 250; i++)
+				for (int i = 0; i < pmBlockFactory.MAX_UMSRBLOCK_COUNT; i++)
 				{
 					blocklist.Add(new desB());
 				}

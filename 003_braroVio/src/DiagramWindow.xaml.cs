@@ -147,7 +147,7 @@ namespace braroVio
 
             // Only slots with Id 50 or higher whose function is NONE are used as free slots. If
             // none is free, the menu click does nothing.
-            var block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= 50).FirstOrDefault();
+            var block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= umsr_port.pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT).FirstOrDefault();
             if (block == null)
                 return;
 
@@ -408,8 +408,9 @@ namespace braroVio
                 IsHitTestVisible = true
             };
 
-            // The Id < 50 test comes first, so those blocks stay gray whatever their function is.
-            if (block.Id < 50)
+            // The real I/O test (Id below 50) comes first, so those blocks stay gray whatever their
+            // function is.
+            if (block.Id < umsr_port.pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT)
                 b.Background = new SolidColorBrush(Colors.LightGray);
             else if (block.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_STATE)
             {

@@ -150,7 +150,7 @@ namespace braroVio.contr
 
             // A new block takes the first empty slot (function 0) at Id 50 or above. When no slot
             // is free, nothing is added.
-            pmBlock SelectetBlock = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == 0 && b.Id >= 50).FirstOrDefault();
+            pmBlock SelectetBlock = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT).FirstOrDefault();
             if (SelectetBlock == null)
                 return;
 
@@ -238,7 +238,7 @@ namespace braroVio.contr
             }
 
             // Empty slots are not drawn.
-            foreach (var c in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != 0))
+            foreach (var c in umsr_data.MainPMSystem.BlockList.Where(c => c.BlockFunction != BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION))
             {
                 DesignerItem_Block b = CreateDesignerBlockItem(ref ic, c);
                 this.DigramDesignCtrl.Children.Add(b);
@@ -437,7 +437,7 @@ namespace braroVio.contr
 
             // Ids below 50 are the device IOs. The same boundary limits which slots the Add menu
             // may fill.
-            if (b.Id < 50)
+            if (b.Id < pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT)
             {
                 //IO
                 blockUI.Background = new SolidColorBrush(Colors.LightGray);

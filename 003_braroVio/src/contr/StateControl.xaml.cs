@@ -110,7 +110,7 @@ namespace braroVio.contr
 
             // ch_in is used directly as an index into BlockList; values of 250 or more open no
             // window.
-            if (stateBlock.ch_in < 250)
+            if (stateBlock.ch_in < umsr_port.pmBlockFactory.MAX_UMSRBLOCK_COUNT)
             {
                 Window_modulconfig window = new Window_modulconfig
                 {

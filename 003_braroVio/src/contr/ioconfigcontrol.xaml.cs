@@ -392,7 +392,7 @@ namespace braroVio.contr
             }
 
             // find first empty block
-            pmBlock new_block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= 50).FirstOrDefault();
+            pmBlock new_block = umsr_data.MainPMSystem.BlockList.Where(b => b.BlockFunction == BLOCK_FUNCTION.BLOCK_FUNCTION_KEINE_FUNKTION && b.Id >= pmBlockFactory.MAX_UMSR_REALIOBLOCK_COUNT).FirstOrDefault();
 
             if (new_block == null)
             {

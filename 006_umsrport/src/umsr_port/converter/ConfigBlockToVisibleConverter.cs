@@ -10,7 +10,7 @@ namespace umsr_port.converter
         {
             // Ids below 250 show the block's configuration; higher ids hide it. Throws if the
             // value is not a byte.
-            if ((byte)value < 250)
+            if ((byte)value < pmBlockFactory.MAX_UMSRBLOCK_COUNT)
             {
                 return Visibility.Visible;
             }

@@ -53,7 +53,7 @@ namespace umsr_port.pm.bl
             // One buffer sized for the larger of the two block kinds is reused for every block, so
             // each GetBlock call must consume its bytes before the next copy.
             byte[] bconf = new byte[pmBlockFactory.UMSR_REALIOBLOCK_CONFIGSIZE > pmBlockFactory.UMSR_INTERNBLOCK_CONFIGSIZE ? pmBlockFactory.UMSR_REALIOBLOCK_CONFIGSIZE : pmBlockFactory.UMSR_INTERNBLOCK_CONFIGSIZE];
-            byte[] metabConf = new byte[250];
+            byte[] metabConf = new byte[pmBlockFactory.META_PARAMETER_PART_LEN];
             int offset = 0;
             // The first MAX_UMSR_REALIOBLOCK_COUNT blocks use the IO config size and the rest use
             // the internal size; offset advances by whichever applies, so the order of blocks in
@@ -74,9 +74,9 @@ namespace umsr_port.pm.bl
                     b.pmSys = pmSys;
                     // Each block owns 250 bytes of metadata at i * 250; a short or missing
                     // metadata array leaves the block without metadata instead of failing.
-                    if (metadata != null && metadata.Length >= ((i + 1) * 250))
+                    if (metadata != null && metadata.Length >= ((i + 1) * pmBlockFactory.META_PARAMETER_PART_LEN))
                     {
-                        Array.Copy(metadata, i * 250, metabConf, 0, 250);
+                        Array.Copy(metadata, i * pmBlockFactory.META_PARAMETER_PART_LEN, metabConf, 0, pmBlockFactory.META_PARAMETER_PART_LEN);
                         b.InitMetaDate(metabConf);
                     }
                     // Loading is not an edit, so the flag is reset after metadata may have marked
