@@ -336,7 +336,7 @@ namespace umsr_port
                                 }
                                 if (n > 0)
                                 {
-                                    theStopwatch = Stopwatch.StartNew();
+                                    theStopwatch.Restart();
                                 }
 
                             } while (remaining > 0);
