@@ -38,9 +38,9 @@ namespace umsr_port.pm
 
         /// <summary>
         /// The number goes through IPAddress.TryParse as a decimal string, then its bytes are
-        /// reversed and turned back into an address through BitConverter.ToInt32, so that it is
-        /// the inverse of IPToULong. On failure the exception message is returned in place of an
-        /// address. Input that does not parse yields an empty string.
+        /// reversed into the address's byte order, so that it is the inverse of IPToULong. On
+        /// failure the exception message is returned in place of an address. Input that does not
+        /// parse yields an empty string.
         /// </summary>
         public static string LongToIP(long ipAddress)
         {
@@ -51,7 +51,7 @@ namespace umsr_port.pm
                 {
                     byte[] ipbytes = objip.GetAddressBytes();
                     Array.Reverse(ipbytes);
-                    returnstr = (new IPAddress((uint)BitConverter.ToInt32(ipbytes, 0))).ToString();
+                    returnstr = new IPAddress(ipbytes).ToString();
                 }
                 catch (Exception ex)
                 {
