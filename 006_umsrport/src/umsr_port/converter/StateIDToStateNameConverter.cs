@@ -29,10 +29,7 @@ namespace umsr_port.converter
         stateid = 0;
       }
       // An empty or missing state list yields no value until the states are loaded.
-      var stateList = MainPMSystem.StateList;
-      if (stateList == null)
-        return DependencyProperty.UnsetValue;
-      var state = stateList.ElementAtOrDefault(stateid);
+      var state = MainPMSystem.StateList?.ElementAtOrDefault(stateid);
       if (state == null)
         return DependencyProperty.UnsetValue;
       return state.Name;
