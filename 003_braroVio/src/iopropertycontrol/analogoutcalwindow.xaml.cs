@@ -118,8 +118,16 @@ namespace braroVio.iopropertycontrol
 
         private void PolynomparameterResetBtn_Click(object sender, RoutedEventArgs e)
         {
-            // Every saved value is written back, so cancelling leaves the device as it was before
-            // the dialog opened.
+            RestoreSavedValues();
+            DialogResult = false;
+        }
+
+        /// <summary>
+        /// Every saved value is written back, so cancelling leaves the device as it was before
+        /// the dialog opened.
+        /// </summary>
+        private void RestoreSavedValues()
+        {
             analogoutblock.a0 = pre_a0;
             analogoutblock.a1 = pre_a1;
             analogoutblock.min = pre_min;
@@ -128,7 +136,6 @@ namespace braroVio.iopropertycontrol
             analogoutblock.ch_in_valsel = pre_ch_in_valsel;
             analogoutblock.WriteParameter();
             analogoutblock.UpdateConfig();
-            DialogResult = false;
         }
 
         private void WertAddBtn_Click(object sender, RoutedEventArgs e)
@@ -245,16 +252,7 @@ namespace braroVio.iopropertycontrol
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
             if (analogoutblock != null && DialogResult != true)
-            {
-                analogoutblock.a0 = pre_a0;
-                analogoutblock.a1 = pre_a1;
-                analogoutblock.min = pre_min;
-                analogoutblock.max = pre_max;
-                analogoutblock.ch_in = pre_ch_in;
-                analogoutblock.ch_in_valsel = pre_ch_in_valsel;
-                analogoutblock.WriteParameter();
-                analogoutblock.UpdateConfig();
-            }
+                RestoreSavedValues();
         }
 
         /// <summary>
