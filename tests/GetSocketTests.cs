@@ -15,15 +15,13 @@ namespace umsr.Tests
 {
     public class GetSocketTests
     {
-        [Fact]
-        public void SocketReceiveReadsEverythingUntilTheDeviceCloses()
+        /// <summary>
+        /// Like the device, every connection is answered: a connect attempt that timed out on the
+        /// client side may still have been queued here.
+        /// </summary>
+        static Task Serve(TcpListener listener, System.Action<Socket> answer)
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            // Like the device, every connection is answered: a connect attempt that timed out on
-            // the client side may still have been queued here.
-            Task server = Task.Factory.StartNew(() =>
+            return Task.Factory.StartNew(() =>
             {
                 while (true)
                 {
@@ -32,14 +30,26 @@ namespace umsr.Tests
                     catch (SocketException) { return; }
                     try
                     {
-                        client.Send(Encoding.ASCII.GetBytes("1;2.5;3\n"));
-                        client.Send(Encoding.ASCII.GetBytes("4;5.5;6\n"));
+                        answer(client);
                         client.Shutdown(SocketShutdown.Send);
                     }
                     catch (SocketException) { }
                     client.Close();
                 }
             }, TaskCreationOptions.LongRunning);
+        }
+
+        [Fact]
+        public void SocketReceiveReadsEverythingUntilTheDeviceCloses()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task server = Serve(listener, client =>
+            {
+                client.Send(Encoding.ASCII.GetBytes("1;2.5;3\n"));
+                client.Send(Encoding.ASCII.GetBytes("4;5.5;6\n"));
+            });
 
             string text = GetSocket.SocketReceive("127.0.0.1", port, true);
 
@@ -66,27 +76,15 @@ namespace umsr.Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             // Six pieces of 100 bytes, 300 ms apart: 1.5 s in all, against a 1 s receive timeout.
-            Task server = Task.Factory.StartNew(() =>
+            Task server = Serve(listener, client =>
             {
-                while (true)
+                client.Receive(new byte[256]);
+                for (int i = 0; i < 6; i++)
                 {
-                    Socket client;
-                    try { client = listener.AcceptSocket(); }
-                    catch (SocketException) { return; }
-                    try
-                    {
-                        client.Receive(new byte[256]);
-                        for (int i = 0; i < 6; i++)
-                        {
-                            if (i > 0) Thread.Sleep(300);
-                            client.Send(Enumerable.Repeat((byte)('a' + i), 100).ToArray());
-                        }
-                        client.Shutdown(SocketShutdown.Send);
-                    }
-                    catch (SocketException) { }
-                    client.Close();
+                    if (i > 0) Thread.Sleep(300);
+                    client.Send(Enumerable.Repeat((byte)('a' + i), 100).ToArray());
                 }
-            }, TaskCreationOptions.LongRunning);
+            });
 
             byte[] file = GetSocket.SocketSendReceiveByteArray("127.0.0.1", port, "CONF/vv.bin", 600);
 
