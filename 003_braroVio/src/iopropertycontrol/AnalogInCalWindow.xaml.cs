@@ -95,8 +95,9 @@ namespace braroVio.iopropertycontrol
         /// <summary>
         /// Sorts the points by X, plots them, and fits a0..a2. One point or none leaves the
         /// previous coefficients unchanged. Two points give a line through both, e.g. (1,10),(3,20)
-        /// gives a1 = 5, a0 = 5, and a2 keeps its earlier value while only its display shows 0.
-        /// Three or more points give a least-squares quadratic.
+        /// gives a1 = 5, a0 = 5 and a2 = 0. Three or more points give a least-squares quadratic.
+        /// Two points with equal X, or more points with fewer than three distinct X, leave the
+        /// coefficients unchanged as well.
         /// </summary>
         void BerechneParameter()
         {
@@ -125,10 +126,14 @@ namespace braroVio.iopropertycontrol
                     double x2 = plist[1].X;
                     double y1 = plist[0].Y;
                     double y2 = plist[1].Y;
-                    // Two points with equal X divide by zero; doubles then yield Infinity or NaN
-                    // rather than an exception.
+                    // Two points with equal X give no line.
+                    if (x1 == x2)
+                    {
+                        return;
+                    }
                     a1 = (y2- y1) / (x2 - x1);
                     a0 = y1 - a1 * x1;
+                    a2 = 0;
 
                     this.pa0TB.Text = a0.ToString();
                     this.pa1TB.Text = a1.ToString();
@@ -136,6 +141,12 @@ namespace braroVio.iopropertycontrol
 
                 }else
                 {
+                    // A quadratic needs three distinct X values; with fewer the fit gives NaN or
+                    // meaningless coefficients.
+                    if (plist.Select(p => p.X).Distinct().Count() < 3)
+                    {
+                        return;
+                    }
                     Polynom polynom = Polynom.GetPolynomFromDatafit(plist.ToArray(), 2);
 
                     a0 = polynom.a0;
