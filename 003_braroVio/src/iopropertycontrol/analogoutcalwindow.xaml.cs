@@ -203,13 +203,16 @@ namespace braroVio.iopropertycontrol
                 else if (polynompointlist.Count == 2)
                 {
                     // Two points give an exact line. Example: (1,100) and (3,300) give a1 = 100
-                    // and a0 = 0. Equal X values divide by zero and yield an infinite or NaN
-                    // result, not an exception.
+                    // and a0 = 0. Equal X values give no line, so the old a0/a1 are kept.
                     double x1, x2, y1, y2;
                     x1 = polynompointlist[0].X;
                     x2 = polynompointlist[1].X;
                     y1 = polynompointlist[0].Y;
                     y2 = polynompointlist[1].Y;
+                    if (x1 == x2)
+                    {
+                        return;
+                    }
                     a1 = (y2 - y1) / (x2 - x1);
                     a0 = y1 - a1 * x1;
 
