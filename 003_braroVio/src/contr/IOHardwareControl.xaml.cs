@@ -584,14 +584,14 @@ namespace braroVio.contr
                 return;
             }
 
-            pmBlock block = datagrid.SelectedItem as pmBlock;
+            pmBlock block = (sender as Button).DataContext as pmBlock;
             if (block == null)
             {
                 return;
             }
 
-            // The row's button clears the grid's selected row, not the row the button belongs to.
-            // Left Shift skips the confirmation.
+            // The row's button clears the block of the row it belongs to. Left Shift skips the
+            // confirmation.
             if ((Keyboard.GetKeyStates(Key.LeftShift) & KeyStates.Down) > 0 || MessageBox.Show((String)FindResource("Text_170413_125620"), (String)FindResource("Text_170413_125629"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 umsr_port.umsr_data.MainPMSystem.BlockList.ClearBlock(block.Id);
