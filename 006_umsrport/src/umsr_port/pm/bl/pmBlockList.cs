@@ -158,7 +158,7 @@ namespace umsr_port.pm.bl
             else
             {
                 // kein Baustein
-                ClearBlock(id1);
+                ClearBlock(id2);
             }
             if (tmp2 != null)
             {
@@ -171,7 +171,7 @@ namespace umsr_port.pm.bl
             else
             {
                 // kein Baustein
-                ClearBlock(id2);
+                ClearBlock(id1);
             }
         }
 
