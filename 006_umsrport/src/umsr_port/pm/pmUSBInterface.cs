@@ -427,10 +427,10 @@ namespace umsr_port.pm
                 Logging.getInstance().LogError("Try Enter= False;  Com: " + "SystemReadValues");
                 return null;
             }
-            // Expected reply length: 2 bytes per entry after the 2-byte header, plus one byte.
-            // Each entry whose second byte is 200 or more is 3 bytes shorter. For example, an
-            // 8-byte rb holds 3 entries and gives 7 bytes, or 4 if one of those entries is
-            // flagged.
+            // Expected reply length: 4 bytes (a float) per 2-byte entry after the 2-byte header,
+            // plus one byte. Each entry whose second byte is 200 or more answers one byte, so it is
+            // 3 bytes shorter. For example, an 8-byte rb holds 3 entries and gives 13 bytes, or 10
+            // if one of those entries is flagged.
             int ReadCount = 0;
             int v = (rb.Length - 2) * 2;
 
