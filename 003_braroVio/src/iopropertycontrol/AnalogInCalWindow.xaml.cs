@@ -120,17 +120,18 @@ namespace braroVio.iopropertycontrol
                 {
                     return;
                 }
+                // A line needs two distinct X values and a quadratic three; with fewer the fit
+                // gives infinite, NaN or meaningless coefficients.
+                if (plist.Select(p => p.X).Distinct().Count() < Math.Min(plist.Count, 3))
+                {
+                    return;
+                }
                 if (plist.Count == 2)
                 {
                     double x1 = plist[0].X;
                     double x2 = plist[1].X;
                     double y1 = plist[0].Y;
                     double y2 = plist[1].Y;
-                    // Two points with equal X give no line.
-                    if (x1 == x2)
-                    {
-                        return;
-                    }
                     a1 = (y2- y1) / (x2 - x1);
                     a0 = y1 - a1 * x1;
                     a2 = 0;
@@ -141,12 +142,6 @@ namespace braroVio.iopropertycontrol
 
                 }else
                 {
-                    // A quadratic needs three distinct X values; with fewer the fit gives NaN or
-                    // meaningless coefficients.
-                    if (plist.Select(p => p.X).Distinct().Count() < 3)
-                    {
-                        return;
-                    }
                     Polynom polynom = Polynom.GetPolynomFromDatafit(plist.ToArray(), 2);
 
                     a0 = polynom.a0;
