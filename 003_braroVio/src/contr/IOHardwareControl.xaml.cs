@@ -578,12 +578,6 @@ namespace braroVio.contr
 
         private void ClearParamBtn_Click(object sender, RoutedEventArgs e)
         {
-            var datagrid = umsr_PortConfigDataGrid;
-            if (datagrid == null)
-            {
-                return;
-            }
-
             pmBlock block = (sender as Button).DataContext as pmBlock;
             if (block == null)
             {
